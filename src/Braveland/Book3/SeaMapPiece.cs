@@ -1,0 +1,89 @@
+using System.Collections;
+using LitJson;
+using UnityEngine;
+
+namespace Braveland.Book3
+{
+  /// <summary>
+  /// Map piece unlocked by one save variable; a second variable records that its unlock animation
+  /// has played.
+  /// </summary>
+  public class SeaMapPiece : MonoBehaviour
+  {
+    public string variable;
+    public string animatedVariable;
+    public PPSprite sprite;
+
+    [PPSpriteProperty("@sprite")]
+    public string unlockedSprite;
+
+    public void Configure()
+    {
+      var data = Braveland.GameData.Save.Current.Variables.Data;
+
+      if (data.Bool(variable) && data.Bool(animatedVariable))
+        sprite.Play(unlockedSprite);
+    }
+
+    public IEnumerator Animate()
+    {
+      var data = Braveland.GameData.Save.Current.Variables.Data;
+
+      if (data.Bool(variable) && !data.Bool(animatedVariable))
+      {
+        // The flag is set and saved before animating, so the animation plays only once even if
+        // interrupted.
+        data[animatedVariable] = true;
+
+        Braveland.GameData.Save.Current.Store();
+
+        return AnimateCoroutine();
+      }
+
+      // Returns null when nothing needs animating; callers must check for it.
+      return null;
+    }
+
+    private IEnumerator AnimateCoroutine()
+    {
+      var pos = transform.position;
+
+      // Places the overlay slightly nearer the camera so it covers the piece during the
+      // cross-fade.
+      pos.z -= 0.5f;
+
+      var newObj = new GameObject("Overlay");
+
+      newObj.transform.position = pos;
+      newObj.transform.parent = transform;
+      newObj.layer = gameObject.layer;
+
+      var newSprite = newObj.AddComponent<PPSprite>();
+
+      newSprite.spriteBundle = sprite.spriteBundle;
+      newSprite.startSprite = sprite.startSprite;
+
+      sprite.opacity = 0f;
+      sprite.Play(unlockedSprite);
+
+      const float AnimationTimeout = 0.5f;
+
+      var time = 0f;
+      while (time < AnimationTimeout)
+      {
+        yield return null;
+
+        time += Time.deltaTime;
+        // t can pass 1 on the last frame, so the final opacity is set after the loop.
+        var t = time / AnimationTimeout;
+
+        newSprite.opacity = 1f - t;
+        sprite.opacity = t;
+      }
+
+      Destroy(newObj);
+
+      sprite.opacity = 1f;
+    }
+  }
+}
