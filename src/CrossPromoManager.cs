@@ -117,7 +117,7 @@ public class CrossPromoManager : GlobalSingletonBehaviour<CrossPromoManager>{
       shouldShow = hasNewBanners && forced;
     }
 
-    banners.Clear();
+    this.banners.Clear();
     // This local shadows the property; the lists are refilled through this.banners and
     // smallBanners.
     JArray banners = json.Array("banners");

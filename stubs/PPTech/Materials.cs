@@ -1,0 +1,161 @@
+// Stand-in for the maker's framework: reference-counted materials, texture bundles, the graphics core and the background area.
+using UnityEngine;
+
+public enum PPTextureStorage {
+  /// <summary>A texture shipped with the game.</summary>
+  Resource,
+  /// <summary>An image file, local or at a URL.</summary>
+  Image
+}
+
+/// <summary>
+/// Whoever made a PPMaterial; told when its last reference is released.
+/// </summary>
+public interface IPPMaterialFactory {
+  void FreeMaterial(PPMaterial material);
+}
+
+/// <summary>
+/// A material with the texture `image` from `storage`, shared by reference count. It starts with
+/// no references; Retain adds one, Release drops one, and the last Release frees it and calls the
+/// owner's FreeMaterial.
+/// </summary>
+public class PPMaterial {
+  private int _references;
+
+  public PPMaterial(IPPMaterialFactory owner, Material material, string image, PPTextureStorage storage) {
+    this.owner = owner;
+    this.material = material;
+    this.image = image;
+    this.storage = storage;
+  }
+
+  public IPPMaterialFactory owner { get; private set; }
+  public Material material { get; private set; }
+  public string image { get; private set; }
+  public PPTextureStorage storage { get; private set; }
+  public bool isFreed { get; private set; }
+
+  public int referenceCount {
+    get { return _references; }
+  }
+
+  public PPMaterial Retain() {
+    if (isFreed) throw new System.InvalidOperationException("PPMaterial: retained after it was freed (" + image + ")");
+    _references++;
+    return this;
+  }
+
+  public void Release() {
+    if (_references <= 0) throw new System.InvalidOperationException("PPMaterial: released more often than retained (" + image + ")");
+    _references--;
+    if (_references > 0) return;
+    isFreed = true;
+    material = null;
+    if (owner != null) owner.FreeMaterial(this);
+  }
+}
+
+/// <summary>
+/// A texture asset. AcquireMaterial makes one shared material for it (a copy of `baseMaterial`,
+/// or of the default material) and returns a retained reference; the last Release forgets it.
+/// </summary>
+public class PPTextureBundleBase : Object, IPPMaterialFactory {
+  public string image;
+  public PPTextureStorage storage = PPTextureStorage.Resource;
+  public Material baseMaterial;
+
+  private PPMaterial _material;
+
+  public PPMaterial AcquireMaterial() {
+    if (_material == null) {
+      var source = baseMaterial ? baseMaterial : PPGraphicsCore.current.configuration.GetDefaultMaterial();
+      _material = new PPMaterial(this, new Material(source), image, storage);
+    }
+    return _material.Retain();
+  }
+
+  void IPPMaterialFactory.FreeMaterial(PPMaterial material) {
+    if (_material == material) _material = null;
+  }
+}
+
+/// <summary>A full-screen texture.</summary>
+public class PPTextureBundle : PPTextureBundleBase {
+}
+
+/// <summary>A sprite atlas.</summary>
+public class PPSpriteBundle : PPTextureBundleBase {
+}
+
+/// <summary>
+/// Texture loading for the whole run; the stand-in loads nothing, so it is never loading.
+/// </summary>
+public class PPTextureManager : GlobalSingletonBehaviour<PPTextureManager> {
+  public bool isLoading {
+    get { return false; }
+  }
+}
+
+/// <summary>
+/// Graphics settings: the default sprite material, made on first use unless set.
+/// </summary>
+public class PPGraphicsConfiguration {
+  public Material defaultMaterial;
+
+  public Material GetDefaultMaterial() {
+    if (!defaultMaterial) defaultMaterial = new Material("PP/Sprite");
+    return defaultMaterial;
+  }
+}
+
+/// <summary>
+/// The graphics singleton of the scene: the main camera (created on first use unless set),
+/// whether the screen is high-DPI, and the configuration.
+/// </summary>
+public class PPGraphicsCore : AutoSingletonBehaviour<PPGraphicsCore> {
+  public bool isRetina;
+
+  private Camera _camera;
+  private PPGraphicsConfiguration _configuration;
+
+  public Camera camera {
+    get {
+      if (!_camera) {
+        var go = new GameObject("Camera");
+        go.transform.parent = transform;
+        _camera = go.AddComponent<Camera>();
+      }
+      return _camera;
+    }
+    set { _camera = value; }
+  }
+
+  public PPGraphicsConfiguration configuration {
+    get {
+      if (_configuration == null) _configuration = new PPGraphicsConfiguration();
+      return _configuration;
+    }
+  }
+}
+
+/// <summary>
+/// A background drawn over `backgroundSize` world units, showing the `uvArea` part (0..1) of a
+/// texture of `size` pixels. UpdateUV, and enabling the component, apply uvArea: `appliedUVArea`
+/// is what is drawn.
+/// </summary>
+public class PPBackgroundArea : MonoBehaviour {
+  public Rect uvArea = new Rect(0f, 0f, 1f, 1f);
+  public Vector2 size = Vector2.one;
+  public Vector2 backgroundSize = Vector2.one;
+
+  public Rect appliedUVArea { get; private set; }
+
+  protected virtual void OnEnable() {
+    UpdateUV();
+  }
+
+  public void UpdateUV() {
+    appliedUVArea = uvArea;
+  }
+}

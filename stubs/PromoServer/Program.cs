@@ -1,0 +1,28 @@
+// Stand-in for the maker's promo web server: the console entry point (args: [port, 0 = free] [www folder]).
+using System;
+using System.Globalization;
+using System.Threading;
+
+internal static class Program {
+  public static int Main(string[] args) {
+    var port = 0;
+    if (args.Length > 0 && !int.TryParse(args[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out port)) {
+      Console.Error.WriteLine("usage: PromoServer [port] [wwwRoot]");
+      return 2;
+    }
+    var root = args.Length > 1 ? args[1] : PromoServer.defaultWwwRoot;
+
+    using (var server = new PromoServer())
+    using (var stop = new ManualResetEventSlim()) {
+      server.Start(root, port);
+      Console.CancelKeyPress += (sender, e) => {
+        e.Cancel = true;
+        stop.Set();
+      };
+      AppDomain.CurrentDomain.ProcessExit += (sender, e) => stop.Set();
+      Console.WriteLine("listening on " + server.port);
+      stop.Wait();
+    }
+    return 0;
+  }
+}
