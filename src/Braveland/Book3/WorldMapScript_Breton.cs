@@ -3,6 +3,7 @@ using Braveland.Book3.GameData;
 using Braveland.GameData;
 using PPTech;
 using UnityEngine;
+using Progress = Braveland.Book3.GameData.Progress;
 
 namespace Braveland.Book3
 {

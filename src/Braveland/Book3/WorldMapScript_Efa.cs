@@ -5,6 +5,8 @@ using LitJson;
 using Braveland.GameData;
 using Braveland.Book3.GameData;
 using Braveland.Book3;
+using Player = Braveland.Book3.GameData.Player;
+using Progress = Braveland.Book3.GameData.Progress;
 
 namespace Braveland.Book3
 {

@@ -42,7 +42,14 @@ namespace Braveland.Book3.GameData
 
 		public const int MaxCourage = 20;
 
-		public static readonly HeroAttributeInfo[] HeroAttributes;
+		public static readonly HeroAttributeInfo[] HeroAttributes = new HeroAttributeInfo[] {
+			new HeroAttributeInfo { Id = "HitPoints", Icon = "attr_hitpoints", },
+			new HeroAttributeInfo { Id = "Damage", Icon = "attr_damage", },
+			new HeroAttributeInfo { Id = "Speed", Icon = "attr_speed", },
+			new HeroAttributeInfo { Id = "Initiative", Icon = "attr_initiative", },
+			new HeroAttributeInfo { Id = "PhysicalDefense", Icon = "attr_physicaldefense", },
+			new HeroAttributeInfo { Id = "MagicalDefense", Icon = "attr_magicaldefense", },
+		};
 
 		public static readonly DungeonInfo[] Dungeons = new DungeonInfo[] {
 			new DungeonInfo("WaitShrines"),
@@ -75,7 +82,11 @@ namespace Braveland.Book3.GameData
 			PlayerAttribute.Bravery,
 		};
 
-		public static PlayerItemSlot[] ItemSlots;
+		public static PlayerItemSlot[] ItemSlots = new PlayerItemSlot[] {
+			PlayerItemSlot.Weapon,
+			PlayerItemSlot.Armor,
+			PlayerItemSlot.Accessory,
+		};
 
 		/// <summary>
 		/// Experience thresholds per level, with index 0 unused; 15 entries, so the highest index

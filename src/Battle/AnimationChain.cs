@@ -1,0 +1,6 @@
+/// <summary>
+/// Animations played one after another as one animation.
+/// </summary>
+public class AnimationChain : AnimationBase
+{
+}

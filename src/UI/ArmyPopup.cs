@@ -1,0 +1,6 @@
+/// <summary>
+/// The army.
+/// </summary>
+public class ArmyPopup : Popup
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The offer to buy the full game.
+/// </summary>
+public class BuyGamePopup : Popup
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The hero's items and equipment.
+/// </summary>
+public class HeroPopup : Popup
+{
+}

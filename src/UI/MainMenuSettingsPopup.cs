@@ -1,0 +1,6 @@
+/// <summary>
+/// The settings of the main menu.
+/// </summary>
+public class MainMenuSettingsPopup : Popup
+{
+}

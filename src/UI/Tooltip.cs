@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// A small info window.
+/// </summary>
+public class Tooltip : MonoBehaviour
+{
+	public void Close()
+	{
+		throw new System.NotImplementedException("shop and screens");
+	}
+}
