@@ -15,6 +15,9 @@ public class BattleScene : MonoBehaviour
 	public static string missionEvent;
 	/// <summary>Checkpoint to return to; the callers only ever clear it.</summary>
 	public static string checkpoint;
+	/// <summary>The result of the last battle for missionNode/missionEvent, as {"win": bool};
+	/// the map's start reads it once and clears it.</summary>
+	public static LitJson.JObject missionResult;
 
 	public static BattleScene current { get; private set; }
 
@@ -88,7 +91,7 @@ public class BattleScene : MonoBehaviour
 
 	public Chat OpenChat()
 	{
-		throw new System.NotImplementedException("battle");
+		return Chat.Create();
 	}
 
 	public BattleTutorialMessage ShowTutorialMessage(BattleTutorialMessage prototype, Vector3 position, string text)

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 public enum ChestPopupResult
 {
 	None,
@@ -6,17 +8,30 @@ public enum ChestPopupResult
 }
 
 /// <summary>
-/// A found chest: the player takes the gold or the experience.
+/// The chest's choice between gold and experience; the button tapped sets the result and closes it.
 /// </summary>
 public class ChestPopup : Popup
 {
-	/// <summary>
-	/// Set by the button tapped.
-	/// </summary>
+	public int gold;
+	public int xp;
 	public ChestPopupResult result;
+	public PPButton goldButton;
+	public PPButton xpButton;
 
 	public static ChestPopup Create(float z, int gold, int xp)
 	{
-		throw new System.NotImplementedException("world map");
+		var popup = Create<ChestPopup>(z);
+		popup.gold = gold;
+		popup.xp = xp;
+		popup.goldButton = popup.AddButton("Gold", b => popup.Choose(b, ChestPopupResult.Gold));
+		popup.xpButton = popup.AddButton("XP", b => popup.Choose(b, ChestPopupResult.XP));
+		Debug.Log("Chest: " + gold + " gold | " + xp + " XP");
+		return popup;
+	}
+
+	private void Choose(PPButtonBase button, ChestPopupResult choice)
+	{
+		result = choice;
+		Close(button);
 	}
 }

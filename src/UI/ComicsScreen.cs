@@ -16,6 +16,6 @@ public class ComicsScreen : MonoBehaviour
 
 	public Chat OpenChat()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		return Chat.Create();
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,6 +7,8 @@ using UnityEngine;
 /// </summary>
 public class Popup : MonoBehaviour
 {
+	private static readonly List<Popup> _open = new List<Popup>();
+
 	/// <summary>
 	/// Children chain their opacity to this controller.
 	/// </summary>
@@ -15,7 +18,25 @@ public class Popup : MonoBehaviour
 	/// <summary>
 	/// The number of popups open now.
 	/// </summary>
-	public static int popupsCount { get; protected set; }
+	public static int popupsCount
+	{
+		get
+		{
+			_open.RemoveAll(p => !p);
+			return _open.Count;
+		}
+	}
+
+	/// <summary>
+	/// The popup opened last that is still open, or null.
+	/// </summary>
+	public static Popup top
+	{
+		get
+		{
+			return popupsCount > 0 ? _open[_open.Count - 1] : null;
+		}
+	}
 
 	/// <summary>
 	/// Fully shown.
@@ -23,11 +44,43 @@ public class Popup : MonoBehaviour
 	public bool isVisible { get; protected set; }
 
 	/// <summary>
+	/// Makes a popup in code at depth z, with a button that calls onTap.
+	/// </summary>
+	protected static T Create<T>(float z) where T : Popup
+	{
+		var popup = new GameObject(typeof(T).Name).AddComponent<T>();
+		popup.transform.position = new Vector3(0f, 0f, z);
+		return popup;
+	}
+
+	protected PPButton AddButton(string name, PPButtonTapDelegate onTap)
+	{
+		var button = new GameObject(name).AddComponent<PPButton>();
+		button.transform.parent = transform;
+		button.Tap = onTap;
+		return button;
+	}
+
+	private void Start()
+	{
+		_open.Add(this);
+		OnConfigure();
+		OnOpen();
+		isVisible = true;
+		OnAppear();
+	}
+
+	/// <summary>
 	/// Closes the popup; button is the one tapped, or null.
 	/// </summary>
 	public void Close(PPButtonBase button)
 	{
-		throw new System.NotImplementedException("world map");
+		if (!isVisible)
+			return;
+		isVisible = false;
+		OnClose();
+		_open.Remove(this);
+		Destroy(gameObject);
 	}
 
 	/// <summary>

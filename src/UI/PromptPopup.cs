@@ -1,35 +1,45 @@
 using System.Collections;
+using UnityEngine;
 
 public enum PromptPopupResult
 {
-	/// <summary>
-	/// Closed without an answer.
-	/// </summary>
 	Dismissed,
 	Yes,
 	No
 }
 
 /// <summary>
-/// A yes/no question.
+/// A question with a yes and a no button; the button tapped sets the result and closes it.
 /// </summary>
 public class PromptPopup : Popup
 {
-	/// <summary>
-	/// Set by the button tapped.
-	/// </summary>
+	public string text;
 	public PromptPopupResult result;
+	public PPButton yesButton;
+	public PPButton noButton;
 
 	public static PromptPopup Create(float z, string text)
 	{
-		throw new System.NotImplementedException("world map");
+		var popup = Create<PromptPopup>(z);
+		popup.text = text;
+		popup.yesButton = popup.AddButton("Yes", b => popup.Answer(b, PromptPopupResult.Yes));
+		popup.noButton = popup.AddButton("No", b => popup.Answer(b, PromptPopupResult.No));
+		Debug.Log(text + " [yes | no]");
+		return popup;
+	}
+
+	private void Answer(PPButtonBase button, PromptPopupResult answer)
+	{
+		result = answer;
+		Close(button);
 	}
 
 	/// <summary>
-	/// Ends when the popup has closed.
+	/// Ends when the popup is closed.
 	/// </summary>
 	public IEnumerator WaitForResult()
 	{
-		throw new System.NotImplementedException("world map");
+		while (this)
+			yield return null;
 	}
 }

@@ -144,7 +144,7 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 
 	public Chat OpenChat()
 	{
-		throw new System.NotImplementedException("world map");
+		return Chat.Create();
 	}
 
 	/// <summary>
