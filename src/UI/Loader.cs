@@ -7,19 +7,26 @@ using UnityEngine;
 public class Loader : MonoBehaviour
 {
 	/// <summary>
+	/// The loader shown now, or null.
+	/// </summary>
+	public static Loader current { get; private set; }
+
+	/// <summary>
 	/// Ends the loading of a scene; the loader stays shown until Hide.
 	/// </summary>
 	public static Loader FinishLoading()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		return Show();
 	}
 
 	/// <summary>
-	/// Ends the loading of the game's first scene.
+	/// Ends the loading of the game's first scene: the languages load, and the loader stays shown
+	/// over the next scene until Hide.
 	/// </summary>
 	public static Loader FinishLoadingMain()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		Localization.Load();
+		return Show();
 	}
 
 	/// <summary>
@@ -27,11 +34,28 @@ public class Loader : MonoBehaviour
 	/// </summary>
 	public static void LoadLevel(string scene)
 	{
-		throw new System.NotImplementedException("shop and screens");
+		Show();
+		Application.LoadLevel(scene);
 	}
 
 	public IEnumerator Hide()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		if (current == this)
+			current = null;
+		Destroy(gameObject);
+		yield return null;
+	}
+
+	/// <summary>
+	/// The loader shown now, or a new one; it survives scene loads.
+	/// </summary>
+	private static Loader Show()
+	{
+		if (!current)
+		{
+			current = new GameObject("Loader").AddComponent<Loader>();
+			DontDestroyOnLoad(current.gameObject);
+		}
+		return current;
 	}
 }

@@ -1,3 +1,5 @@
+using Braveland;
+using Braveland.GameData;
 using UnityEngine;
 
 /// <summary>
@@ -5,8 +7,14 @@ using UnityEngine;
 /// </summary>
 public class LoaderBookScreen : MonoBehaviour
 {
+	/// <summary>
+	/// Loads the languages, repairs the achievements from the saves, then loads the main menu under
+	/// the loader.
+	/// </summary>
 	protected virtual void Awake()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		Loader.FinishLoadingMain();
+		AchievementHelper.RepairAchievements();
+		ProductsManager.LoadLevel("mainmenu");
 	}
 }

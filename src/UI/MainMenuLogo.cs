@@ -11,4 +11,9 @@ public class MainMenuLogo : MonoBehaviour
 	public virtual void ConfigureScale()
 	{
 	}
+
+	private void Start()
+	{
+		ConfigureScale();
+	}
 }

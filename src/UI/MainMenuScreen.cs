@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -5,6 +6,8 @@ using UnityEngine;
 /// </summary>
 public class MainMenuScreen : MonoBehaviour
 {
+	private const string CrossPromoManifest = "http://promo.example/promo/crosspromo.json";
+
 	public PPBackgroundArea background;
 	public PPButtonBase settingsButton;
 
@@ -13,5 +16,24 @@ public class MainMenuScreen : MonoBehaviour
 	/// </summary>
 	protected virtual void ConfigureSpecial()
 	{
+	}
+
+	/// <summary>
+	/// Starts the ad settings and the cross-promotion, sets the menu up, shows the interstitial a
+	/// finished book asked for when the ad period allows it, then hides the loader.
+	/// </summary>
+	private IEnumerator Start()
+	{
+		var loader = Loader.FinishLoading();
+		var ads = AdManager.current;
+		CrossPromoManager.current.Configure(CrossPromoManifest);
+		ConfigureSpecial();
+		if (MainMenuBookAd.show)
+		{
+			MainMenuBookAd.show = false;
+			if (ads.CountInterstitial())
+				AdNetwork.ShowInterstitial();
+		}
+		yield return loader.Hide();
 	}
 }

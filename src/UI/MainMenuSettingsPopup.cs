@@ -3,4 +3,10 @@
 /// </summary>
 public class MainMenuSettingsPopup : Popup
 {
+	public PPButton closeButton;
+
+	protected override void OnConfigure()
+	{
+		closeButton = AddButton("Close", Close);
+	}
 }
