@@ -1,6 +1,17 @@
+using Braveland.GameData;
+
 /// <summary>
-/// The hero's items and equipment.
+/// The hero's items and equipment: opening it shows the new items, which are then no longer new.
+/// Closed by its button.
 /// </summary>
 public class HeroPopup : Popup
 {
+	public PPButton okButton;
+
+	protected override void OnOpen()
+	{
+		foreach (var item in Save.Current.Player.Items)
+			item.IsNew = false;
+		okButton = AddButton("Ok", Close);
+	}
 }

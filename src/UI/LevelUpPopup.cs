@@ -1,10 +1,18 @@
+using UnityEngine;
+using Player = Braveland.Book3.GameData.Player;
+
 /// <summary>
-/// Shown for each level the player gains; levels the player up when it opens.
+/// Shown for each level the player gains; levels the player up when it opens and closes on a tap.
 /// </summary>
 public class LevelUpPopup : Popup
 {
+	public PPButton okButton;
+
 	protected override void OnOpen()
 	{
-		throw new System.NotImplementedException("world map");
+		var player = Player.Current;
+		player.LevelUp(player.GetSkillPointsToLevelUp(player.Level));
+		okButton = AddButton("Ok", Close);
+		Debug.Log("Level " + player.Level + ", skill points " + player.AvailableSkillPoints);
 	}
 }

@@ -1,6 +1,19 @@
+using UnityEngine;
+
 /// <summary>
-/// A reward with an icon and an amount badge.
+/// A reward with an icon and an amount badge, closed by its button.
 /// </summary>
 public class RewardPopup : Popup
 {
+	public string text;
+	public PPSpriteBundle bundle;
+	public string sprite;
+	public string label;
+	public PPButton okButton;
+
+	protected override void OnConfigure()
+	{
+		okButton = AddButton("Ok", Close);
+		Debug.Log(text + " [" + sprite + (string.IsNullOrEmpty(label) ? "" : " " + label) + "]");
+	}
 }

@@ -1,3 +1,5 @@
+using System.Collections;
+
 /// <summary>
 /// A script-only event: its story method runs, and Cancel leaves the event unresolved so that it
 /// can fire again later.
@@ -5,6 +7,17 @@
 public class CustomEvent : NodeEvent
 {
 	private bool _cancel;
+
+	public override IEnumerator Fire()
+	{
+		_cancel = false;
+		yield return base.Fire();
+		// A cancelled event stays enabled and ends the node; a finished one is done.
+		if (_cancel)
+			stopExecution = true;
+		else
+			isEnabled = false;
+	}
 
 	public void Cancel()
 	{

@@ -6,51 +6,72 @@ using UnityEngine;
 /// A place on the map. Its events fire when the hero arrives, its scripts are decorations or
 /// behaviours, and its roads lead to the neighbour nodes.
 /// </summary>
-public class Node : MonoBehaviour
+public class Node : WorldMapElement
 {
 	/// <summary>
-	/// The node's spot sprite.
+	/// The node's spot sprite; the PPSprite of the node's object when not set.
 	/// </summary>
 	protected PPSprite _sprite;
 
 	/// <summary>
 	/// Outgoing roads, by neighbour node.
 	/// </summary>
+	[System.NonSerialized]
 	public Dictionary<Node, Road> roads = new Dictionary<Node, Road>();
 
 	/// <summary>
 	/// The node's scripts, by name.
 	/// </summary>
+	[System.NonSerialized]
 	public Dictionary<string, NodeScript> scripts = new Dictionary<string, NodeScript>();
 
-	private bool _isEnabled;
-	private JObject _config;
+	/// <summary>
+	/// The node's events in the order they fire.
+	/// </summary>
+	[System.NonSerialized]
+	public NodeEvent[] events = new NodeEvent[0];
+
+	/// <summary>
+	/// The player taps it to walk there.
+	/// </summary>
+	[System.NonSerialized]
+	public PPButtonBase button;
 
 	public WorldMap map { get; set; }
 
 	/// <summary>
-	/// Visible and usable; kept in the save.
+	/// Joins the map: restores the node, its events (children named by event) and its scripts
+	/// from mapState, the map's entry in the save, and wires the tap.
 	/// </summary>
-	public virtual bool isEnabled
+	public void Configure(WorldMap owner, JObject mapState)
 	{
-		get { return _isEnabled; }
-		set { _isEnabled = value; }
+		map = owner;
+		Restore(Child(mapState, name));
+		events = GetComponentsInChildren<NodeEvent>();
+		foreach (var e in events)
+		{
+			e.node = this;
+			e.Restore(Child(mapState, name + "." + e.name));
+		}
+		foreach (var script in GetComponentsInChildren<NodeScript>())
+		{
+			scripts[script.name] = script;
+			script.Restore(Child(mapState, name + "#" + script.name));
+		}
+		if (!_sprite)
+			_sprite = GetComponent<PPSprite>();
+		button = GetComponent<PPButtonBase>();
+		if (!button)
+			button = gameObject.AddComponent<PPButton>();
+		button.Tap = b => map.TapNode(this);
 	}
 
 	/// <summary>
-	/// The node's saved state, to read.
+	/// Whether an event of the node would fire now.
 	/// </summary>
-	public JObject config
+	public bool hasEnabledEvents
 	{
-		get { return _config ?? (_config = new JObject()); }
-	}
-
-	/// <summary>
-	/// The node's saved state, to write.
-	/// </summary>
-	public JObject configW
-	{
-		get { return config; }
+		get { return System.Array.Exists(events, e => e.isEnabled); }
 	}
 
 	/// <summary>
@@ -58,7 +79,8 @@ public class Node : MonoBehaviour
 	/// </summary>
 	public NodeScript FindScript(string name)
 	{
-		throw new System.NotImplementedException("world map");
+		NodeScript script;
+		return scripts.TryGetValue(name, out script) ? script : null;
 	}
 
 	/// <summary>
@@ -66,14 +88,31 @@ public class Node : MonoBehaviour
 	/// </summary>
 	public NodeEvent FindEvent(string name)
 	{
-		throw new System.NotImplementedException("world map");
+		return System.Array.Find(events, e => e.name == name);
 	}
 
 	/// <summary>
-	/// The spot sprite that the node shows for the event.
+	/// Shows the spot (hidden while disabled, with the sprite of the first enabled event) and the
+	/// scripts.
+	/// </summary>
+	public void Refresh()
+	{
+		if (_sprite)
+		{
+			_sprite.opacity = isEnabled ? 1f : 0f;
+			_sprite.Play(ResolveSpotSprite(System.Array.Find(events, e => e.isEnabled)));
+		}
+		foreach (var script in scripts.Values)
+			script.Refresh();
+	}
+
+	/// <summary>
+	/// The spot sprite that the node shows for the event (null when none): the event's own, else
+	/// the node's start sprite.
 	/// </summary>
 	protected virtual string ResolveSpotSprite(NodeEvent e)
 	{
-		throw new System.NotImplementedException("world map");
+		var sprite = e ? e.GetSpotSprite() : null;
+		return string.IsNullOrEmpty(sprite) ? _sprite.startSprite : sprite;
 	}
 }

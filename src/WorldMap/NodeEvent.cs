@@ -1,26 +1,31 @@
 using System.Collections;
 using LitJson;
-using UnityEngine;
 
 /// <summary>
 /// Something that happens when the hero arrives on a node. The node's events fire in order;
 /// an event that sets stopExecution ends the node's remaining events.
 /// </summary>
-public class NodeEvent : MonoBehaviour
+public class NodeEvent : WorldMapElement
 {
-	private bool _isEnabled;
-	private JObject _config;
-
-	public Node node { get; set; }
+	/// <summary>
+	/// The story method that the event runs when it fires, given the event.
+	/// </summary>
+	[WorldMapEvent(typeof(NodeEvent))]
+	public string onEvent;
 
 	/// <summary>
-	/// Kept in the save; events switch themselves off once done.
+	/// The story method that the map runs, given the event, after a battle of this event was won.
 	/// </summary>
-	public bool isEnabled
-	{
-		get { return _isEnabled; }
-		set { _isEnabled = value; }
-	}
+	[WorldMapEvent(typeof(NodeEvent))]
+	public string onOutro;
+
+	/// <summary>
+	/// The sprite the node spot shows while the event is enabled; none keeps the node's own.
+	/// </summary>
+	[PPSpriteProperty]
+	public string spotSprite;
+
+	public Node node { get; set; }
 
 	/// <summary>
 	/// Set by the event to stop the rest of the node's events.
@@ -28,35 +33,25 @@ public class NodeEvent : MonoBehaviour
 	public bool stopExecution { get; set; }
 
 	/// <summary>
-	/// The event's saved state, to read.
-	/// </summary>
-	public JObject config
-	{
-		get { return _config ?? (_config = new JObject()); }
-	}
-
-	/// <summary>
-	/// The event's saved state, to write.
-	/// </summary>
-	public JObject configW
-	{
-		get { return config; }
-	}
-
-	/// <summary>
 	/// Runs the event when the hero arrives on the node.
 	/// </summary>
 	public virtual IEnumerator Fire()
 	{
-		throw new System.NotImplementedException("world map");
+		if (!string.IsNullOrEmpty(onEvent))
+			yield return node.map.script.Run(onEvent, this);
 	}
 
 	/// <summary>
-	/// Takes the result of the battle this event started ({"win": bool}).
+	/// Takes the result of the battle this event started ({"win": bool}): a won event is done; after
+	/// a loss the hero steps back off the node.
 	/// </summary>
 	public virtual IEnumerator ProcessNotification(JValue notification)
 	{
-		throw new System.NotImplementedException("world map");
+		if (notification.Bool("win"))
+			isEnabled = false;
+		else if (node.map.hero.node == node)
+			node.map.StepBack();
+		yield break;
 	}
 
 	/// <summary>
@@ -64,6 +59,6 @@ public class NodeEvent : MonoBehaviour
 	/// </summary>
 	public virtual string GetSpotSprite()
 	{
-		throw new System.NotImplementedException("world map");
+		return spotSprite;
 	}
 }

@@ -1,15 +1,13 @@
-using UnityEngine;
-
 /// <summary>
 /// A decoration or behaviour of a node that the story switches on and off; kept in the save.
 /// </summary>
-public class NodeScript : MonoBehaviour
+public class NodeScript : WorldMapElement
 {
-	private bool _isEnabled;
-
-	public virtual bool isEnabled
+	/// <summary>
+	/// Shows the script when it is enabled, hides it when not.
+	/// </summary>
+	public virtual void Refresh()
 	{
-		get { return _isEnabled; }
-		set { _isEnabled = value; }
+		gameObject.SetActive(isEnabled);
 	}
 }

@@ -8,6 +8,7 @@ using UnityEngine;
 public class Road
 {
 	public Node from;
+	public Node to;
 	public Vector2[] bakedPath;
 	public float bakedLength;
 }

@@ -1,4 +1,7 @@
 using System.Collections;
+using System.Collections.Generic;
+using Braveland.GameData;
+using LitJson;
 using UnityEngine;
 
 /// <summary>
@@ -35,6 +38,31 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	public BuyGamePopup buyGamePopupPrototype;
 
 	/// <summary>
+	/// The roads between the map's nodes.
+	/// </summary>
+	public Road[] roads;
+
+	/// <summary>
+	/// The node the hero starts on when the save names none (the first node when not set).
+	/// </summary>
+	public Node startNode;
+
+	/// <summary>
+	/// Story variables that, when true at the map's start, run their script methods.
+	/// </summary>
+	public WorldMapTrigger[] triggers;
+
+	/// <summary>
+	/// The story method (no parameter) run on the map's first start.
+	/// </summary>
+	public string intro;
+
+	/// <summary>
+	/// The hero's walking speed, in units a second.
+	/// </summary>
+	public float heroSpeed = 200f;
+
+	/// <summary>
 	/// The scene builder that made this map; its hierarchy holds the map's scene objects.
 	/// </summary>
 	[System.NonSerialized]
@@ -48,12 +76,49 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 
 	public bool mapControlsEnabled { get; private set; }
 
+	private Node[] _nodes;
+	private JObject _state;
+	private bool _leaving;
+
+	private IEnumerator Start()
+	{
+		Save.Current.Variables.Data[randomEventsWait] = false;
+		EnableMapControls(false);
+		var configure = OnConfigure();
+		if (configure != null)
+			yield return configure;
+		var start = OnStart();
+		if (start != null)
+			yield return start;
+		Refresh();
+		if (!_leaving)
+			EnableMapControls(true);
+	}
+
 	/// <summary>
 	/// Restores the nodes, events and scripts from the save and places the hero.
 	/// </summary>
 	protected virtual IEnumerator OnConfigure()
 	{
-		throw new System.NotImplementedException("world map");
+		var data = Save.Current.WorldMap.data;
+		_state = WorldMapElement.Child(data, Application.loadedLevelName);
+		if (script)
+			script.map = this;
+		_nodes = GetComponentsInChildren<Node>();
+		foreach (var node in _nodes)
+			node.Configure(this, _state);
+		foreach (var road in roads ?? new Road[0])
+		{
+			road.from.roads[road.to] = road;
+			road.to.roads[road.from] = road;
+		}
+		heroNodePrev = FindNode(data.String("heroNodePrev"));
+		heroNode = FindNode(data.String("heroNode")) ?? (startNode ? startNode : _nodes[0]);
+		data["heroNode"] = heroNode.name;
+		hero.node = heroNode;
+		hero.position = heroNode.transform.position;
+		Refresh();
+		return null;
 	}
 
 	/// <summary>
@@ -61,7 +126,32 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	/// </summary>
 	protected virtual IEnumerator OnStart()
 	{
-		throw new System.NotImplementedException("world map");
+		var result = BattleScene.missionResult;
+		BattleScene.missionResult = null;
+		var e = result != null ? FindEvent(BattleScene.missionNode, BattleScene.missionEvent) : null;
+		if (e)
+		{
+			var notification = e.ProcessNotification(result);
+			if (notification != null)
+				yield return notification;
+			if (result.Bool("win") && !string.IsNullOrEmpty(e.onOutro))
+				yield return script.Run(e.onOutro, e);
+			var after = OnAfterNotifyEvents();
+			if (after != null)
+				yield return after;
+		}
+		foreach (var trigger in triggers ?? new WorldMapTrigger[0])
+		{
+			if (!Save.Current.Variables.Data.Bool(trigger.variable))
+				continue;
+			foreach (var method in trigger.methods)
+				yield return script.Run(method, trigger.variable);
+		}
+		if (!string.IsNullOrEmpty(intro) && !_state.Bool("introPlayed"))
+		{
+			_state["introPlayed"] = true;
+			yield return script.Run(intro, null);
+		}
 	}
 
 	/// <summary>
@@ -101,16 +191,21 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	}
 
 	/// <summary>
-	/// Same as the player tapping the node: the hero walks there.
+	/// Same as the player tapping the node: while the map takes input, the hero walks there along
+	/// enabled nodes (the node it stands on fires again).
 	/// </summary>
 	public void TapNode(Node node)
 	{
-		throw new System.NotImplementedException("world map");
+		if (!mapControlsEnabled || !node.isEnabled)
+			return;
+		var path = FindPath(heroNode, node);
+		if (path != null)
+			StartCoroutine(Walk(path, node));
 	}
 
 	public Node FindNode(string nodeName)
 	{
-		throw new System.NotImplementedException("world map");
+		return System.Array.Find(_nodes, node => node.name == nodeName);
 	}
 
 	/// <summary>
@@ -118,12 +213,14 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	/// </summary>
 	public NodeScript FindScript(string nodeName, string scriptName)
 	{
-		throw new System.NotImplementedException("world map");
+		var node = FindNode(nodeName);
+		return node ? node.FindScript(scriptName) : null;
 	}
 
 	public NodeEvent FindEvent(string nodeName, string eventName)
 	{
-		throw new System.NotImplementedException("world map");
+		var node = FindNode(nodeName);
+		return node ? node.FindEvent(eventName) : null;
 	}
 
 	/// <summary>
@@ -131,7 +228,8 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	/// </summary>
 	public void Refresh()
 	{
-		throw new System.NotImplementedException("world map");
+		foreach (var node in _nodes)
+			node.Refresh();
 	}
 
 	/// <summary>
@@ -139,7 +237,10 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	/// </summary>
 	public void StepBack()
 	{
-		throw new System.NotImplementedException("world map");
+		if (!heroNodePrev)
+			return;
+		SetHeroNode(heroNodePrev, null);
+		hero.position = heroNode.transform.position;
 	}
 
 	public Chat OpenChat()
@@ -152,24 +253,38 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	/// </summary>
 	public IEnumerator ShowMessage(string text)
 	{
-		throw new System.NotImplementedException("world map");
+		var popup = AlertPopup.Create(20f, text);
+		while (popup)
+			yield return null;
 	}
 
 	/// <summary>
 	/// Shows the reward popup with the sprite from bundle; label is the amount badge (none when
-	/// null or empty).
+	/// null or empty). Ends when it is closed.
 	/// </summary>
 	public IEnumerator ShowReward(string text, PPSpriteBundle bundle, string sprite, string label = null)
 	{
-		throw new System.NotImplementedException("world map");
+		var popup = (RewardPopup)Instantiate(rewardPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
+		popup.text = text;
+		popup.bundle = bundle;
+		popup.sprite = sprite;
+		popup.label = label;
+		popup.gameObject.SetActive(true);
+		while (popup)
+			yield return null;
 	}
 
 	/// <summary>
-	/// Opens the info popup of an item.
+	/// Opens the info popup of an item: its title and attribute icons.
 	/// </summary>
 	public Popup MakeItemInfo(Item item)
 	{
-		throw new System.NotImplementedException("world map");
+		var icons = new List<ItemAttributeIcon>();
+		item.FillAttributeIcons(icons);
+		var text = item.title;
+		foreach (var icon in icons)
+			text += "\n" + icon.icon + " " + icon.value;
+		return AlertPopup.Create(20f, text);
 	}
 
 	/// <summary>
@@ -177,7 +292,10 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	/// </summary>
 	public void LoadScreen(string sceneName)
 	{
-		throw new System.NotImplementedException("world map");
+		_leaving = true;
+		EnableMapControls(false);
+		Save.Current.Store();
+		Application.LoadLevel(sceneName);
 	}
 
 	/// <summary>
@@ -186,6 +304,133 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	/// </summary>
 	public void LoadBattle(string battleScene)
 	{
-		throw new System.NotImplementedException("world map");
+		LoadScreen(battleScene);
 	}
+
+	private void SetHeroNode(Node node, Node previous)
+	{
+		heroNode = node;
+		heroNodePrev = previous;
+		hero.node = node;
+		var data = Save.Current.WorldMap.data;
+		data["heroNode"] = node.name;
+		if (previous)
+			data["heroNodePrev"] = previous.name;
+		else
+			data.Remove("heroNodePrev");
+	}
+
+	/// <summary>
+	/// The nodes from the one after from to to, through enabled nodes; null when there is no way.
+	/// </summary>
+	private List<Node> FindPath(Node from, Node to)
+	{
+		var previous = new Dictionary<Node, Node> { { from, null } };
+		var queue = new Queue<Node>();
+		queue.Enqueue(from);
+		while (queue.Count > 0)
+		{
+			var node = queue.Dequeue();
+			if (node == to)
+			{
+				var path = new List<Node>();
+				for (; node != from; node = previous[node])
+					path.Insert(0, node);
+				return path;
+			}
+			foreach (var next in node.roads.Keys)
+			{
+				if (next.isEnabled && !previous.ContainsKey(next))
+				{
+					previous[next] = node;
+					queue.Enqueue(next);
+				}
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Walks the path node by node; the walk stops early on a node with an enabled event, whose
+	/// events then fire.
+	/// </summary>
+	private IEnumerator Walk(List<Node> path, Node target)
+	{
+		EnableMapControls(false);
+		hero.Play(true);
+		foreach (var node in path)
+		{
+			yield return MoveHero(heroNode, node);
+			SetHeroNode(node, heroNode);
+			var step = OnNodeStep(node, target);
+			if (step != null)
+				yield return step;
+			if (_leaving)
+				yield break;
+			if (node.hasEnabledEvents)
+				break;
+		}
+		hero.Play(false);
+		yield return FireEvents(heroNode);
+		if (!_leaving)
+			EnableMapControls(true);
+	}
+
+	private IEnumerator MoveHero(Node from, Node to)
+	{
+		var points = new List<Vector2>();
+		Road road;
+		if (from.roads.TryGetValue(to, out road) && road.bakedPath != null)
+		{
+			foreach (var point in road.bakedPath)
+				points.Add((Vector2)road.from.transform.position + point);
+			if (road.from != from)
+				points.Reverse();
+		}
+		points.Add(to.transform.position);
+		foreach (var point in points)
+		{
+			while (hero.position != point)
+			{
+				var delta = point - hero.position;
+				var step = heroSpeed * Time.deltaTime;
+				hero.position = delta.magnitude <= step ? point : hero.position + delta * (step / delta.magnitude);
+				yield return null;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Fires the node's events in order, each if it is enabled when reached, until one sets
+	/// stopExecution or the map is left.
+	/// </summary>
+	private IEnumerator FireEvents(Node node)
+	{
+		foreach (var e in node.events)
+		{
+			if (!e.isEnabled)
+				continue;
+			e.stopExecution = false;
+			yield return e.Fire();
+			if (_leaving)
+				yield break;
+			var after = OnAfterFireEvent(e);
+			if (after != null)
+				yield return after;
+			if (e.stopExecution)
+				break;
+		}
+		Refresh();
+	}
+}
+
+/// <summary>
+/// A story variable and the script methods that it runs, given its name, when it is true at the
+/// map's start.
+/// </summary>
+[System.Serializable]
+public class WorldMapTrigger
+{
+	public string variable;
+	public string[] methods;
 }

@@ -27,4 +27,15 @@ public class WorldMapHero : MonoBehaviour
 			transform.position = p;
 		}
 	}
+
+	/// <summary>
+	/// Plays the walk or the idle animation on the hero's sprite, when one is set.
+	/// </summary>
+	public void Play(bool walking)
+	{
+		var sprite = GetComponent<PPSprite>();
+		var animation = walking ? walkAnimation : idleAnimation;
+		if (sprite && !string.IsNullOrEmpty(animation))
+			sprite.Play(animation);
+	}
 }

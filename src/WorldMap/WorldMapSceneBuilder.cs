@@ -7,8 +7,14 @@ public class WorldMapSceneBuilder : MonoBehaviour
 {
 	public WorldMap map;
 
+	/// <summary>
+	/// An inactive map is a prefab and is cloned; an active one is used as it is. The map then
+	/// starts on its own.
+	/// </summary>
 	protected virtual void Awake()
 	{
-		throw new System.NotImplementedException("world map");
+		if (!map.gameObject.activeInHierarchy)
+			map = (WorldMap)Instantiate(map, Vector3.zero, Quaternion.identity);
+		map.builder = this;
 	}
 }

@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Reflection;
+using Braveland.GameData;
 using UnityEngine;
 
 /// <summary>
@@ -15,19 +17,35 @@ public class WorldMapScript : MonoBehaviour
 	public WorldMap map { get; set; }
 
 	/// <summary>
+	/// Runs the story method of that name (private ones too), given arg when it takes a
+	/// parameter; ends when the IEnumerator it returns does, at once when it returns none.
+	/// </summary>
+	public IEnumerator Run(string method, object arg)
+	{
+		var info = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		var args = info.GetParameters().Length == 0 ? null : new[] { arg };
+		var routine = info.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null) as IEnumerator;
+		if (routine != null)
+			yield return routine;
+	}
+
+	/// <summary>
 	/// Gives the item asset of that name and shows the message.
 	/// </summary>
 	public IEnumerator AddItem(string itemName, string message)
 	{
-		throw new System.NotImplementedException("world map");
+		return AddItem(Item.Find(itemName), message);
 	}
 
 	/// <summary>
-	/// Gives the item and shows the message.
+	/// Gives the item, new to the player, and shows the message; nothing when item is null.
 	/// </summary>
 	public IEnumerator AddItem(Item item, string message)
 	{
-		throw new System.NotImplementedException("world map");
+		if (!item)
+			yield break;
+		Save.Current.Player.Items.Add(new PlayerItem { Item = item, IsNew = true });
+		yield return map.ShowReward(message, item.iconBundle, item.iconSprite);
 	}
 
 	/// <summary>
@@ -35,7 +53,9 @@ public class WorldMapScript : MonoBehaviour
 	/// </summary>
 	public IEnumerator JoinCommon(string creatureClass, int count, string message)
 	{
-		throw new System.NotImplementedException("world map");
+		var creature = CreatureMetadata.Find(creatureClass);
+		Save.Current.Player.AddCreatures(creature, count);
+		yield return map.ShowReward(message, creature.iconSpriteBundle, creature.iconSprite, "+" + count);
 	}
 
 	/// <summary>
@@ -43,7 +63,9 @@ public class WorldMapScript : MonoBehaviour
 	/// </summary>
 	public IEnumerator AddSpell(string spellClassName, string message)
 	{
-		throw new System.NotImplementedException("world map");
+		if (Save.Current.Player.AddSpell(spellClassName))
+			Braveland.AchievementHelper.LearnSpell(PlayerSpell.FindSpell(spellClassName));
+		yield return map.ShowReward(message, attributeRewardsBundle, spellClassName);
 	}
 
 	/// <summary>
@@ -51,6 +73,6 @@ public class WorldMapScript : MonoBehaviour
 	/// </summary>
 	public bool HasCreature(string creatureClass)
 	{
-		throw new System.NotImplementedException("world map");
+		return Save.Current.Player.AvailableArmy.Exists(army => army.Creature.className == creatureClass);
 	}
 }
