@@ -146,6 +146,8 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 				continue;
 			foreach (var method in trigger.methods)
 				yield return script.Run(method, trigger.variable);
+			if (_leaving)
+				yield break;
 		}
 		if (!string.IsNullOrEmpty(intro) && !_state.Bool("introPlayed"))
 		{
