@@ -102,8 +102,7 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	{
 		var data = Save.Current.WorldMap.data;
 		_state = WorldMapElement.Child(data, Application.loadedLevelName);
-		if (script)
-			script.map = this;
+		script.map = this;
 		_nodes = GetComponentsInChildren<Node>();
 		foreach (var node in _nodes)
 			node.Configure(this, _state);
