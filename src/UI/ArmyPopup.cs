@@ -1,6 +1,17 @@
+using Braveland.GameData;
+using UnityEngine;
+
 /// <summary>
-/// The army.
+/// The army: one line per stack. Closed by its button.
 /// </summary>
 public class ArmyPopup : Popup
 {
+	public PPButton okButton;
+
+	protected override void OnConfigure()
+	{
+		okButton = AddButton("Ok", Close);
+		foreach (var army in Save.Current.Player.AvailableArmy)
+			Debug.Log(army.Creature.className + " x" + army.Count);
+	}
 }

@@ -21,12 +21,18 @@ public struct ShopItemIconInfo
 /// <summary>
 /// One entry of a shop, with its stock kept in the save.
 /// </summary>
-public class ShopItem : MonoBehaviour
+public abstract class ShopItem : MonoBehaviour
 {
 	/// <summary>
 	/// Stock added when the entry is activated.
 	/// </summary>
 	public int startAmount;
+
+	/// <summary>
+	/// The story method run after each purchase of this entry, given the entry.
+	/// </summary>
+	[WorldMapEvent(typeof(ShopItem))]
+	public string onBuy;
 
 	private JObject _config;
 
@@ -36,11 +42,12 @@ public class ShopItem : MonoBehaviour
 	public ShopPopup shop { get; set; }
 
 	/// <summary>
-	/// The entry's saved state, to read.
+	/// The entry's saved state, to read; the shop event sets it to the entry's place in the save.
 	/// </summary>
 	public JObject config
 	{
 		get { return _config ?? (_config = new JObject()); }
+		set { _config = value; }
 	}
 
 	/// <summary>
@@ -56,7 +63,7 @@ public class ShopItem : MonoBehaviour
 	/// </summary>
 	public virtual int amount
 	{
-		get { throw new System.NotImplementedException("shop and screens"); }
+		get { return config.Int("amount"); }
 	}
 
 	public virtual bool isSoldOut
@@ -81,11 +88,15 @@ public class ShopItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called when the shop opens.
+	/// Called when the shop opens: the first time, the stock is startAmount.
 	/// </summary>
 	public virtual void Activate()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		if (!config.Bool("activated"))
+		{
+			configW["activated"] = true;
+			configW["amount"] = startAmount;
+		}
 	}
 
 	/// <summary>
@@ -93,12 +104,15 @@ public class ShopItem : MonoBehaviour
 	/// </summary>
 	public virtual void DecreaseAmount(int value)
 	{
-		throw new System.NotImplementedException("shop and screens");
+		configW["amount"] = amount - value;
 	}
 
+	/// <summary>
+	/// The icon; subclasses fill in the sprite.
+	/// </summary>
 	public virtual ShopItemIconInfo GetIcon()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		return new ShopItemIconInfo();
 	}
 
 	/// <summary>
@@ -109,22 +123,18 @@ public class ShopItem : MonoBehaviour
 		return null;
 	}
 
-	public virtual int GetCost()
-	{
-		throw new System.NotImplementedException("shop and screens");
-	}
+	public abstract int GetCost();
 
-	public virtual bool CanBeBought()
-	{
-		throw new System.NotImplementedException("shop and screens");
-	}
+	public abstract bool CanBeBought();
 
 	/// <summary>
-	/// Completes a purchase; subclasses hand over the goods first.
+	/// Completes a purchase; subclasses hand over the goods first. One sold, then the story
+	/// method onBuy runs (the routine returned; null when there is none).
 	/// </summary>
 	public virtual IEnumerator Buy()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		DecreaseAmount(1);
+		return string.IsNullOrEmpty(onBuy) ? null : WorldMap.current.script.Run(onBuy, this);
 	}
 
 	public virtual bool HasHint()
@@ -133,10 +143,7 @@ public class ShopItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the entry's info popup.
+	/// Shows the entry's info popup; ends when it is closed.
 	/// </summary>
-	public virtual IEnumerator ShowHint()
-	{
-		throw new System.NotImplementedException("shop and screens");
-	}
+	public abstract IEnumerator ShowHint();
 }

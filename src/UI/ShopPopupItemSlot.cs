@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// An animation that a slot plays when the shop appears; the higher priority plays.
+/// An animation that a slot plays when the shop appears; the higher priority plays first.
 /// </summary>
 public struct ShopPopupItemSlotAnimation
 {
@@ -11,20 +11,29 @@ public struct ShopPopupItemSlotAnimation
 }
 
 /// <summary>
-/// The slot that shows one ShopItem in the shop.
+/// The slot that shows one ShopItem in the shop: its icon, cost, stock and comment. A tap on
+/// button buys the item, a tap on hintButton shows its info.
 /// </summary>
 public class ShopPopupItemSlot : MonoBehaviour
 {
 	public ShopItem item;
 	public PPOpacityController opacityController;
 	public PPTextMesh amountText;
+	public PPSprite icon;
+	public PPTextMesh costText;
+	public PPTextMesh commentText;
+	public PPButtonBase button;
+	public PPButtonBase hintButton;
 
 	/// <summary>
 	/// Fills the slot from item.
 	/// </summary>
 	public virtual void Initialize()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		var info = item.GetIcon();
+		icon.spriteBundle = info.bundle;
+		icon.Play(info.sprite);
+		costText.text = item.GetCost().ToString();
 	}
 
 	/// <summary>
@@ -32,7 +41,8 @@ public class ShopPopupItemSlot : MonoBehaviour
 	/// </summary>
 	public virtual void Refresh()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		amountText.text = item.hasAmountLabel ? item.amount.ToString() : null;
+		commentText.text = item.GetComment();
 	}
 
 	/// <summary>

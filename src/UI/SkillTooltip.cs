@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// The tooltip of a skill, with its learn button.
 /// </summary>
@@ -8,4 +10,9 @@ public class SkillTooltip : Tooltip
 	public string message;
 	public int cost;
 	public PPButtonBase button;
+
+	private void Start()
+	{
+		Debug.Log(title + ": " + text + " [" + cost + "] " + message);
+	}
 }

@@ -7,6 +7,6 @@ public class Tooltip : MonoBehaviour
 {
 	public void Close()
 	{
-		throw new System.NotImplementedException("shop and screens");
+		Destroy(gameObject);
 	}
 }

@@ -183,7 +183,7 @@ namespace Braveland.Book3.UI
             // Tier 0 is always available. A higher tier needs any owned skill one tier lower in
             // the same group.
             int tier = skills[index].Tier - 1;
-            if (tier < 0)
+            if (tier < 1)
                 return true;
 
             var player = GameData.Player.Current;
