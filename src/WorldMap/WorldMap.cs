@@ -102,8 +102,7 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	{
 		var data = Save.Current.WorldMap.data;
 		_state = WorldMapElement.Child(data, Application.loadedLevelName);
-		if (script)
-			script.map = this;
+		script.map = this;
 		_nodes = GetComponentsInChildren<Node>();
 		foreach (var node in _nodes)
 			node.Configure(this, _state);
@@ -146,6 +145,8 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 				continue;
 			foreach (var method in trigger.methods)
 				yield return script.Run(method, trigger.variable);
+			if (_leaving)
+				yield break;
 		}
 		if (!string.IsNullOrEmpty(intro) && !_state.Bool("introPlayed"))
 		{
