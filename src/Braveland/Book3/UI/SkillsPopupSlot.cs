@@ -180,7 +180,7 @@ namespace Braveland.Book3.UI
         private bool CalcAvailable()
         {
             var skills = GameData.Tables.Skills;
-            // Tier 0 is always available. A higher tier needs any owned skill one tier lower in
+            // Tier 1 is always available. A higher tier needs any owned skill one tier lower in
             // the same group.
             int tier = skills[index].Tier - 1;
             if (tier < 1)
