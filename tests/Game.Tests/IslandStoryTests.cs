@@ -162,4 +162,70 @@ public class IslandStoryTests {
     Assert.Equal("AccessoryPKingMedal", Save.Current.Player.Items.Single().Item.name);
     Assert.False(Save.Current.Variables.Data.Bool("BountyBreton"));
   }
+
+  // The paid services on Barbados: No or too little gold cancels and keeps the offer on the node
+  // the hero stands on; a purchase takes the gold, grants and stores, and steps the hero back.
+  [Fact]
+  public void BarbadosBlessingAndHealthAreSoldOnlyOnYesWithTheGold() {
+    NewGame();
+    Register<WorldMapScript_Barbados>("barbados", map => {
+      var a = Node(map, "A", 0f);
+      Story(Node(map, "Spirit", 100f, a), "ChatH4EastSpiritBless");
+      Story(Node(map, "Druid", -100f, a), "ChatH4SouthDruid");
+    });
+    var map = Enter("barbados", "A");
+    var player = Book3Player.Current;
+    player.SetGold(300);
+    Tap(map.FindNode("Spirit"));
+    Play("No");
+    Assert.Equal(("Spirit", 300, false), (map.heroNode.name, player.Gold, player.HasBlessing));
+    Tap(map.FindNode("Spirit"));
+    Assert.Equal("reward: blessing", Play("Yes").Last());
+    Assert.Equal(("A", 50, true), (map.heroNode.name, player.Gold, player.HasBlessing));
+    Assert.False(map.FindEvent("Spirit", "ChatH4EastSpiritBless").isEnabled);
+
+    Tap(map.FindNode("Druid"));
+    Assert.Equal("message: B3ChatBarbados.SouthDruid.5", Play("Yes").Last());
+    Assert.Equal(("Druid", 50, 0), (map.heroNode.name, player.Gold, Save.Current.Variables.Data.Int("HeroHealthBonus")));
+    Assert.True(map.FindEvent("Druid", "ChatH4SouthDruid").isEnabled);
+    player.SetGold(650);
+    Save.Current.Variables.Data["HeroHealthBonus"] = 50;
+    Tap(map.FindNode("Druid"));
+    Play("Yes");
+    Assert.Equal(("A", 50), (map.heroNode.name, player.Gold));
+    Assert.Equal(100, Save.PeekSaveAtSlot(0).Variables.Data.Int("HeroHealthBonus"));
+  }
+
+  // After the bank battle the elementalist offers gold: Yes pays 1000; anything else reports
+  // "greedy" and turns the node's first battle into its second.
+  [Fact]
+  public void BretonBankDefendersPayOnYesElseTheGreedyGetTheSecondBattle() {
+    NewGame();
+    Battle("b3_battle", () => true);
+    Register<WorldMapScript_Breton>("breton", map => {
+      var node = Node(map, "A", 0f);
+      foreach (var bank in new[] { "Bank1", "Bank2" }) {
+        node = Node(map, bank, node.transform.position.x + 100f, node);
+        var first = Event<BattleEvent>(node, "Battle01");
+        first.battle = Event<BattleEvent>(node, "Battle02", false).battle = "b3_battle";
+        first.onEvent = "ChatH3SouthBankDefenders";
+        first.onOutro = "ChatH3SouthBankDefendersOutro";
+      }
+    });
+    var map = Enter("breton", "A");
+    var gold = Save.Current.Player.Gold;
+    Tap(map.FindNode("Bank1"));
+    Assert.Equal("reward: chest", Play("Yes", "Yes").Last());
+    Assert.Equal(gold + 1000, Save.Current.Player.Gold);
+    Assert.False(Reported("greedy"));
+
+    map = Book3Map.current;
+    Tap(map.FindNode("Bank2"));
+    Play("Yes", "No");
+    map = Book3Map.current;
+    Assert.True(Reported("greedy"));
+    Assert.Equal(gold + 1000, Save.Current.Player.Gold);
+    Assert.Equal((false, true), (map.FindEvent("Bank2", "Battle01").isEnabled, map.FindEvent("Bank2", "Battle02").isEnabled));
+    Assert.False(map.FindEvent("Bank1", "Battle02").isEnabled);
+  }
 }
