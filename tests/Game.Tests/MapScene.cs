@@ -13,6 +13,7 @@ internal static class MapScene {
   public static Save NewGame(bool tutorials = false) {
     ProductsManager.CurrentProductId = 2;
     Achievements.Load();
+    UnityEngine.Random.seed = 2;
     var save = Save.NewGame(0);
     save.Progress.disableTutorial = !tutorials;
     AchievementManager.reports.Clear();
@@ -100,8 +101,12 @@ internal static class MapScene {
   }
 
   // The first slot of the group that holds a generated item.
+  // The first slot of the group that holds an item the new hero may use.
   public static string FilledSlot(string group) {
-    return Enumerable.Range(1, 12).Select(i => group + i).First(slot => Braveland.Book3.GameData.Progress.Current.GetGeneratedItem(slot));
+    return Enumerable.Range(1, 12).Select(i => group + i).First(slot => {
+      var item = Braveland.Book3.GameData.Progress.Current.GetGeneratedItem(slot);
+      return item && item.minLevel <= 1;
+    });
   }
 
   public static void Until(Func<bool> condition) {
