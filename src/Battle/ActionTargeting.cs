@@ -2,15 +2,39 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Target selection of an action: which tiles it may act on and how they are highlighted.
+/// Target selection of an action: the living stacks of one side (or free tiles for side None)
+/// within range of the owner.
 /// </summary>
-public abstract class ActionTargetingBase : MonoBehaviour
+public class ActionTargetingBase : MonoBehaviour
 {
+	/// <summary>Whose stacks are targets, seen from the acting player; None means free tiles.</summary>
+	public ActionTargetSide side = ActionTargetSide.Enemy;
+	/// <summary>Largest distance from the owner; 0 means any.</summary>
+	public int range;
+
+	/// <summary>The targets found by the last Prepare.</summary>
+	protected readonly List<FieldTile> targets = new List<FieldTile>();
+
 	/// <summary>The action this targeting serves.</summary>
 	public ActionBase action { get; private set; }
 
 	/// <summary>The acting stack.</summary>
 	public CreatureStack owner { get; private set; }
+
+	/// <summary>The owner's player, or the caster of a spell without an owner.</summary>
+	public global::BattlePlayer player
+	{
+		get { return owner ? owner.player : action is Spell ? ((Spell)action).player : null; }
+	}
+
+	/// <summary>True when tile holds a living, non-neutral stack of that side as seen from player.</summary>
+	public static bool IsTarget(global::BattlePlayer player, FieldTile tile, ActionTargetSide side)
+	{
+		CreatureStack stack = tile ? tile.creature : null;
+		if (side == ActionTargetSide.None)
+			return tile && !stack;
+		return stack && !stack.isDead && stack.player.side != PlayerSide.Neutral && (stack.player == player) == (side == ActionTargetSide.Ally);
+	}
 
 	public virtual void Initialize(ActionBase action)
 	{
@@ -24,61 +48,95 @@ public abstract class ActionTargetingBase : MonoBehaviour
 
 	public virtual void Prepare()
 	{
-		throw new System.NotImplementedException("battle");
+		targets.Clear();
+		FillTargets(targets);
 	}
 
 	public virtual void FillTargets(List<FieldTile> targets)
 	{
-		throw new System.NotImplementedException("battle");
+		foreach (FieldTile tile in BattleScene.current.field.tiles)
+		{
+			if (tile && CheckTarget(tile).isValid)
+				targets.Add(tile);
+		}
 	}
 
+	/// <summary>Finds the targets again while the player aims.</summary>
 	public virtual void UpdateState()
 	{
-		throw new System.NotImplementedException("battle");
+		Prepare();
 	}
 
 	public virtual ActionTargetType GetTargetType()
 	{
-		throw new System.NotImplementedException("battle");
+		return side == ActionTargetSide.None ? ActionTargetType.Tile : ActionTargetType.Creature;
 	}
 
 	public virtual ActionTargetCheckInfo CheckTarget(FieldTile target)
 	{
-		throw new System.NotImplementedException("battle");
+		var info = new ActionTargetCheckInfo();
+		info.isValid = IsTarget(player, target, side);
+		if (info.isValid && owner)
+		{
+			info.distance = BattleScene.current.GetDistance(owner.tile.index, target.index, true);
+			info.isValid = range == 0 || info.distance <= range;
+		}
+		return info;
 	}
 
+	/// <summary>How far the owner must come closer before it can act on tile.</summary>
 	public virtual int GetDistanceToAct(FieldTile tile, out FieldTile from)
 	{
-		throw new System.NotImplementedException("battle");
+		from = owner ? owner.tile : null;
+		if (!from || range == 0)
+			return 0;
+		return Mathf.Max(0, BattleScene.current.GetDistance(from.index, tile.index, true) - range);
 	}
 
 	public virtual void ModifyTileAccent(FieldTile tile, ActionTargetCheckInfo check, ref FieldTileAccent accent)
 	{
-		throw new System.NotImplementedException("battle");
+		if (check.isValid)
+			accent = FieldTileAccent.Selected;
 	}
 
 	public virtual void StartWaitingState(WaitingForPlayerActionState state)
 	{
-		throw new System.NotImplementedException("battle");
+		Prepare();
 	}
 
 	public virtual void FinishWaitingState(WaitingForPlayerActionState state)
 	{
-		throw new System.NotImplementedException("battle");
+		targets.Clear();
 	}
 
 	public virtual IEnumerable<ActionTarget> EnumerateCreatureTargets()
 	{
-		throw new System.NotImplementedException("battle");
+		var list = new List<FieldTile>();
+		FillTargets(list);
+		foreach (FieldTile tile in list)
+		{
+			if (tile.creature)
+				yield return new ActionTarget { tile = tile, stack = tile.creature };
+		}
 	}
 }
 
 /// <summary>
-/// Targeting of a buff that can be stacked up to maxLevel.
+/// Targeting of a buff that can be stacked up to maxLevel: a stack already holding maxLevel of the
+/// action's effects is no target.
 /// </summary>
 public class ActionTargetingBuffLevel : ActionTargetingBase
 {
 	public int maxLevel;
+
+	public override ActionTargetCheckInfo CheckTarget(FieldTile target)
+	{
+		ActionTargetCheckInfo info = base.CheckTarget(target);
+		var buff = action as TargetedCreatureAction;
+		if (info.isValid && buff && buff.effects != null)
+			info.isValid = target.creature.CountEffects(buff.effects) < maxLevel;
+		return info;
+	}
 }
 
 public enum ActionTargetSide
@@ -91,6 +149,8 @@ public enum ActionTargetSide
 public enum ActionTargetType
 {
 	None,
+	Tile,
+	Creature,
 }
 
 /// <summary>
@@ -98,6 +158,9 @@ public enum ActionTargetType
 /// </summary>
 public struct ActionTargetCheckInfo
 {
+	public bool isValid;
+	/// <summary>Distance from the owner, when there is one.</summary>
+	public int distance;
 }
 
 /// <summary>
@@ -105,4 +168,6 @@ public struct ActionTargetCheckInfo
 /// </summary>
 public struct ActionTarget
 {
+	public FieldTile tile;
+	public CreatureStack stack;
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A battle animation component, played by an AnimationSequence for an owner stack and a target
-/// tile.
+/// tile. The plain one lasts duration seconds and reports eventName from eventTime on.
 /// </summary>
 public class AnimationBase : MonoBehaviour, IAnimation
 {
@@ -25,23 +25,34 @@ public class AnimationBase : MonoBehaviour, IAnimation
 		return (AnimationBase)Instantiate(prototype);
 	}
 
+	/// <summary>Seconds from Play until the animation is finished.</summary>
+	public float duration;
+	/// <summary>Event reported from eventTime seconds after Play on; empty for none.</summary>
+	public string eventName;
+	public float eventTime;
+
+	private bool _playing;
+	private float _startTime;
+
 	public virtual string currentEvent
 	{
-		get { return null; }
+		get { return _playing && Time.time >= _startTime + eventTime ? eventName : null; }
 	}
 
 	public virtual bool isFinished
 	{
-		get { return true; }
+		get { return !_playing || Time.time >= _startTime + duration; }
 	}
 
 	public virtual void Play()
 	{
-		throw new System.NotImplementedException("battle");
+		_playing = true;
+		_startTime = Time.time;
 	}
 
 	public virtual void Stop()
 	{
+		_playing = false;
 	}
 
 	public virtual void SetAnimationSequence(AnimationSequence animationSequence)

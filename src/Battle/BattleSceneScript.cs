@@ -42,6 +42,21 @@ public class BattleSceneScript : MonoBehaviour
 		return null;
 	}
 
+	/// <summary>The protected hooks as the scene runs them.</summary>
+	internal IEnumerator Hook(BattleSceneHook hook)
+	{
+		switch (hook)
+		{
+			case BattleSceneHook.Configure: return OnConfigure();
+			case BattleSceneHook.Start: return OnStart();
+			case BattleSceneHook.Show: return OnShow();
+			case BattleSceneHook.ConfigureBattleResult: return OnConfigureBattleResult();
+			case BattleSceneHook.Win: return OnWin();
+			case BattleSceneHook.Lose: return OnLose();
+			default: return OnReturnToWorldMap();
+		}
+	}
+
 	public virtual void InitializeCreatureStack(CreatureStack stack)
 	{
 	}
@@ -60,4 +75,15 @@ public class BattleSceneScript : MonoBehaviour
 	{
 		return null;
 	}
+}
+
+internal enum BattleSceneHook
+{
+	Configure,
+	Start,
+	Show,
+	ConfigureBattleResult,
+	Win,
+	Lose,
+	ReturnToWorldMap,
 }

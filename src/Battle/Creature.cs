@@ -19,13 +19,18 @@ public class Creature : MonoBehaviour
 	/// <summary>The stack owning this creature; null when none.</summary>
 	public CreatureStack stack;
 
+	/// <summary>Faces left when left is true, otherwise right (the sprites' own way).</summary>
 	public void Look(bool left)
 	{
-		throw new System.NotImplementedException("battle");
+		Vector3 scale = transform.localScale;
+		scale.x = left ? -Mathf.Abs(scale.x) : Mathf.Abs(scale.x);
+		transform.localScale = scale;
 	}
 
+	/// <summary>Back to the idle pose: the sprite's start sprite.</summary>
 	public void SetIdle()
 	{
-		throw new System.NotImplementedException("battle");
+		if (sprite)
+			sprite.Play(sprite.startSprite);
 	}
 }

@@ -29,9 +29,13 @@ public enum CreatureStackEffectType
 {
 	/// <summary>A hidden skill effect.</summary>
 	Mechanics,
+	/// <summary>Put on by an action or a spell; a dispel removes it.</summary>
+	Casted,
 }
 
 public enum CreatureStackEffectIndication
 {
 	None,
+	Positive,
+	Negative,
 }

@@ -35,9 +35,12 @@ public class Spell : ActionBase
 		return false;
 	}
 
-	/// <summary>The whole cast, run as a coroutine; target is null for untargeted spells.</summary>
+	/// <summary>
+	/// The whole cast, run as a coroutine; target is null for untargeted spells. A plain spell has
+	/// no effect of its own, so its cast ends at once.
+	/// </summary>
 	public virtual IEnumerator Logic(FieldTile target)
 	{
-		throw new System.NotImplementedException("battle");
+		yield break;
 	}
 }

@@ -38,14 +38,18 @@ public abstract class TargetedSpell : Spell
 		return true;
 	}
 
+	/// <summary>Takes the target and a sequence for the cast's animations.</summary>
 	protected virtual void StartAction(FieldTile target)
 	{
-		throw new System.NotImplementedException("battle");
+		targetTile = target;
+		animationSequence = AnimationSequence.Acquire();
 	}
 
+	/// <summary>Gives the sequence back; the cast is over.</summary>
 	protected virtual void FinishAction()
 	{
-		throw new System.NotImplementedException("battle");
+		animationSequence.Release();
+		animationSequence = null;
 	}
 
 	protected void TryApply(FieldTile target)
@@ -56,18 +60,24 @@ public abstract class TargetedSpell : Spell
 	/// <summary>The effect on one tile.</summary>
 	protected abstract void Apply(FieldTile target);
 
+	/// <summary>The damage a cast on target would deal; a spell without damage deals none.</summary>
 	public virtual DamageInput GetDamageInput(FieldTile target)
 	{
-		throw new System.NotImplementedException("battle");
+		return new ActionDamage().CreateDamageInput(1f);
 	}
 
+	/// <summary>The mean of the damage range a cast on enemy would deal.</summary>
 	public virtual float GetAverageDamage(CreatureStack enemy)
 	{
-		throw new System.NotImplementedException("battle");
+		DamageInput input = GetDamageInput(enemy.tile);
+		return 0.5f * (input.minValue + input.maxValue) * input.damageFactor;
 	}
 
 	public virtual int GetDistanceToAct(FieldTile tile, out FieldTile from)
 	{
-		throw new System.NotImplementedException("battle");
+		if (targeting)
+			return targeting.GetDistanceToAct(tile, out from);
+		from = owner ? owner.tile : null;
+		return 0;
 	}
 }
