@@ -14,12 +14,14 @@ public class BattleSceneBuilder {
   public readonly BattleSceneMechanicsScript script;
   private readonly List<BattleSceneStack> _stacks = new List<BattleSceneStack>();
 
-  // A new game of this chapter in slot 0 with these skills, seeded randomness and no reports.
+  // A new game of this chapter in slot 0 with 100 leadership, these skills, seeded randomness
+  // and no reports.
   public static Book3Player NewGame(params string[] skills) {
     Random.seed = 7;
     ProductsManager.CurrentProductId = 2;
     Achievements.Load();
     var player = (Book3Player)Save.NewGame(0).Player;
+    player.AttributeBonuses[PlayerAttribute.Leadership] = 100;
     foreach (var skill in skills) player.Skills.Add(skill);
     AchievementManager.reports.Clear();
     return player;

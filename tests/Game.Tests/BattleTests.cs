@@ -87,9 +87,8 @@ public class BattleTests {
     Assert.Equal(FieldTileAccent.None, b.Tile(0, 2).accent);
     b.state.Act(b.Tile(5, 1));
     b.Input();
-    // Leadership damage, faded by distance 5 to 60 %.
-    var leadership = player.GetAttributeValue(PlayerAttribute.Leadership);
-    Assert.Equal(220 - Mathf.RoundToInt(leadership * 0.6f), Pool(enemy));
+    // Leadership damage (100), faded by distance 5 to 60 %.
+    Assert.Equal(160, Pool(enemy));
     Assert.Equal(7, b.user.courage);
     Assert.Equal(7, b.scene.rageButton.value);
     Assert.Equal(FieldTileAccent.None, b.Tile(5, 1).accent);
@@ -118,5 +117,119 @@ public class BattleTests {
     b.CloseResult();
     Assert.True(b.state.isWaiting);
     Assert.Equal(0, Popup.popupsCount);
+  }
+
+  [Fact]
+  public void B2_PirateSkillsAndItemsShapeTheStacks() {
+    var player = BattleSceneBuilder.NewGame("PowerAnger", "PowerEagleEye", "PowerWeaponMaster",
+        "EnduranceMuscle", "EnduranceArmor", "EnduranceCaution");
+    Equip(player, "AccessoryPDeadHead");
+    var b = new BattleSceneBuilder().AddHero(0, 1).Add("Pirate", 1, 0, 0, PlayerSide.Left)
+        .Add("Shipboy", 1, 0, 2, PlayerSide.Left).Add("PirateGirl", 1, 1, 2, PlayerSide.Left)
+        .Add("Possessed", 1, 1, 0, PlayerSide.Left).Add("PirateGirl", 1, 5, 1).Start();
+    var hero = b.Stack("HeroPirate");
+    var girl = b.Stack("PirateGirl");
+    var enemy = b.Stack("PirateGirl", 1);
+
+    Assert.Equal(25, b.Stack("Pirate").hitPoints);
+    Assert.Equal(11, b.Stack("Shipboy").hitPoints);
+    Assert.Equal(17, girl.hitPoints);
+    Assert.Equal(35, b.Stack("Possessed").hitPoints);
+    var special = (TargetedCreatureAction)b.Stack("Possessed").creature.specialActions[0];
+    Assert.Equal(3, ((ActionTargetingBuffLevel)special.targeting).maxLevel);
+    // Anger and caution on every stack; the damage bonus on all but the hero, by how they fight.
+    Assert.Equal(new[] { 2, 3, 3, 3, 3, 0 }, new[] { hero, b.Stack("Pirate"), b.Stack("Shipboy"), girl,
+        b.Stack("Possessed"), enemy }.Select(s => s.effects.Count));
+    Assert.Equal(1f, hero.GetEffectiveAttributes().damageFactor);
+    Assert.Equal(1.1f, girl.GetEffectiveAttributes().damageFactor, 4);
+    Assert.Equal(1.1f, b.Stack("Pirate").GetEffectiveAttributes().damageFactor, 4);
+
+    // The enemy shooter's 10 damage on the hero is cut by caution to 9.
+    Crit(enemy, 0, 10);
+    b.TurnOf("Shipboy");
+    Assert.Equal(1, hero.hitPoints);
+    Assert.False(hero.isDead);
+  }
+
+  [Fact]
+  public void B3_BlessingTreasureChargeAndRewardsOnAWin() {
+    var player = BattleSceneBuilder.NewGame("CourageCharge", "CourageLucky", "EnduranceStudy", "EnduranceFirstAid");
+    player.HasBlessing = true;
+    Equip(player, "AccessoryPCompass");
+    var gold = player.Gold;
+    var xp = player.XP;
+    BattleScene.missionNode = "node";
+    var b = new BattleSceneBuilder(4, 3).AddHero(0, 1).Add("Pirate", 20, 0, 2, PlayerSide.Left)
+        .Add("PirateGirl", 1, 0, 0, PlayerSide.Left).Add("Shipboy", 3, 3, 1);
+    var sprite = new GameObject("Treasure").AddComponent<PPSprite>();
+    sprite.gameObject.SetActive(false);
+    b.script.treasurePrototype = sprite;
+    b.script.chargeEffect = new GameObject("Charge").AddComponent<ActionEffect>();
+    b.script.chargeEffect.initiative = 10;
+    b.Start();
+
+    var pirate = b.Stack("Pirate");
+    Assert.Equal(1.25f, pirate.GetEffectiveAttributes().damageFactor);
+    Assert.Equal(1f, b.Stack("Shipboy").GetEffectiveAttributes().damageFactor);
+    var charged = new[] { b.Stack("HeroPirate"), pirate, b.Stack("PirateGirl") }
+        .Select(s => s.effects.OfType<ActionEffect.CastEffect>().Count()).ToArray();
+    Assert.Equal(1, charged[0] + charged[1]);
+    Assert.Equal(0, charged[2]);
+
+    // The treasure shows on the hero's turn only; the hero steps on it and finds gold.
+    var treasure = b.scene.field.tiles.Cast<FieldTile>().Single(t => t.GetComponentInChildren<PPSprite>());
+    var mark = treasure.GetComponentInChildren<PPSprite>();
+    Assert.Equal(0f, mark.opacity);
+    b.TurnOf("HeroPirate");
+    Assert.Equal(1f, mark.opacity);
+    b.state.Move(treasure);
+    b.Input();
+    var coins = treasure.GetComponentInChildren<FieldTileIndicator>();
+    var found = int.Parse(coins.GetComponentInChildren<PPTextLabel>().text);
+    Assert.True(found > 0);
+    EngineLoop.Run(20);
+    Assert.False(mark);
+
+    b.TurnOf("Pirate");
+    b.state.Move(new[] { b.Tile(2, 1), b.Tile(3, 2) }.First(t => !t.creature));
+    b.Input();
+    b.state.Act(b.Tile(3, 1));
+    b.Input();
+    // 3 shipboys: 15 XP (+10 %), 30 gold and the treasure (+10 %), nothing lost.
+    Assert.Equal(16, BattleResult.xp);
+    Assert.Equal(30 + found + (30 + found) / 10, BattleResult.goldPlus);
+    Assert.Equal(0, BattleResult.goldMinus);
+    Assert.False(player.HasBlessing);
+    b.CloseResult();
+    Assert.Equal(gold + BattleResult.goldPlus, player.Gold);
+    Assert.Equal(xp + 16, player.XP);
+    Assert.True(BattleScene.missionResult.Bool("win"));
+    Assert.Contains(AchievementManager.reports, r => r.id == "to_arms");
+    Assert.Equal("worldmap", Application.loadedLevelName);
+  }
+
+  [Fact]
+  public void B3_CurseCutsDamageAndOnlyALossFromRoundTwoClearsIt() {
+    var player = BattleSceneBuilder.NewGame("EnduranceFirstAid");
+    player.HasCurse = true;
+    for (var round = 1; round <= 2; round++) {
+      EngineLoop.Reset();
+      var b = new BattleSceneBuilder().Add("Shipboy", 2, 0, 1, PlayerSide.Left).Add("ToughGuy", 5, round, 1).Start();
+      Assert.Equal(0.75f, b.Stack("Shipboy").GetEffectiveAttributes().damageFactor);
+      if (round == 2) {
+        b.state.EndTurn();
+        b.Input();
+        b.state.Move(b.Tile(1, 1));
+        b.Input();
+      }
+      b.state.EndTurn();
+      b.Input();
+      Assert.True(b.Stack("Shipboy").isDead);
+      Assert.Equal(round, b.scene.currentRound);
+      Assert.Equal(round == 1, player.HasCurse);
+      // 2 shipboys lost cost 20 gold, less 20 %.
+      Assert.Equal(16, BattleResult.goldMinus);
+      b.CloseResult();
+    }
   }
 }
