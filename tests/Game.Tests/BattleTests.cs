@@ -232,4 +232,165 @@ public class BattleTests {
       b.CloseResult();
     }
   }
+
+  // A spell made in code under an inactive holder, learned in the slot.
+  private static T Learn<T>(Book3Player player, int slot, ActionTargetSide side) where T : TargetedSpell {
+    var holder = new GameObject("Template");
+    holder.SetActive(false);
+    var spell = new GameObject("Test." + typeof(T).Name).AddComponent<T>();
+    spell.transform.parent = holder.transform;
+    spell.className = spell.name;
+    if (side != ActionTargetSide.None) {
+      spell.targeting = spell.gameObject.AddComponent<ActionTargetingBase>();
+      spell.targeting.side = side;
+    }
+    player.Spells[slot] = new PlayerSpell { Spell = spell };
+    return spell;
+  }
+
+  [Fact]
+  public void B4_HeroSpellsDamageHealBuffDispelAndSummon() {
+    var player = BattleSceneBuilder.NewGame();
+    foreach (var name in new[] { "Pirate.Heal", "Pirate.Buff", "Pirate.Debuff", "Pirate.Inspiration", "Pirate.Cannonade" })
+      player.AddSpell(name);
+    var damage = Learn<HeroDamageSpell>(player, 5, ActionTargetSide.Enemy);
+    damage.damageFactor = 0.5f;
+    damage.allowMultipleApply = true;
+    damage.actionAnimationEvent = "hit";
+    damage.startActionAnimation = new GameObject("Swing").AddComponent<AnimationBase>();
+    damage.startActionAnimation.eventName = "hit";
+    damage.startActionAnimation.duration = 0.3f;
+    var splash = Learn<HeroDamageSplashSpell>(player, 6, ActionTargetSide.Enemy);
+    splash.damageFactor = 1f;
+    splash.splashDamageFactor = 0.3f;
+    var summon = Learn<HeroSummonSpell>(player, 7, ActionTargetSide.None);
+    summon.creature = Resources.Load<Creature>("Creatures/Shipboy");
+    summon.minFactor = summon.maxFactor = 0.5f;
+    summon.summonLimit = 1;
+    var b = new BattleSceneBuilder().AddHero(0, 1).Add("Pirate", 3, 0, 0, PlayerSide.Left)
+        .Add("PirateGirl", 2, 0, 2, PlayerSide.Left).Add("Pirate", 20, 5, 1).Add("Pirate", 20, 4, 0)
+        .Add("Pirate", 20, 4, 2).Add("Pirate", 20, 4, 1).Start();
+    Crit(b.Stack("HeroPirate"), 0);
+    var enemies = Enumerable.Range(1, 4).Select(i => b.Stack("Pirate", i)).ToArray();
+    var girl = b.Stack("PirateGirl");
+    var pirate = b.Stack("Pirate");
+    void Cast(string who, string spell, FieldTile target) {
+      b.TurnOf(who);
+      b.user.courage = 20;
+      b.Cast(spell, target);
+    }
+
+    // 50 once, though the swing reports its event for several frames; then 100 on the fourth
+    // enemy and 30 splashed on the three around it.
+    Cast("HeroPirate", damage.name, b.Tile(5, 1));
+    Cast("PirateGirl", splash.name, b.Tile(4, 1));
+    Assert.Equal(new[] { 360, 410, 410, 340 }, enemies.Select(Pool));
+    pirate.hitPoints = 5;
+    Cast("Pirate", "Pirate.Heal", pirate.tile);
+    Assert.Equal(22, pirate.hitPoints);
+
+    Cast("HeroPirate", "Pirate.Buff", girl.tile);
+    Assert.Equal(1.25f, girl.GetEffectiveAttributes().damageFactor);
+    Cast("PirateGirl", "Pirate.Debuff", enemies[0].tile);
+    Cast("Pirate", "Pirate.Debuff", enemies[0].tile);
+    Assert.Single(enemies[0].effects);
+    Assert.Equal(0.75f, enemies[0].GetEffectiveAttributes().damageFactor);
+
+    Cast("HeroPirate", "Pirate.Inspiration", null);
+    Assert.Equal(1.35f, girl.GetEffectiveAttributes().damageFactor, 4);
+    Assert.Equal(1.1f, b.Stack("HeroPirate").GetEffectiveAttributes().damageFactor, 4);
+    Assert.Equal(0.75f, enemies[0].GetEffectiveAttributes().damageFactor);
+    var before = enemies.Select(Pool).ToArray();
+    Cast("PirateGirl", "Pirate.Cannonade", null);
+    var losses = enemies.Select((e, i) => before[i] - Pool(e)).Where(l => l != 0).ToArray();
+    Assert.Equal(3, losses.Length);
+    Assert.All(losses, l => Assert.InRange(l, 12, 24));
+
+    // 50 health of 5-leadership shipboys; the limit of one kills the first summon at the second.
+    Cast("Pirate", summon.name, null);
+    var first = b.Stack("Shipboy");
+    Assert.True(first.isSummoned);
+    Assert.Equal(10, first.count);
+    Assert.Equal(1f, first.creature.sprite.opacity);
+    Cast("HeroPirate", summon.name, null);
+    Assert.True(first.isDead);
+    Assert.False(b.Stack("Shipboy", 1).isDead);
+  }
+
+  [Fact]
+  public void B5_HeroSlotPutsInTheHeroBuiltFromThePlayer() {
+    var configs = new[] { new[] { "PowerSeasoned", "PowerCleave", "PowerBrew" }, new[] { "PowerBrew" }, new string[0] };
+    foreach (var skills in configs) {
+      EngineLoop.Reset();
+      var player = BattleSceneBuilder.NewGame(skills);
+      var b = new BattleSceneBuilder().AddHero(0, 1).Add("Pirate", 1, 1, 1).Start();
+      var hero = b.Stack("HeroPirate");
+      var script = hero.creature.GetComponent<HeroPirateScript>();
+      Assert.False(b.scene.stacks[0].builder);
+      Assert.Equal("HeroPirate", hero.creature.name);
+      Assert.Equal(100, hero.creature.metadata.leadership);
+      Assert.Equal(10, hero.hitPoints);
+      Assert.Equal(1, script.mainAttack.damage.maxValue);
+      // Cleave 1.6 x the main attack with the seasoned skill, else 1.4; brew 27 % of the hit
+      // points, else 20 %.
+      Assert.Equal(skills.Length == 3 ? 2 : 1, script.cleaveSpecial.damage.minValue);
+      Assert.Equal(skills.Length == 3 ? 3 : 2, script.brewSpecial.value);
+      Assert.Same(skills.Length == 3 ? script.cleaveSpecial : skills.Length == 1 ? script.brewSpecial : null,
+          (ActionBase)hero.creature.specialActions[0]);
+
+      var enemy = b.Stack("Pirate");
+      var strike = (ActionMelee)enemy.creature.defaultAction;
+      strike.damage.minValue = strike.damage.maxValue = 0;
+      hero.hitPoints = 5;
+      script.cleaveSpecial.damage.criticalPercent = 0;
+      b.state.SelectSpecial();
+      b.Input();
+      b.state.Act(skills.Length == 1 ? hero.tile : b.Tile(1, 1));
+      b.Input();
+      Assert.Equal(skills.Length == 1 ? 7 : 5, hero.hitPoints);
+      // The hero's special (cleave 2, brew none, plain attack 1), then its retaliation (1) on the
+      // enemy's harmless strike.
+      Assert.Equal(skills.Length == 3 ? 19 : skills.Length == 1 ? 21 : 20, enemy.hitPoints);
+    }
+  }
+
+  [Fact]
+  public void B6_CooksHealBoxShowsAtOnceHealsTheFirstComerAndFadesAway() {
+    var player = BattleSceneBuilder.NewGame();
+    Equip(player, "AccessoryPCookBook");
+    var holder = new GameObject("Template");
+    holder.SetActive(false);
+    var box = new GameObject("HealBox").AddComponent<HeroHealBoxProjectile>();
+    box.transform.parent = holder.transform;
+    box.opacityController = box.gameObject.AddComponent<PPOpacityController>();
+    box.animator = box.gameObject.AddComponent<Animator>();
+    var b = new BattleSceneBuilder().Add("Cook", 1, 0, 1, PlayerSide.Left).Add("Pirate", 1, 0, 0, PlayerSide.Left)
+        .Add("Pirate", 1, 5, 1).Start();
+    var special = (ActionTargetedPlaceHealingItem)b.Stack("Cook").creature.specialActions[0];
+    special.itemPrototype = box;
+    Assert.Equal(10, special.healing);
+
+    b.TurnOf("Cook");
+    b.state.SelectSpecial();
+    b.Input();
+    b.state.Act(b.Tile(1, 0));
+    b.Input();
+    var placed = (HeroHealBoxProjectile)b.Tile(1, 0).healingItem;
+    Assert.Equal(1f, placed.opacityController.opacity);
+    Assert.True(placed.animator.enabled);
+
+    var pirate = b.Stack("Pirate");
+    pirate.hitPoints = 5;
+    b.TurnOf("Pirate");
+    b.state.Move(b.Tile(1, 0));
+    b.Input();
+    Assert.Equal(15, pirate.hitPoints);
+    Assert.True(placed.isHiding);
+    EngineLoop.Run(2);
+    Assert.InRange(placed.opacityController.opacity, 0.01f, 0.99f);
+    Assert.False(placed.animator.enabled);
+    EngineLoop.Run(20);
+    Assert.False(placed);
+    Assert.Equal(0, b.Tile(1, 0).healing);
+  }
 }
