@@ -155,7 +155,7 @@ public class BattleScene : MonoBehaviour
 			select = true;
 			if (!user && state.choice == BattleScenePlayerAction.None)
 				ChooseForCpu(state);
-			state.isWaiting = true;
+			state.isWaiting = state.choice == BattleScenePlayerAction.None;
 			while (state.choice == BattleScenePlayerAction.None)
 			{
 				var aimed = state.action as TargetedSpell;

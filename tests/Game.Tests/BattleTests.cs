@@ -209,7 +209,7 @@ public class BattleTests {
   }
 
   [Fact]
-  public void B3_CurseCutsDamageAndOnlyALossFromRoundTwoClearsIt() {
+  public void B3_CurseCutsDamageAndAWinOrALossFromRoundTwoClearsIt() {
     var player = BattleSceneBuilder.NewGame("EnduranceFirstAid");
     player.HasCurse = true;
     for (var round = 1; round <= 2; round++) {
@@ -231,6 +231,11 @@ public class BattleTests {
       Assert.Equal(16, BattleResult.goldMinus);
       b.CloseResult();
     }
+    // A win clears it too: the shipboy falls on the pirates' retaliation.
+    EngineLoop.Reset();
+    player.HasCurse = true;
+    Assert.True(new BattleSceneBuilder().Add("Pirate", 20, 0, 1, PlayerSide.Left).Add("Shipboy", 1, 1, 1).Start().scene.isOver);
+    Assert.False(player.HasCurse);
   }
 
   // A spell made in code under an inactive holder, learned in the slot.
