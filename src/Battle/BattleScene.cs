@@ -166,21 +166,24 @@ public class BattleScene : MonoBehaviour
 			BattleScenePlayerAction choice = state.choice;
 			FieldTile tile = state.tile;
 			Spell spell = state.spell;
-			state.Wait();
 			if (choice == BattleScenePlayerAction.Rage)
 			{
+				state.Wait();
 				if (currentPlayer.hasSpecialButton)
 					yield return Run(currentPlayer.ProcessSpecialButton(state));
 				select = false;
 			}
 			else if (choice == BattleScenePlayerAction.Spell || choice == BattleScenePlayerAction.SpecialClose)
 			{
+				state.Wait();
 				yield return SelectSpell(state, spell);
 			}
 			else
 			{
+				// The choice stays readable in actionState while the tutorial sees SelectEnd.
 				playerAction = choice;
 				yield return Phase(BattleTutorialPhase.SelectEnd);
+				state.Wait();
 				if (playerAction != BattleScenePlayerAction.None)
 					yield return Carry(state, choice, tile);
 				else if (!user)
