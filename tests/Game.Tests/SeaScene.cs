@@ -7,11 +7,11 @@ using UnityEngine;
 using Xunit;
 using static MapScene;
 
-// Builds the sea map's scene ("worldmap_global") in code as the engine loads it: the chapter's
-// SeaWorldMap with the global story script and the map UI, the event indicator prefab, the
-// g_utility node with the four sea battles, and the islands in the builder's hierarchy.
+// Builds the sea map's scene ("worldmap_global") as the engine loads it: the SeaWorldMap with the
+// global story script, the event indicator prefab, the g_utility node with the four sea battles,
+// and the islands in the builder's hierarchy; and plays sea events through.
 internal static class SeaScene {
-  // fill adds the nodes, map pieces (to the map) and islands (to the builder) on every load.
+  // fill adds nodes and map pieces to the map, islands to the builder.
   public static void Register(Action<SeaWorldMap, Transform> fill) {
     EngineLoop.RegisterScene(WorldMap.sceneName, () => new GameObject("Loader").AddComponent<WorldMapLoader>());
     EngineLoop.RegisterScene("worldmap_global", () => {
@@ -64,16 +64,9 @@ internal static class SeaScene {
     UnityEngine.Random.seed = seed;
   }
 
-  // Waits for the question and picks the answer.
-  public static void Answer(int answer) {
-    Until(() => Chat.current && Chat.current.isWaiting && Chat.current.answers != null);
-    Chat.current.Answer(answer);
-    EngineLoop.Frame();
-  }
-
-  // Runs routine on the map until it ends or the map is left, answering every question with
+  // Runs routine on the map until it ends or the map is left, giving every question the first
   // answer and closing every popup; returns the lines, alert texts and reward sprites in order.
-  public static List<string> Play(WorldMap map, IEnumerator routine, int answer = 0) {
+  public static List<string> Play(WorldMap map, IEnumerator routine) {
     var texts = new List<string>();
     var done = false;
     map.StartCoroutine(Then(routine, () => done = true));
@@ -84,7 +77,7 @@ internal static class SeaScene {
       if (chat && chat.isWaiting) {
         texts.Add(chat.line);
         if (chat.answers == null) chat.Tap();
-        else chat.Answer(answer);
+        else chat.Answer(0);
       } else if (popup && popup.isVisible) {
         texts.Add(popup is AlertPopup alert ? alert.text : ((RewardPopup)popup).sprite);
         popup.transform.Find("Ok").GetComponent<PPButtonBase>().SimulateTap();
