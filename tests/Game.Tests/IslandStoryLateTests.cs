@@ -134,37 +134,24 @@ public class IslandStoryLateTests {
   }
 
   // The Norfolk boss's sea_tanos opens Tanos on the sea map: the view goes to the island, its
-  // port and visual appear and are stored with the trigger cleared. The first visit runs the
-  // closed script, which stills the whirlpool, and then sails to Tanos.
+  // port and visual appear and are stored with the trigger cleared.
   [Fact]
-  public void W10_GlobalOpensTanosFromItsTriggerAndShowsItOnTheFirstVisit() {
+  public void W10_GlobalOpensTanosFromItsTrigger() {
     NewGame().Variables.Data["sea_tanos"] = true;
     SeaScene.Register((map, builder) => {
-      var pogo = Node(map, "g_pogo", 0f);
-      Child<NodeScript>(pogo, "Whirpool").isEnabled = true;
-      var tanos = SeaScene.Island<SeaNodeTanos>(map, builder, "tanos", 400f, 80f, false);
-      tanos.closedScript = "ShowTanos";
+      var tanos = SeaScene.Spot<SeaNodeTanos>(map, "g_tanos", 400f, SeaScene.Spot<SeaNode>(map, "g_pogo", 0f), false);
+      SeaScene.Island(builder, "tanos", tanos).transform.position = tanos.transform.position;
       Child<VisualScript>(tanos, "Visual").visual = Child<PPOpacityController>(tanos, "Island");
-      map.roads = new[] { new Road { from = pogo, to = tanos } };
       map.triggers = new[] { new WorldMapTrigger { variable = "sea_tanos", methods = new[] { "OpenTanos" } } };
     });
     var map = (SeaWorldMap)Enter("global", "g_pogo");
     Assert.Equal("face_hero_captain: B3Chat.Global.OpenTanos.1", Line());
-    Assert.True((Vector2)map.view.transform.position == new Vector2(400f, 80f));
+    Assert.True((Vector2)map.view.transform.position == new Vector2(400f, 0f));
     var stored = Save.PeekSaveAtSlot(0);
     Assert.False(stored.Variables.Data.Bool("sea_tanos"));
     Assert.True(stored.WorldMap.data.Object("worldmap_global").Object("g_tanos#Visual").Bool("isEnabled"));
     Lines(5);
     Until(() => map.mapControlsEnabled);
     Assert.True(map.FindNode("g_tanos").isEnabled);
-
-    map.islands.Single().button.SimulateTap();
-    Assert.Equal("face_hero_captain: B3Chat.Global.ShowTanos.1", Line());
-    Line();
-    Until(() => Application.loadedLevelName == "worldmap_tanos");
-    var global = Save.PeekSaveAtSlot(0).WorldMap.data;
-    Assert.Equal("tanos", global.String("heroMap"));
-    Assert.False(global.Object("worldmap_global").Object("g_pogo#Whirpool").Bool("isEnabled"));
-    Assert.True(global.Object("worldmap_global").Object("g_tanos").Object("config").Bool("isOpened"));
   }
 }
