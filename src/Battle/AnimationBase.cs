@@ -22,7 +22,9 @@ public class AnimationBase : MonoBehaviour, IAnimation
 			return null;
 		if (prototype.gameObject.activeInHierarchy)
 			return prototype;
-		return (AnimationBase)Instantiate(prototype);
+		var copy = (AnimationBase)Instantiate(prototype);
+		copy.gameObject.SetActive(true);
+		return copy;
 	}
 
 	/// <summary>Seconds from Play until the animation is finished.</summary>

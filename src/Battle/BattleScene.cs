@@ -459,24 +459,33 @@ public class BattleScene : MonoBehaviour
 		return Chat.Create();
 	}
 
+	/// <summary>An active copy of the bubble prototype at position, showing text.</summary>
 	public BattleTutorialMessage ShowTutorialMessage(BattleTutorialMessage prototype, Vector3 position, string text)
 	{
-		throw new System.NotImplementedException("tutorials");
+		var message = (BattleTutorialMessage)Instantiate(prototype, position, Quaternion.identity);
+		message.text = text;
+		message.gameObject.SetActive(true);
+		return message;
 	}
 
+	/// <summary>A bubble at the tile that waits for a tap.</summary>
 	public BattleTutorialMessageCorner ShowTutorialMessageWait(FieldTile tile, string text)
 	{
-		throw new System.NotImplementedException("tutorials");
+		return (BattleTutorialMessageCorner)ShowTutorialMessage(tutorialMessageWaitPrototype, tile.transform.position, text);
 	}
 
+	/// <summary>A bubble centred over the tile that waits for a tap.</summary>
 	public BattleTutorialMessageCorner ShowTutorialMessageCenter(FieldTile tile, string text)
 	{
-		throw new System.NotImplementedException("tutorials");
+		BattleTutorialMessageCorner message = ShowTutorialMessageWait(tile, text);
+		message.center = true;
+		return message;
 	}
 
+	/// <summary>An arrow bubble pointing at the tile; the files never show what target changes.</summary>
 	public BattleTutorialMessageCorner ShowTutorialMessageArrow(FieldTile tile, string text, bool target = false)
 	{
-		throw new System.NotImplementedException("tutorials");
+		return (BattleTutorialMessageCorner)ShowTutorialMessage(tutorialMessageArrowPrototype, tile.transform.position, text);
 	}
 }
 

@@ -18,9 +18,28 @@ public abstract class BattleTutorialLogic : MonoBehaviour
 
 	public abstract IEnumerator<BattleTutorialState> Logic();
 
-	/// <summary>True means: hold this phase, call again next frame.</summary>
+	private IEnumerator<BattleTutorialState> _logic;
+	private BattleTutorialState _state;
+
+	/// <summary>
+	/// True means: hold this phase, call again next frame. The first call starts Logic(); each
+	/// state that is done hands over to the next, which sees the same phase.
+	/// </summary>
 	public bool ProcessPhase(BattleScene scene, BattleTutorialPhase phase)
 	{
-		throw new System.NotImplementedException("tutorials");
+		if (_logic == null)
+		{
+			_logic = Logic();
+			_state = _logic.MoveNext() ? _logic.Current : null;
+		}
+		while (_state != null)
+		{
+			bool done;
+			bool hold = _state.ProcessPhase(scene, phase, out done);
+			if (!done)
+				return hold;
+			_state = _logic.MoveNext() ? _logic.Current : null;
+		}
+		return false;
 	}
 }

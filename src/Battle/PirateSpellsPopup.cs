@@ -38,12 +38,14 @@ public class PirateSpellsPopup : MonoBehaviour
 		closeButton = AddButton("Close", delegate { Choose(null, close); });
 	}
 
+	/// <summary>The place of the button of the spell's class (the caller may hold a prototype); the
+	/// popup's own place when none shows it.</summary>
 	public void GetSpellPosition(Spell spell, out Vector3 position)
 	{
 		position = transform.position;
 		foreach (PPButton button in spellButtons)
 		{
-			if (button.ComponentReference == spell)
+			if (button.name == spell.className)
 				position = button.transform.position;
 		}
 	}

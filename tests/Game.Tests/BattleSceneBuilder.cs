@@ -72,6 +72,13 @@ public class BattleSceneBuilder {
     return this;
   }
 
+  // A stack of a live copy of the creature, which the scene takes as it is; scripts name it.
+  public Creature Live(string className, int count, int x, int y, PlayerSide side = PlayerSide.Right) {
+    var creature = Object.Instantiate(Resources.Load<Creature>("Creatures/" + className));
+    _stacks.Add(new BattleSceneStack { creature = creature, tile = Tile(x, y), count = count, side = side });
+    return creature;
+  }
+
   // The hero through its slot, as the chapter's battle scenes place it.
   public BattleSceneBuilder AddHero(int x, int y) {
     var slot = new GameObject("HeroSlot").AddComponent<HeroPirateSlot>();
@@ -80,10 +87,10 @@ public class BattleSceneBuilder {
     return this;
   }
 
-  // Starts the battle and plays until the user's first choice.
-  public BattleSceneBuilder Start() {
+  // Starts the battle and plays until the user's first choice (or only starts it).
+  public BattleSceneBuilder Start(bool input = true) {
     scene.stacks = _stacks.ToArray();
-    Input();
+    if (input) Input();
     return this;
   }
 
