@@ -52,7 +52,7 @@ public class TutorialTests {
     b.Input();
     Assert.Same(pirate.stack, b.state.stack);
     b.state.Act(b.Tile(3, 1));
-    EngineLoop.RunUntil(() => ghost.hitPoints < 10, 100);
+    Assert.True(EngineLoop.RunUntil(() => ghost.hitPoints < 10, 100));
     var hitPoints = pirate.stack.hitPoints;
 
     // The ghost survives; its next turn and the girl's are skipped up to the pirate's.
@@ -198,5 +198,67 @@ public class TutorialTests {
     b.Input();
     Assert.Equal(0, b.user.courage);
     Assert.True(target.hitPoints < 60);
+  }
+
+  [Fact]
+  public void B7_TutorialsWhoseStacksOrSpellAreMissingEndAtOnce() {
+    var setups = new Action<BattleSceneBuilder, Creature>[] {
+      (b, boy) => Tutorial<BattleTutorial2>(b).archerType = Kind("PirateGirl").metadata,
+      (b, boy) => {
+        Tutorial<BattleTutorial3>(b).archerType = boy.metadata;
+        boy.specialActions[0].isLocked = true;
+      },
+      (b, boy) => Tutorial<BattleTutorial4>(b).spell = Resources.Load<Spell>("Book 3/Spells/Pirate.Shot"),
+    };
+    foreach (var setup in setups) {
+      EngineLoop.Reset();
+      BattleSceneBuilder.NewGame();
+      var b = Battle();
+      var boy = b.Live("Shipboy", 1, 0, 1, PlayerSide.Left);
+      b.Add("Pirate", 1, 5, 1);
+      setup(b, boy);
+      b.Start();
+      Assert.Equal((boy.stack, true, 1, null), (b.state.stack, b.state.isWaiting, b.scene.currentRound, Visible()));
+    }
+  }
+
+  [Fact]
+  public void B8_IntroMissionTalksSpawnsGhostsUnderLightningZeroesTheResultAndGoesToTheComic() {
+    var player = BattleSceneBuilder.NewGame();
+    var before = (player.XP, player.Gold);
+    BattleScene.missionNode = "node";
+    var b = Battle().Add("Pirate", 10, 1, 1, PlayerSide.Left).Add("Pirate", 10, 3, 1, PlayerSide.Left);
+    var mission = Intro(b, 1, b.Tile(2, 0), b.Tile(3, 2));
+    b.Start(false);
+    var lines = Talk(2);
+    Assert.Equal((null, false), (BattleScene.missionNode, b.scene.exitButton.IsEnabled));
+
+    // The ghosts stand on their tiles unseen, the first one is the tutorial's; the lightning on
+    // each tile fades them in over a second, before the captain speaks.
+    Assert.True(EngineLoop.RunUntil(() => b.scene.cpuPlayer.aliveArmy.Count == 2, 10));
+    var ghosts = b.scene.cpuPlayer.aliveArmy.ToArray();
+    Func<(float, float)> opacity = () => (ghosts[0].creature.sprite.opacity, ghosts[1].creature.sprite.opacity);
+    Assert.Equal((b.Tile(2, 0), b.Tile(3, 2), (0f, 0f)), (ghosts[0].tile, ghosts[1].tile, opacity()));
+    Assert.Same(ghosts[0], mission.tutorial.ghost);
+    EngineLoop.Run(15);
+    Assert.InRange(opacity().Item2, 0.3f, 0.7f);
+    Assert.True(new[] { b.Tile(2, 0), b.Tile(3, 2) }.SequenceEqual(mission.spawnLightnings.loadedAnimations.Select(a => a.target)));
+    lines.AddRange(Talk(4));
+    Assert.Equal((1f, 1f), opacity());
+
+    // With no pirate given, tutorial 1 ends at once: the ghosts strike first and fall to the
+    // pirates' retaliation. The closing talk plays; nothing is won or lost.
+    lines.AddRange(Talk(5));
+    EngineLoop.Run(3);
+    Assert.Equal(new[] { "face_shipboy: B3Chat.Mission_H0_1.Show.1", "face_ghost: B3Chat.Mission_H0_1.Show.2",
+        "face_captain_01: B3Chat.Mission_H0_1.Show.3", "face_captain_01: B3Chat.Mission_H0_1.Show.4",
+        "face_hero_captain: B3Chat.Mission_H0_1.Show.5", "face_captain_01: B3Chat.Mission_H0_1.Show.6",
+        "face_captain_01: B3Chat.Mission_H0_1.Win.1", "face_ghost: B3Chat.Mission_H0_1.Win.2",
+        "face_shipboy: B3Chat.Mission_H0_1.Win.3", "face_captain_01: B3Chat.Mission_H0_1.Win.4",
+        "face_shipboy: B3Chat.Mission_H0_1.Win.5" }, lines);
+    Assert.True(ghosts.All(g => g.isDead));
+    Assert.Equal((0, 0, 0, true), (BattleResult.xp, BattleResult.goldPlus, BattleResult.goldMinus, BattleResult.isConfigured));
+    Assert.Equal((before, 0, "b3_comics_start_explode"), ((player.XP, player.Gold), Popup.popupsCount, Application.loadedLevelName));
+    Assert.Null(BattleScene.missionResult);
   }
 }
