@@ -18,6 +18,7 @@ public class BattleSceneBuilder {
   // and no reports.
   public static Book3Player NewGame(params string[] skills) {
     Random.seed = 7;
+    BattleScene.missionResult = null;
     ProductsManager.CurrentProductId = 2;
     Achievements.Load();
     var player = (Book3Player)Save.NewGame(0).Player;
