@@ -19,9 +19,7 @@ namespace Braveland.GameData
 
 		public PlayerAttribute[] Attributes { get; private set; }
 		public LevelInfo[] LevelTable { get; private set; }
-		public DifficultyInfo[] Difficulties { get; private set; }
 		public PlayerItemSlot[] ItemSlots { get; private set; }
-		public DungeonInfo[] Dungeons { get; private set; }
 
 		public PlayerAttributeBonuses AttributeBonuses { get; private set; }
 
@@ -49,9 +47,7 @@ namespace Braveland.GameData
 		{
 			Attributes = attributes;
 			LevelTable = levels;
-			Difficulties = difficulties;
 			ItemSlots = itemSlots;
-			Dungeons = dungeons;
 		}
 
 		public virtual float ArmyPower
@@ -199,25 +195,9 @@ namespace Braveland.GameData
 			equippedItemsDirty = true;
 		}
 
-		public void UnequipItem(PlayerItemSlot slot)
-		{
-			equippedItems.Remove(slot);
-			equippedItemsDirty = true;
-		}
-
 		public virtual int GetAttributeValue(PlayerAttribute attr)
 		{
-			int value = AttributeBonuses[attr];
-			foreach (Item item in equippedItems.Values) {
-				if (item.attributeBonuses != null) {
-					foreach (ItemAttributeBonus bonus in item.attributeBonuses) {
-						if (bonus.attribute == attr) {
-							value += bonus.value;
-						}
-					}
-				}
-			}
-			return value;
+			return AttributeBonuses[attr];
 		}
 
 		public virtual global::BattlePlayer CreateBattlePlayer(GameObject gameObject)
@@ -306,54 +286,31 @@ namespace Braveland.GameData
 		{
 			Clear();
 			XP = data.Int("xp");
-			Level = Mathf.Clamp(data.Int("level", 1), 1, LevelTable.Length - 1);
+			Level = data.Int("level");
 			Gold = data.Int("gold");
 			NotifyHero = data.Bool("notifyHero");
 
-			JObject bonuses = data.Object("attributes");
-			if (bonuses != null) {
-				foreach (KeyValuePair<string, JValue> pair in bonuses) {
-					AttributeBonuses[(PlayerAttribute)Enum.Parse(typeof(PlayerAttribute), pair.Key)] = pair.Value.Int();
-				}
+			foreach (KeyValuePair<string, JValue> pair in data.Object("attributes")) {
+				AttributeBonuses[(PlayerAttribute)Enum.Parse(typeof(PlayerAttribute), pair.Key)] = pair.Value.Int();
 			}
 
-			JArray army = data.Array("army");
-			if (army != null) {
-				foreach (JValue entry in army) {
-					CreatureMetadata creature = CreatureMetadata.Find(entry.String("creature"));
-					if (creature != null) {
-						AvailableArmy.Add(new PlayerArmy { Creature = creature, Count = entry.Int("count") });
-					}
-				}
+			foreach (JValue entry in data.Array("army")) {
+				AvailableArmy.Add(new PlayerArmy { Creature = CreatureMetadata.Find(entry.String("creature")), Count = entry.Int("count") });
 			}
 
-			JArray items = data.Array("items");
-			if (items != null) {
-				foreach (JValue entry in items) {
-					Item item = Item.Find(entry.String("item"));
-					if (item != null) {
-						Items.Add(new PlayerItem { Item = item, IsNew = entry.Bool("isNew") });
-					}
-				}
+			foreach (JValue entry in data.Array("items")) {
+				Items.Add(new PlayerItem { Item = Item.Find(entry.String("item")), IsNew = entry.Bool("isNew") });
 			}
 
-			JObject equipped = data.Object("equipped");
-			if (equipped != null) {
-				foreach (KeyValuePair<string, JValue> pair in equipped) {
-					Item item = Item.Find(pair.Value.String());
-					if (item != null) {
-						equippedItems[(PlayerItemSlot)Enum.Parse(typeof(PlayerItemSlot), pair.Key)] = item;
-					}
-				}
+			foreach (KeyValuePair<string, JValue> pair in data.Object("equipped")) {
+				equippedItems[(PlayerItemSlot)Enum.Parse(typeof(PlayerItemSlot), pair.Key)] = Item.Find(pair.Value.String());
 			}
 
 			JArray spells = data.Array("spells");
-			if (spells != null) {
-				for (int i = 0; i < spells.Count && i < Spells.Length; i++) {
-					Spell spell = PlayerSpell.FindSpell(spells.String(i));
-					if (spell != null) {
-						Spells[i] = new PlayerSpell { Spell = spell };
-					}
+			for (int i = 0; i < Spells.Length; i++) {
+				Spell spell = PlayerSpell.FindSpell(spells.String(i));
+				if (spell != null) {
+					Spells[i] = new PlayerSpell { Spell = spell };
 				}
 			}
 		}

@@ -46,9 +46,6 @@ namespace Braveland.GameData
 		/// </summary>
 		public static Spell FindSpell(string className)
 		{
-			if (string.IsNullOrEmpty(className)) {
-				return null;
-			}
 			foreach (Spell spell in Resources.LoadAll<Spell>("Book 3/Spells")) {
 				if (spell.className == className) {
 					return spell;

@@ -10,8 +10,6 @@ namespace Braveland.GameData
 	/// </summary>
 	public class Save
 	{
-		public const int SlotCount = 3;
-
 		public static Save Current { get; private set; }
 
 		public int Slot { get; private set; }
@@ -76,10 +74,10 @@ namespace Braveland.GameData
 
 			JObject data = (JObject)JValue.Parse(json);
 			Save save = new Save(slot);
-			save.Variables.Data = data.Object("variables") ?? new JObject();
-			save.WorldMap.data = data.Object("worldMap") ?? new JObject();
-			save.Progress.FromElementary(data.Object("progress") ?? new JObject());
-			save.Player.FromElementary(data.Object("player") ?? new JObject());
+			save.Variables.Data = data.Object("variables");
+			save.WorldMap.data = data.Object("worldMap");
+			save.Progress.FromElementary(data.Object("progress"));
+			save.Player.FromElementary(data.Object("player"));
 			return save;
 		}
 
