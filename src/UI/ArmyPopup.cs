@@ -6,11 +6,9 @@ using UnityEngine;
 /// </summary>
 public class ArmyPopup : Popup
 {
-	public PPButton okButton;
-
 	protected override void OnConfigure()
 	{
-		okButton = AddButton("Ok", Close);
+		AddButton("Ok", Close);
 		foreach (var army in Save.Current.Player.AvailableArmy)
 			Debug.Log(army.Creature.className + " x" + army.Count);
 	}

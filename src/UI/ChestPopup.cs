@@ -15,16 +15,14 @@ public class ChestPopup : Popup
 	public int gold;
 	public int xp;
 	public ChestPopupResult result;
-	public PPButton goldButton;
-	public PPButton xpButton;
 
 	public static ChestPopup Create(float z, int gold, int xp)
 	{
 		var popup = Create<ChestPopup>(z);
 		popup.gold = gold;
 		popup.xp = xp;
-		popup.goldButton = popup.AddButton("Gold", b => popup.Choose(b, ChestPopupResult.Gold));
-		popup.xpButton = popup.AddButton("XP", b => popup.Choose(b, ChestPopupResult.XP));
+		popup.AddButton("Gold", b => popup.Choose(b, ChestPopupResult.Gold));
+		popup.AddButton("XP", b => popup.Choose(b, ChestPopupResult.XP));
 		Debug.Log("Chest: " + gold + " gold | " + xp + " XP");
 		return popup;
 	}

@@ -6,12 +6,10 @@ using Braveland.GameData;
 /// </summary>
 public class HeroPopup : Popup
 {
-	public PPButton okButton;
-
 	protected override void OnOpen()
 	{
 		foreach (var item in Save.Current.Player.Items)
 			item.IsNew = false;
-		okButton = AddButton("Ok", Close);
+		AddButton("Ok", Close);
 	}
 }

@@ -6,13 +6,11 @@ using Player = Braveland.Book3.GameData.Player;
 /// </summary>
 public class LevelUpPopup : Popup
 {
-	public PPButton okButton;
-
 	protected override void OnOpen()
 	{
 		var player = Player.Current;
 		player.LevelUp(player.GetSkillPointsToLevelUp(player.Level));
-		okButton = AddButton("Ok", Close);
+		AddButton("Ok", Close);
 		Debug.Log("Level " + player.Level + ", skill points " + player.AvailableSkillPoints);
 	}
 }

@@ -44,7 +44,7 @@ public class Popup : MonoBehaviour
 	public bool isVisible { get; protected set; }
 
 	/// <summary>
-	/// Makes a popup in code at depth z, with a button that calls onTap.
+	/// Makes a popup in code at depth z; AddButton gives it named buttons.
 	/// </summary>
 	protected static T Create<T>(float z) where T : Popup
 	{

@@ -15,15 +15,13 @@ public class PromptPopup : Popup
 {
 	public string text;
 	public PromptPopupResult result;
-	public PPButton yesButton;
-	public PPButton noButton;
 
 	public static PromptPopup Create(float z, string text)
 	{
 		var popup = Create<PromptPopup>(z);
 		popup.text = text;
-		popup.yesButton = popup.AddButton("Yes", b => popup.Answer(b, PromptPopupResult.Yes));
-		popup.noButton = popup.AddButton("No", b => popup.Answer(b, PromptPopupResult.No));
+		popup.AddButton("Yes", b => popup.Answer(b, PromptPopupResult.Yes));
+		popup.AddButton("No", b => popup.Answer(b, PromptPopupResult.No));
 		Debug.Log(text + " [yes | no]");
 		return popup;
 	}

@@ -9,11 +9,10 @@ public class RewardPopup : Popup
 	public PPSpriteBundle bundle;
 	public string sprite;
 	public string label;
-	public PPButton okButton;
 
 	protected override void OnConfigure()
 	{
-		okButton = AddButton("Ok", Close);
+		AddButton("Ok", Close);
 		Debug.Log(text + " [" + sprite + (string.IsNullOrEmpty(label) ? "" : " " + label) + "]");
 	}
 }

@@ -12,7 +12,6 @@ public class ShopPopup : Popup
 {
 	public ShopPopupItemSlot slotPrototype;
 	public float slotSpacing = 120f;
-	public PPButton okButton;
 
 	/// <summary>
 	/// The items on sale, set before the shop opens.
@@ -25,7 +24,7 @@ public class ShopPopup : Popup
 
 	protected override void OnConfigure()
 	{
-		okButton = AddButton("Ok", Close);
+		AddButton("Ok", Close);
 		foreach (var item in items)
 		{
 			item.shop = this;
