@@ -6,21 +6,16 @@ using System.Collections;
 /// </summary>
 public class CustomEvent : NodeEvent
 {
-	/// <summary>
-	/// A finished event stays enabled, as an offer that can be taken again.
-	/// </summary>
-	public bool stayEnabled;
-
 	private bool _cancel;
 
 	public override IEnumerator Fire()
 	{
 		_cancel = false;
 		yield return base.Fire();
-		// A cancelled event stays enabled and ends the node; a finished one is done unless it stays.
+		// A cancelled event stays enabled and ends the node; a finished one is done.
 		if (_cancel)
 			stopExecution = true;
-		else if (!stayEnabled)
+		else
 			isEnabled = false;
 	}
 

@@ -9,7 +9,7 @@ using UnityEngine;
 public class Node : WorldMapElement
 {
 	/// <summary>
-	/// The node's spot sprite; the PPSprite of the node's object when not set.
+	/// The node's spot sprite: the PPSprite of the node's object.
 	/// </summary>
 	protected PPSprite _sprite;
 
@@ -58,8 +58,7 @@ public class Node : WorldMapElement
 			scripts[script.name] = script;
 			script.Restore(Child(mapState, name + "#" + script.name));
 		}
-		if (!_sprite)
-			_sprite = GetComponent<PPSprite>();
+		_sprite = GetComponent<PPSprite>();
 		button = GetComponent<PPButtonBase>();
 		if (!button)
 			button = gameObject.AddComponent<PPButton>();

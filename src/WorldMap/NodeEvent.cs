@@ -19,12 +19,6 @@ public class NodeEvent : WorldMapElement
 	[WorldMapEvent(typeof(NodeEvent))]
 	public string onOutro;
 
-	/// <summary>
-	/// The sprite the node spot shows while the event is enabled; none keeps the node's own.
-	/// </summary>
-	[PPSpriteProperty]
-	public string spotSprite;
-
 	public Node node { get; set; }
 
 	/// <summary>
@@ -55,10 +49,10 @@ public class NodeEvent : WorldMapElement
 	}
 
 	/// <summary>
-	/// The sprite the node spot shows for this event.
+	/// The sprite the node spot shows for this event; null keeps the node's own.
 	/// </summary>
 	public virtual string GetSpotSprite()
 	{
-		return spotSprite;
+		return null;
 	}
 }

@@ -8,13 +8,11 @@ public class WorldMapSceneBuilder : MonoBehaviour
 	public WorldMap map;
 
 	/// <summary>
-	/// An inactive map is a prefab and is cloned; an active one is used as it is. The map then
-	/// starts on its own.
+	/// Links the map (a prefab is cloned by the book's builder first) to this builder; the map
+	/// then starts on its own.
 	/// </summary>
 	protected virtual void Awake()
 	{
-		if (!map.gameObject.activeInHierarchy)
-			map = (WorldMap)Instantiate(map, Vector3.zero, Quaternion.identity);
 		map.builder = this;
 	}
 }
