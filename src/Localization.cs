@@ -49,7 +49,7 @@ public static class Localization
 		string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "Localization");
 		foreach (SystemLanguage language in Enum.GetValues(typeof(SystemLanguage))) {
 			string path = Path.Combine(folder, language.ToString() + ".json");
-			if (File.Exists(path) && !args.locales.ContainsKey(language)) {
+			if (File.Exists(path)) {
 				Dictionary<string, string> table = new Dictionary<string, string>();
 				foreach (KeyValuePair<string, JValue> pair in (JObject)JValue.Parse(File.ReadAllText(path))) {
 					table[pair.Key] = pair.Value.String();
