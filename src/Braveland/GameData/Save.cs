@@ -1,4 +1,3 @@
-using System;
 using LitJson;
 using UnityEngine;
 
@@ -20,9 +19,6 @@ namespace Braveland.GameData
 
 		Save(int slot)
 		{
-			if (ProductsManager.CurrentProductId != 2) {
-				throw new InvalidOperationException("No game data for product " + ProductsManager.CurrentProductId);
-			}
 			Slot = slot;
 			Variables = new SaveVariables();
 			WorldMap = new SaveWorldMap();
