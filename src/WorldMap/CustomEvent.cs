@@ -6,16 +6,21 @@ using System.Collections;
 /// </summary>
 public class CustomEvent : NodeEvent
 {
+	/// <summary>
+	/// A finished event stays enabled, as an offer that can be taken again (the Barbados druid).
+	/// </summary>
+	public bool stayEnabled;
+
 	private bool _cancel;
 
 	public override IEnumerator Fire()
 	{
 		_cancel = false;
 		yield return base.Fire();
-		// A cancelled event stays enabled and ends the node; a finished one is done.
+		// A cancelled event stays enabled and ends the node; a finished one is done unless it stays.
 		if (_cancel)
 			stopExecution = true;
-		else
+		else if (!stayEnabled)
 			isEnabled = false;
 	}
 

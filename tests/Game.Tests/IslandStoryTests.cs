@@ -164,14 +164,15 @@ public class IslandStoryTests {
   }
 
   // The paid services on Barbados: No or too little gold cancels and keeps the offer on the node
-  // the hero stands on; a purchase takes the gold, grants and stores, and steps the hero back.
+  // the hero stands on; a purchase takes the gold, grants and stores, and steps the hero back; the
+  // druid's offer stays for another visit.
   [Fact]
   public void BarbadosBlessingAndHealthAreSoldOnlyOnYesWithTheGold() {
     NewGame();
     Register<WorldMapScript_Barbados>("barbados", map => {
       var a = Node(map, "A", 0f);
       Story(Node(map, "Spirit", 100f, a), "ChatH4EastSpiritBless");
-      Story(Node(map, "Druid", -100f, a), "ChatH4SouthDruid");
+      Story(Node(map, "Druid", -100f, a), "ChatH4SouthDruid").stayEnabled = true;
     });
     var map = Enter("barbados", "A");
     var player = Book3Player.Current;
@@ -194,6 +195,7 @@ public class IslandStoryTests {
     Play("Yes");
     Assert.Equal(("A", 50), (map.heroNode.name, player.Gold));
     Assert.Equal(100, Save.PeekSaveAtSlot(0).Variables.Data.Int("HeroHealthBonus"));
+    Assert.True(map.FindEvent("Druid", "ChatH4SouthDruid").isEnabled);
   }
 
   // After the bank battle the elementalist offers gold: Yes pays 1000; anything else reports

@@ -100,7 +100,6 @@ internal static class MapScene {
     return e;
   }
 
-  // The first slot of the group that holds a generated item.
   // The first slot of the group that holds an item the new hero may use.
   public static string FilledSlot(string group) {
     return Enumerable.Range(1, 12).Select(i => group + i).First(slot => {
