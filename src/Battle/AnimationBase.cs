@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A battle animation component, played by an AnimationSequence for an owner stack and a target
-/// tile. The plain one lasts duration seconds and reports eventName from eventTime on.
+/// tile. The plain one lasts duration seconds and reports eventName from Play on.
 /// </summary>
 public class AnimationBase : MonoBehaviour, IAnimation
 {
@@ -29,16 +29,15 @@ public class AnimationBase : MonoBehaviour, IAnimation
 
 	/// <summary>Seconds from Play until the animation is finished.</summary>
 	public float duration;
-	/// <summary>Event reported from eventTime seconds after Play on; empty for none.</summary>
+	/// <summary>Event reported from Play on; empty for none.</summary>
 	public string eventName;
-	public float eventTime;
 
 	private bool _playing;
 	private float _startTime;
 
 	public virtual string currentEvent
 	{
-		get { return _playing && Time.time >= _startTime + eventTime ? eventName : null; }
+		get { return _playing ? eventName : null; }
 	}
 
 	public virtual bool isFinished
