@@ -76,11 +76,8 @@ public class ActionTargetingBase : MonoBehaviour
 	{
 		var info = new ActionTargetCheckInfo();
 		info.isValid = IsTarget(player, target, side);
-		if (info.isValid && owner)
-		{
-			info.distance = BattleScene.current.GetDistance(owner.tile.index, target.index, true);
-			info.isValid = range == 0 || info.distance <= range;
-		}
+		if (info.isValid && owner && range != 0)
+			info.isValid = BattleScene.current.GetDistance(owner.tile.index, target.index, true) <= range;
 		return info;
 	}
 
@@ -159,8 +156,6 @@ public enum ActionTargetType
 public struct ActionTargetCheckInfo
 {
 	public bool isValid;
-	/// <summary>Distance from the owner, when there is one.</summary>
-	public int distance;
 }
 
 /// <summary>
