@@ -12,9 +12,6 @@ public class ActionTargetingBase : MonoBehaviour
 	/// <summary>Largest distance from the owner; 0 means any.</summary>
 	public int range;
 
-	/// <summary>The targets found by the last Prepare.</summary>
-	protected readonly List<FieldTile> targets = new List<FieldTile>();
-
 	/// <summary>The action this targeting serves.</summary>
 	public ActionBase action { get; private set; }
 
@@ -46,10 +43,10 @@ public class ActionTargetingBase : MonoBehaviour
 		this.owner = owner;
 	}
 
+	/// <summary>Prepare, UpdateState and the waiting-state pair are hooks of the aim for
+	/// subclasses; the plain targeting keeps no state, as CheckTarget answers per tile.</summary>
 	public virtual void Prepare()
 	{
-		targets.Clear();
-		FillTargets(targets);
 	}
 
 	public virtual void FillTargets(List<FieldTile> targets)
@@ -61,10 +58,8 @@ public class ActionTargetingBase : MonoBehaviour
 		}
 	}
 
-	/// <summary>Finds the targets again while the player aims.</summary>
 	public virtual void UpdateState()
 	{
-		Prepare();
 	}
 
 	public virtual ActionTargetType GetTargetType()
@@ -98,12 +93,10 @@ public class ActionTargetingBase : MonoBehaviour
 
 	public virtual void StartWaitingState(WaitingForPlayerActionState state)
 	{
-		Prepare();
 	}
 
 	public virtual void FinishWaitingState(WaitingForPlayerActionState state)
 	{
-		targets.Clear();
 	}
 
 	public virtual IEnumerable<ActionTarget> EnumerateCreatureTargets()

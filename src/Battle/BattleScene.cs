@@ -157,12 +157,7 @@ public class BattleScene : MonoBehaviour
 				ChooseForCpu(state);
 			state.isWaiting = state.choice == BattleScenePlayerAction.None;
 			while (state.choice == BattleScenePlayerAction.None)
-			{
-				var aimed = state.action as TargetedSpell;
-				if (aimed)
-					aimed.targeting.UpdateState();
 				yield return null;
-			}
 			BattleScenePlayerAction choice = state.choice;
 			FieldTile tile = state.tile;
 			Spell spell = state.spell;

@@ -68,18 +68,13 @@ public class WaitingForPlayerActionState
 	}
 
 	/// <summary>
-	/// Changes the action Act uses, ending and starting the aim of a targeted spell; while a spell
-	/// is aimed, each tile shows the accent its targeting gives it.
+	/// Changes the action Act uses; while a spell is aimed, each tile shows the accent its
+	/// targeting gives it.
 	/// </summary>
 	public void SetAction(ActionBase action)
 	{
-		var aimed = this.action as TargetedSpell;
-		if (aimed)
-			aimed.targeting.FinishWaitingState(this);
 		this.action = action;
-		aimed = action as TargetedSpell;
-		if (aimed)
-			aimed.targeting.StartWaitingState(this);
+		var aimed = action as TargetedSpell;
 		foreach (FieldTile tile in scene.field.tiles)
 		{
 			if (!tile)
