@@ -13,8 +13,6 @@ public class ActionEffect : MonoBehaviour
 	public float damageFactor;
 	public int initiative;
 	public int speed;
-	/// <summary>The stack loses its turns.</summary>
-	public bool skipTurn;
 
 	public void Apply(global::BattlePlayer player, CreatureStack target, int power, AnimationSequence animationSequence)
 	{
@@ -60,7 +58,7 @@ public class ActionEffect : MonoBehaviour
 
 		public override CreatureStackEffectIndication GetIndication()
 		{
-			return source.damageFactor < 0f || source.skipTurn ? CreatureStackEffectIndication.Negative : CreatureStackEffectIndication.Positive;
+			return source.damageFactor < 0f ? CreatureStackEffectIndication.Negative : CreatureStackEffectIndication.Positive;
 		}
 
 		public override void Affect(CreatureAttributes attributes)
@@ -68,8 +66,6 @@ public class ActionEffect : MonoBehaviour
 			attributes.damageFactor = Mathf.Max(0f, attributes.damageFactor + source.damageFactor);
 			attributes.initiative += source.initiative;
 			attributes.speed += source.speed;
-			if (source.skipTurn)
-				attributes.custom["skipTurn"] = true;
 		}
 	}
 }
