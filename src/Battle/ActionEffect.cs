@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public class ActionEffect : MonoBehaviour
 {
-	public string id;
 	public int chance = 100;
 	public int duration;
 	public float damageFactor;
@@ -43,7 +42,7 @@ public class ActionEffect : MonoBehaviour
 
 		public override string id
 		{
-			get { return source.id; }
+			get { return null; }
 		}
 
 		public override bool isActive
