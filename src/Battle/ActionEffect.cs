@@ -2,21 +2,18 @@ using UnityEngine;
 
 /// <summary>
 /// An effect an action puts on a stack: it changes the stack's attributes for duration turns of
-/// that stack (0: the whole battle). A stack of another player than the caster's resists it
-/// unless the chance roll (percent) succeeds.
+/// that stack (0: the whole battle).
 /// </summary>
 public class ActionEffect : MonoBehaviour
 {
-	public int chance = 100;
 	public int duration;
 	public float damageFactor;
 	public int initiative;
 	public int speed;
 
+	/// <summary>No stack resists an effect here, so Apply and ApplyUnconditionally are one.</summary>
 	public void Apply(global::BattlePlayer player, CreatureStack target, int power, AnimationSequence animationSequence)
 	{
-		if (target.player != player && Random.Range(0, 100) >= chance)
-			return;
 		ApplyUnconditionally(player, target, power, animationSequence);
 	}
 
