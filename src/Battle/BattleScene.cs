@@ -31,7 +31,6 @@ public class BattleScene : MonoBehaviour
 	public BattleSceneStack[] stacks;
 	public global::BattlePlayer userPlayer;
 	public global::BattlePlayer cpuPlayer;
-	public global::BattlePlayer neutralPlayer;
 	public global::BattlePlayer currentPlayer;
 	public CreatureStack currentStack;
 	/// <summary>1-based round counter.</summary>
@@ -83,7 +82,7 @@ public class BattleScene : MonoBehaviour
 		cpuPlayer = new GameObject("CpuPlayer").AddComponent<global::BattlePlayer>();
 		cpuPlayer.side = PlayerSide.Right;
 		cpuPlayer.onRightSide = true;
-		neutralPlayer = new GameObject("NeutralPlayer").AddComponent<global::BattlePlayer>();
+		var neutralPlayer = new GameObject("NeutralPlayer").AddComponent<global::BattlePlayer>();
 		neutralPlayer.side = PlayerSide.Neutral;
 		userPlayer.Initialize(rageButton);
 		yield return Run(BattleSceneHook.Configure);
