@@ -359,8 +359,6 @@ public class BattleScene : MonoBehaviour
 		foreach (CreatureScript creatureScript in creature.GetComponents<CreatureScript>())
 			creatureScript.Configure(stack);
 		script.InitializeCreatureStack(stack);
-		if (stack.effects == null)
-			stack.effects = new List<CreatureStackEffect>();
 		player.AddCreatureEffects(stack);
 		stack.hitPoints = stack.GetEffectiveAttributes().maxHitPoints;
 		creature.Look(player.onRightSide);

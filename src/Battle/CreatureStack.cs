@@ -22,9 +22,8 @@ public class CreatureStack : MonoBehaviour
 	/// <summary>Creatures in the stack when it joined the battle.</summary>
 	public int startCount;
 
-	/// <summary>Active effects; null until something allocates the list (the scene does when the
-	/// stack joins).</summary>
-	public List<CreatureStackEffect> effects { get; set; }
+	/// <summary>Active effects.</summary>
+	public List<CreatureStackEffect> effects { get; set; } = new List<CreatureStackEffect>();
 
 	/// <summary>
 	/// A fresh copy of the creature's attributes with every active effect applied, so effects
@@ -33,13 +32,10 @@ public class CreatureStack : MonoBehaviour
 	public CreatureAttributes GetEffectiveAttributes()
 	{
 		CreatureAttributes attributes = creature.attributes.Clone();
-		if (effects != null)
+		for (int i = 0; i < effects.Count; i++)
 		{
-			for (int i = 0; i < effects.Count; i++)
-			{
-				if (effects[i].isActive)
-					effects[i].Affect(attributes);
-			}
+			if (effects[i].isActive)
+				effects[i].Affect(attributes);
 		}
 		return attributes;
 	}
