@@ -12,7 +12,7 @@ public class Field : MonoBehaviour
 	/// <summary>The tile at (x, y), or null outside the grid or where there is none.</summary>
 	public FieldTile GetTileAtIndex(int x, int y)
 	{
-		if (tiles == null || x < 0 || y < 0 || x >= tilesWidth || y >= tilesHeight)
+		if (x < 0 || y < 0 || x >= tilesWidth || y >= tilesHeight)
 			return null;
 		return tiles[x, y];
 	}
