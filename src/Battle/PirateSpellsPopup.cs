@@ -18,7 +18,7 @@ public class PirateSpellsPopup : MonoBehaviour
 	public System.Action<PirateSpellsPopup> close;
 	/// <summary>The picked spell; null when closed without a pick.</summary>
 	public Spell selectedSpell;
-	/// <summary>The buttons of the shown spells, in slot order; each holds its spell in ComponentReference.</summary>
+	/// <summary>The buttons of the shown spells, in slot order, each named after its spell's class.</summary>
 	public List<PPButton> spellButtons = new List<PPButton>();
 	public PPButton closeButton;
 
@@ -32,7 +32,6 @@ public class PirateSpellsPopup : MonoBehaviour
 			PPButton button = AddButton(spell.className, delegate { Choose(picked, select); });
 			button.transform.localPosition = new Vector3(100f * spellButtons.Count, 0f, 0f);
 			button.IsEnabled = spell.rageCost <= currentMana;
-			button.ComponentReference = spell;
 			spellButtons.Add(button);
 		}
 		closeButton = AddButton("Close", delegate { Choose(null, close); });
