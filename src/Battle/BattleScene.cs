@@ -69,8 +69,7 @@ public class BattleScene : MonoBehaviour
 	private void Awake()
 	{
 		current = this;
-		if (!retaliation)
-			retaliation = gameObject.AddComponent<ActionBase>();
+		retaliation = gameObject.AddComponent<ActionBase>();
 	}
 
 	private IEnumerator Start()
