@@ -32,13 +32,6 @@ public class AnimationChain : AnimationBase
 			PlayCurrent();
 	}
 
-	public override void Stop()
-	{
-		if (Advance())
-			animations[_index].Stop();
-		_index = animations.Length;
-	}
-
 	/// <summary>Moves past finished animations; false when the chain is done.</summary>
 	private bool Advance()
 	{
