@@ -12,11 +12,9 @@ public class RageButton : MonoBehaviour
 
 	public int value { get; set; }
 
-	public global::BattlePlayer player { get; private set; }
-
+	/// <summary>The turn of player starts: the button shows its state again.</summary>
 	public virtual void UpdatePlayer(global::BattlePlayer player)
 	{
-		this.player = player;
 		Refresh();
 	}
 
