@@ -2,24 +2,18 @@ using UnityEngine;
 
 /// <summary>
 /// An effect an action puts on a stack: it changes the stack's attributes for duration turns of
-/// that stack (0: the whole battle). A stack of another player than the caster's resists it
-/// unless the chance roll (percent) succeeds.
+/// that stack (0: the whole battle).
 /// </summary>
 public class ActionEffect : MonoBehaviour
 {
-	public string id;
-	public int chance = 100;
 	public int duration;
 	public float damageFactor;
 	public int initiative;
 	public int speed;
-	/// <summary>The stack loses its turns.</summary>
-	public bool skipTurn;
 
+	/// <summary>No stack resists an effect here, so Apply and ApplyUnconditionally are one.</summary>
 	public void Apply(global::BattlePlayer player, CreatureStack target, int power, AnimationSequence animationSequence)
 	{
-		if (target.player != player && Random.Range(0, 100) >= chance)
-			return;
 		ApplyUnconditionally(player, target, power, animationSequence);
 	}
 
@@ -45,7 +39,7 @@ public class ActionEffect : MonoBehaviour
 
 		public override string id
 		{
-			get { return source.id; }
+			get { return null; }
 		}
 
 		public override bool isActive
@@ -60,7 +54,7 @@ public class ActionEffect : MonoBehaviour
 
 		public override CreatureStackEffectIndication GetIndication()
 		{
-			return source.damageFactor < 0f || source.skipTurn ? CreatureStackEffectIndication.Negative : CreatureStackEffectIndication.Positive;
+			return source.damageFactor < 0f ? CreatureStackEffectIndication.Negative : CreatureStackEffectIndication.Positive;
 		}
 
 		public override void Affect(CreatureAttributes attributes)
@@ -68,8 +62,6 @@ public class ActionEffect : MonoBehaviour
 			attributes.damageFactor = Mathf.Max(0f, attributes.damageFactor + source.damageFactor);
 			attributes.initiative += source.initiative;
 			attributes.speed += source.speed;
-			if (source.skipTurn)
-				attributes.custom["skipTurn"] = true;
 		}
 	}
 }

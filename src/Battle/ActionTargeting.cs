@@ -12,9 +12,6 @@ public class ActionTargetingBase : MonoBehaviour
 	/// <summary>Largest distance from the owner; 0 means any.</summary>
 	public int range;
 
-	/// <summary>The targets found by the last Prepare.</summary>
-	protected readonly List<FieldTile> targets = new List<FieldTile>();
-
 	/// <summary>The action this targeting serves.</summary>
 	public ActionBase action { get; private set; }
 
@@ -46,10 +43,10 @@ public class ActionTargetingBase : MonoBehaviour
 		this.owner = owner;
 	}
 
+	/// <summary>Prepare, UpdateState and the waiting-state pair are hooks of the aim for
+	/// subclasses; the plain targeting keeps no state, as CheckTarget answers per tile.</summary>
 	public virtual void Prepare()
 	{
-		targets.Clear();
-		FillTargets(targets);
 	}
 
 	public virtual void FillTargets(List<FieldTile> targets)
@@ -61,10 +58,8 @@ public class ActionTargetingBase : MonoBehaviour
 		}
 	}
 
-	/// <summary>Finds the targets again while the player aims.</summary>
 	public virtual void UpdateState()
 	{
-		Prepare();
 	}
 
 	public virtual ActionTargetType GetTargetType()
@@ -76,11 +71,8 @@ public class ActionTargetingBase : MonoBehaviour
 	{
 		var info = new ActionTargetCheckInfo();
 		info.isValid = IsTarget(player, target, side);
-		if (info.isValid && owner)
-		{
-			info.distance = BattleScene.current.GetDistance(owner.tile.index, target.index, true);
-			info.isValid = range == 0 || info.distance <= range;
-		}
+		if (info.isValid && owner && range != 0)
+			info.isValid = BattleScene.current.GetDistance(owner.tile.index, target.index, true) <= range;
 		return info;
 	}
 
@@ -101,12 +93,10 @@ public class ActionTargetingBase : MonoBehaviour
 
 	public virtual void StartWaitingState(WaitingForPlayerActionState state)
 	{
-		Prepare();
 	}
 
 	public virtual void FinishWaitingState(WaitingForPlayerActionState state)
 	{
-		targets.Clear();
 	}
 
 	public virtual IEnumerable<ActionTarget> EnumerateCreatureTargets()
@@ -159,8 +149,6 @@ public enum ActionTargetType
 public struct ActionTargetCheckInfo
 {
 	public bool isValid;
-	/// <summary>Distance from the owner, when there is one.</summary>
-	public int distance;
 }
 
 /// <summary>

@@ -31,7 +31,6 @@ public class BattleScene : MonoBehaviour
 	public BattleSceneStack[] stacks;
 	public global::BattlePlayer userPlayer;
 	public global::BattlePlayer cpuPlayer;
-	public global::BattlePlayer neutralPlayer;
 	public global::BattlePlayer currentPlayer;
 	public CreatureStack currentStack;
 	/// <summary>1-based round counter.</summary>
@@ -70,8 +69,7 @@ public class BattleScene : MonoBehaviour
 	private void Awake()
 	{
 		current = this;
-		if (!retaliation)
-			retaliation = gameObject.AddComponent<ActionBase>();
+		retaliation = gameObject.AddComponent<ActionBase>();
 	}
 
 	private IEnumerator Start()
@@ -83,7 +81,7 @@ public class BattleScene : MonoBehaviour
 		cpuPlayer = new GameObject("CpuPlayer").AddComponent<global::BattlePlayer>();
 		cpuPlayer.side = PlayerSide.Right;
 		cpuPlayer.onRightSide = true;
-		neutralPlayer = new GameObject("NeutralPlayer").AddComponent<global::BattlePlayer>();
+		var neutralPlayer = new GameObject("NeutralPlayer").AddComponent<global::BattlePlayer>();
 		neutralPlayer.side = PlayerSide.Neutral;
 		userPlayer.Initialize(rageButton);
 		yield return Run(BattleSceneHook.Configure);
@@ -112,7 +110,7 @@ public class BattleScene : MonoBehaviour
 	}
 
 	/// <summary>One stack's turn: the new turn of its player, the script's hooks, the turn itself
-	/// unless an effect makes the stack skip it, and the count-down of its effects.</summary>
+	/// while the stack lives, and the count-down of its effects.</summary>
 	private IEnumerator Turn(CreatureStack stack)
 	{
 		yield return null;
@@ -120,7 +118,7 @@ public class BattleScene : MonoBehaviour
 		currentPlayer = stack.player;
 		yield return Run(currentPlayer.StartNewTurn());
 		yield return Run(script.OnStartTurn(stack));
-		if (!stack.isDead && !stack.GetEffectiveAttributes().custom.Bool("skipTurn"))
+		if (!stack.isDead)
 			yield return PlayTurn(stack);
 		yield return Run(script.OnEndTurn(stack));
 		stack.EndTurn();
@@ -157,12 +155,7 @@ public class BattleScene : MonoBehaviour
 				ChooseForCpu(state);
 			state.isWaiting = state.choice == BattleScenePlayerAction.None;
 			while (state.choice == BattleScenePlayerAction.None)
-			{
-				var aimed = state.action as TargetedSpell;
-				if (aimed)
-					aimed.targeting.UpdateState();
 				yield return null;
-			}
 			BattleScenePlayerAction choice = state.choice;
 			FieldTile tile = state.tile;
 			Spell spell = state.spell;
@@ -365,8 +358,6 @@ public class BattleScene : MonoBehaviour
 		foreach (CreatureScript creatureScript in creature.GetComponents<CreatureScript>())
 			creatureScript.Configure(stack);
 		script.InitializeCreatureStack(stack);
-		if (stack.effects == null)
-			stack.effects = new List<CreatureStackEffect>();
 		player.AddCreatureEffects(stack);
 		stack.hitPoints = stack.GetEffectiveAttributes().maxHitPoints;
 		creature.Look(player.onRightSide);
