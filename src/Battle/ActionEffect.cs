@@ -10,6 +10,8 @@ public class ActionEffect : MonoBehaviour
 	public float damageFactor;
 	public int initiative;
 	public int speed;
+	/// <summary>The stack loses its turns.</summary>
+	public bool skipTurn;
 
 	/// <summary>No stack resists an effect here, so Apply and ApplyUnconditionally are one.</summary>
 	public void Apply(global::BattlePlayer player, CreatureStack target, int power, AnimationSequence animationSequence)
@@ -54,7 +56,7 @@ public class ActionEffect : MonoBehaviour
 
 		public override CreatureStackEffectIndication GetIndication()
 		{
-			return source.damageFactor < 0f ? CreatureStackEffectIndication.Negative : CreatureStackEffectIndication.Positive;
+			return source.damageFactor < 0f || source.skipTurn ? CreatureStackEffectIndication.Negative : CreatureStackEffectIndication.Positive;
 		}
 
 		public override void Affect(CreatureAttributes attributes)
@@ -62,6 +64,8 @@ public class ActionEffect : MonoBehaviour
 			attributes.damageFactor = Mathf.Max(0f, attributes.damageFactor + source.damageFactor);
 			attributes.initiative += source.initiative;
 			attributes.speed += source.speed;
+			if (source.skipTurn)
+				attributes.custom["skipTurn"] = true;
 		}
 	}
 }

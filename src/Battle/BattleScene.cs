@@ -110,7 +110,7 @@ public class BattleScene : MonoBehaviour
 	}
 
 	/// <summary>One stack's turn: the new turn of its player, the script's hooks, the turn itself
-	/// while the stack lives, and the count-down of its effects.</summary>
+	/// unless an effect makes the stack skip it, and the count-down of its effects.</summary>
 	private IEnumerator Turn(CreatureStack stack)
 	{
 		yield return null;
@@ -118,7 +118,7 @@ public class BattleScene : MonoBehaviour
 		currentPlayer = stack.player;
 		yield return Run(currentPlayer.StartNewTurn());
 		yield return Run(script.OnStartTurn(stack));
-		if (!stack.isDead)
+		if (!stack.isDead && !stack.GetEffectiveAttributes().custom.Bool("skipTurn"))
 			yield return PlayTurn(stack);
 		yield return Run(script.OnEndTurn(stack));
 		stack.EndTurn();
