@@ -1,8 +1,8 @@
 using LitJson;
 
 /// <summary>
-/// A creature's combat values. custom is the bag of flags the callers read ("skipTurn"); nothing
-/// here sets one, and a missing key reads false.
+/// A creature's combat values. custom holds free flags such as "skipTurn"; a missing key reads
+/// false.
 /// </summary>
 [System.Serializable]
 public class CreatureAttributes
@@ -16,9 +16,16 @@ public class CreatureAttributes
 	public int initiative;
 	public JObject custom = new JObject();
 
-	/// <summary>A copy; the custom bag is shared, as nothing here writes to it.</summary>
+	/// <summary>A copy whose custom bag is a copy too.</summary>
 	public CreatureAttributes Clone()
 	{
-		return (CreatureAttributes)MemberwiseClone();
+		var copy = (CreatureAttributes)MemberwiseClone();
+		copy.custom = new JObject();
+		if (custom != null)
+		{
+			foreach (var pair in custom)
+				copy.custom[pair.Key] = pair.Value;
+		}
+		return copy;
 	}
 }
