@@ -16,61 +16,45 @@ public interface IPPMaterialFactory {
 }
 
 /// <summary>
-/// A material with the texture `image` from `storage`, shared by reference count. It starts with
-/// no references; Retain adds one, Release drops one, and the last Release frees it and calls the
-/// owner's FreeMaterial.
+/// A material shared by reference count. It starts with no references; Retain adds one, Release
+/// drops one, and the last Release calls the owner's FreeMaterial. The image and storage are
+/// taken for the callers' signature; the stand-in loads no textures.
 /// </summary>
 public class PPMaterial {
-  private int _references;
+  private readonly IPPMaterialFactory _owner;
 
   public PPMaterial(IPPMaterialFactory owner, Material material, string image, PPTextureStorage storage) {
-    this.owner = owner;
+    _owner = owner;
     this.material = material;
-    this.image = image;
-    this.storage = storage;
   }
 
-  public IPPMaterialFactory owner { get; private set; }
-  public Material material { get; private set; }
-  public string image { get; private set; }
-  public PPTextureStorage storage { get; private set; }
-  public bool isFreed { get; private set; }
+  public Material material { get; }
 
-  public int referenceCount {
-    get { return _references; }
-  }
+  public int referenceCount { get; private set; }
 
   public PPMaterial Retain() {
-    if (isFreed) throw new System.InvalidOperationException("PPMaterial: retained after it was freed (" + image + ")");
-    _references++;
+    referenceCount++;
     return this;
   }
 
   public void Release() {
-    if (_references <= 0) throw new System.InvalidOperationException("PPMaterial: released more often than retained (" + image + ")");
-    _references--;
-    if (_references > 0) return;
-    isFreed = true;
-    material = null;
-    if (owner != null) owner.FreeMaterial(this);
+    if (--referenceCount == 0) _owner.FreeMaterial(this);
   }
 }
 
 /// <summary>
-/// A texture asset. AcquireMaterial makes one shared material for it (a copy of `baseMaterial`,
-/// or of the default material) and returns a retained reference; the last Release forgets it.
+/// A texture asset. AcquireMaterial makes one shared material for it (a copy of the default
+/// material) and returns a retained reference; the last Release forgets it.
 /// </summary>
 public class PPTextureBundleBase : Object, IPPMaterialFactory {
   public string image;
-  public PPTextureStorage storage = PPTextureStorage.Resource;
-  public Material baseMaterial;
 
   private PPMaterial _material;
 
   public PPMaterial AcquireMaterial() {
     if (_material == null) {
-      var source = baseMaterial ? baseMaterial : PPGraphicsCore.current.configuration.GetDefaultMaterial();
-      _material = new PPMaterial(this, new Material(source), image, storage);
+      var source = PPGraphicsCore.current.configuration.GetDefaultMaterial();
+      _material = new PPMaterial(this, new Material(source), image, PPTextureStorage.Resource);
     }
     return _material.Retain();
   }
@@ -98,26 +82,25 @@ public class PPTextureManager : GlobalSingletonBehaviour<PPTextureManager> {
 }
 
 /// <summary>
-/// Graphics settings: the default sprite material, made on first use unless set.
+/// Graphics settings: the default sprite material, made on first use.
 /// </summary>
 public class PPGraphicsConfiguration {
-  public Material defaultMaterial;
+  private Material _defaultMaterial;
 
   public Material GetDefaultMaterial() {
-    if (!defaultMaterial) defaultMaterial = new Material("PP/Sprite");
-    return defaultMaterial;
+    if (!_defaultMaterial) _defaultMaterial = new Material("PP/Sprite");
+    return _defaultMaterial;
   }
 }
 
 /// <summary>
-/// The graphics singleton of the scene: the main camera (created on first use unless set),
-/// whether the screen is high-DPI, and the configuration.
+/// The graphics singleton of the scene: the main camera (created on first use), whether the
+/// screen is high-DPI, and the configuration.
 /// </summary>
 public class PPGraphicsCore : AutoSingletonBehaviour<PPGraphicsCore> {
   public bool isRetina;
 
   private Camera _camera;
-  private PPGraphicsConfiguration _configuration;
 
   public Camera camera {
     get {
@@ -128,15 +111,9 @@ public class PPGraphicsCore : AutoSingletonBehaviour<PPGraphicsCore> {
       }
       return _camera;
     }
-    set { _camera = value; }
   }
 
-  public PPGraphicsConfiguration configuration {
-    get {
-      if (_configuration == null) _configuration = new PPGraphicsConfiguration();
-      return _configuration;
-    }
-  }
+  public PPGraphicsConfiguration configuration { get; } = new PPGraphicsConfiguration();
 }
 
 /// <summary>

@@ -10,95 +10,31 @@ public interface IPPOpaque {
 }
 
 /// <summary>
-/// An opacity multiplier for its object's hierarchy. Its parent link is the controller set
-/// through `opacityController`, or else the nearest controller on an ancestor object.
+/// An opacity multiplier for its object's hierarchy; keeps its own opacity and the parent
+/// controller it was given (the stand-in draws nothing, so neither is applied).
 /// </summary>
 public class PPOpacityController : MonoBehaviour, IPPOpaque {
-  private const int MaxChain = 64;
+  public float opacity { get; set; } = 1f;
 
-  private float _opacity = 1f;
-  private PPOpacityController _opacityController;
-
-  public float opacity {
-    get { return _opacity; }
-    set { _opacity = value; }
-  }
-
-  public PPOpacityController opacityController {
-    get { return _opacityController != null ? _opacityController : FindFrom(transform.parent); }
-    set { _opacityController = value; }
-  }
-
-  /// <summary>
-  /// Own opacity (clamped to 0..1) times the parent chain's.
-  /// </summary>
-  public float effectiveOpacity {
-    get { return Chain(this); }
-  }
-
-  /// <summary>
-  /// The nearest controller on the given transform or one of its ancestors.
-  /// </summary>
-  public static PPOpacityController FindFrom(Transform start) {
-    for (var t = start; t != null; t = t.parent) {
-      var controller = t.GetComponent<PPOpacityController>();
-      if (controller != null) return controller;
-    }
-    return null;
-  }
-
-  /// <summary>
-  /// The product of the clamped opacities along the chain; a depth limit guards against loops.
-  /// </summary>
-  internal static float Chain(PPOpacityController controller) {
-    var result = 1f;
-    for (var i = 0; i < MaxChain && controller != null; i++) {
-      result *= Mathf.Clamp01(controller._opacity);
-      controller = controller.opacityController;
-    }
-    return result;
-  }
+  public PPOpacityController opacityController { get; set; }
 }
 
 /// <summary>
-/// A sprite from a bundle. Keeps the name that Play set (null means the start sprite), its own
-/// opacity, colour, scale and a material stack; the controller chain scales its opacity.
+/// A sprite from a bundle. Keeps the name that Play set (null means the start sprite), its
+/// opacity, the controller it was given, colour, scale and a material stack.
 /// </summary>
 public class PPSprite : MonoBehaviour, IPPOpaque {
   public PPSpriteBundle spriteBundle;
   public string startSprite;
   public Color color = Color.white;
   public Vector2 scale = Vector2.one;
-  /// <summary>Size of every sprite in local units (the stand-in has no atlas).</summary>
-  public Vector2 spriteSize = Vector2.one;
-  /// <summary>The material drawn when nothing is pushed.</summary>
-  public Material material;
 
-  private float _opacity = 1f;
   private string _currentSprite;
-  private PPOpacityController _opacityController;
-  private List<Material> _materials;
+  private List<Material> _materials = new List<Material>();
 
-  public float opacity {
-    get { return _opacity; }
-    set { _opacity = value; }
-  }
+  public float opacity { get; set; } = 1f;
 
-  /// <summary>
-  /// The controller this sprite follows: the one set here, or else the nearest on its own object
-  /// or an ancestor.
-  /// </summary>
-  public PPOpacityController opacityController {
-    get { return _opacityController != null ? _opacityController : PPOpacityController.FindFrom(transform); }
-    set { _opacityController = value; }
-  }
-
-  /// <summary>
-  /// Own opacity (clamped to 0..1) times the controller chain's.
-  /// </summary>
-  public float effectiveOpacity {
-    get { return Mathf.Clamp01(_opacity) * PPOpacityController.Chain(opacityController); }
-  }
+  public PPOpacityController opacityController { get; set; }
 
   /// <summary>
   /// The sprite shown: the name last passed to Play, or startSprite before any Play or after
@@ -113,23 +49,15 @@ public class PPSprite : MonoBehaviour, IPPOpaque {
   }
 
   /// <summary>
-  /// The sprite's area in local units: spriteSize times scale, centred on the origin.
+  /// The sprite's area in local units: every sprite is one unit square (the stand-in has no
+  /// atlas), times scale, centred on the origin.
   /// </summary>
   public Rect GetSpriteArea() {
-    var w = spriteSize.x * scale.x;
-    var h = spriteSize.y * scale.y;
-    return new Rect(-0.5f * w, -0.5f * h, w, h);
-  }
-
-  /// <summary>
-  /// The top of the material stack, or `material` when the stack is empty.
-  /// </summary>
-  public Material currentMaterial {
-    get { return _materials != null && _materials.Count > 0 ? _materials[_materials.Count - 1] : material; }
+    return new Rect(-0.5f * scale.x, -0.5f * scale.y, scale.x, scale.y);
   }
 
   public int pushedMaterialCount {
-    get { return _materials == null ? 0 : _materials.Count; }
+    get { return _materials.Count; }
   }
 
   /// <summary>
@@ -137,35 +65,27 @@ public class PPSprite : MonoBehaviour, IPPOpaque {
   /// signature; the stand-in has no textures.
   /// </summary>
   public void PushMaterial(Material pushed, bool keepTexture) {
-    if (_materials == null) _materials = new List<Material>();
     _materials.Add(pushed);
   }
 
   public void PopMaterial() {
-    if (_materials != null && _materials.Count > 0) _materials.RemoveAt(_materials.Count - 1);
+    _materials.RemoveAt(_materials.Count - 1);
   }
 }
 
 /// <summary>
-/// A sprite with parts of its area cut away (fractions of the width or height, 0..1).
+/// A sprite with part of its area cut away (a fraction of the height, 0..1, from the bottom).
 /// </summary>
 public class CroppedSprite : PPSprite {
   [System.Serializable]
   public struct CropFactors {
-    public float left;
-    public float right;
-    public float top;
     public float bottom;
   }
 
-  private CropFactors _cropFactors;
-
-  public CropFactors cropFactors {
-    get { return _cropFactors; }
-  }
+  public CropFactors cropFactors { get; private set; }
 
   public void SetCropFactors(CropFactors factors) {
-    _cropFactors = factors;
+    cropFactors = factors;
   }
 }
 
@@ -179,25 +99,17 @@ public class PPTextMesh : MonoBehaviour {
 }
 
 /// <summary>
-/// A text label: keeps its text, colour and opacity.
+/// A text label: keeps its text.
 /// </summary>
 public class PPTextLabel : MonoBehaviour {
   public string text;
-  public Color color = Color.white;
-  public float opacity = 1f;
 }
 
 /// <summary>
-/// Marks a string field as a sprite name. `source` names where the bundle comes from, e.g.
-/// "@sprite" for the sibling field `sprite`. Data only.
+/// Marks a string field as a sprite name; `source` names where the bundle comes from, e.g.
+/// "@sprite" for the sibling field `sprite`. For the editor only: nothing reads it.
 /// </summary>
 public class PPSpritePropertyAttribute : PropertyAttribute {
-  public PPSpritePropertyAttribute() {
+  public PPSpritePropertyAttribute(string source = null) {
   }
-
-  public PPSpritePropertyAttribute(string source) {
-    this.source = source;
-  }
-
-  public string source { get; private set; }
 }
