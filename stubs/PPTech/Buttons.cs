@@ -71,11 +71,11 @@ public class PPSpriteButton : PPButtonBase {
   }
 }
 
+/// <summary>
+/// The phase of a touch; only the lifted finger that the callers look for is here.
+/// </summary>
 public enum PPTouchState {
-  Down,
-  Moved,
-  Up,
-  Cancelled
+  Up
 }
 
 /// <summary>
@@ -84,9 +84,6 @@ public enum PPTouchState {
 public class PPTouch {
   public PPTouchState State;
   public Vector2 Position;
-
-  public PPTouch() {
-  }
 
   public PPTouch(PPTouchState state, Vector2 position) {
     State = state;

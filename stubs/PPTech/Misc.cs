@@ -21,41 +21,25 @@ public static class PPText {
 }
 
 /// <summary>
-/// Starts and stops a particle effect. The stand-in draws no particles: `isPlaying` tells what
-/// was asked last.
+/// Starts and stops a particle effect. The stand-in draws no particles.
 /// </summary>
 public class ParticleReference : MonoBehaviour {
-  public bool isPlaying { get; private set; }
-
   public void Play() {
-    isPlaying = true;
   }
 
   public void Stop() {
-    isPlaying = false;
   }
 }
 
 namespace PPTech.IRate {
   /// <summary>
-  /// The "rate this app" prompt. The stand-in shows nothing: TryShow counts the request in
-  /// `tryShowCount` and prints it.
+  /// The "rate this app" prompt. The stand-in shows nothing: TryShow prints the request.
   /// </summary>
   public class IRateManager {
-    private static IRateManager _current;
-
-    public static IRateManager current {
-      get {
-        if (_current == null) _current = new IRateManager();
-        return _current;
-      }
-    }
-
-    public int tryShowCount { get; private set; }
+    public static readonly IRateManager current = new IRateManager();
 
     public void TryShow() {
-      tryShowCount++;
-      Debug.Log("IRateManager: TryShow (" + tryShowCount + ")");
+      Debug.Log("IRateManager: TryShow");
     }
   }
 }
