@@ -66,10 +66,6 @@ public class SingletonBehaviour<T> : MonoBehaviour, ISingletonEntry where T : Mo
   /// Subclasses that declare their own Awake override this one and call base.Awake().
   /// </summary>
   protected virtual void Awake() {
-    Register();
-  }
-
-  internal void Register() {
     _registered = true;
     var typed = this as T;
     if (typed != null) _current = typed;
@@ -81,16 +77,7 @@ public class SingletonBehaviour<T> : MonoBehaviour, ISingletonEntry where T : Mo
 /// </summary>
 public class AutoSingletonBehaviour<T> : SingletonBehaviour<T> where T : MonoBehaviour {
   public static new T current {
-    get {
-      var instance = SingletonBehaviour<T>.current;
-      if (instance == null) {
-        instance = new GameObject(typeof(T).Name).AddComponent<T>();
-        // Registers it even when T's own Awake does not call the base one.
-        var entry = instance as SingletonBehaviour<T>;
-        if (entry != null) entry.Register();
-      }
-      return instance;
-    }
+    get { return SingletonBehaviour<T>.current ?? new GameObject(typeof(T).Name).AddComponent<T>(); }
   }
 }
 
@@ -101,16 +88,11 @@ public class AutoSingletonBehaviour<T> : SingletonBehaviour<T> where T : MonoBeh
 /// </summary>
 public class GlobalSingletonBehaviour<T> : MonoBehaviour where T : GlobalSingletonBehaviour<T> {
   private static T _current;
-  [System.NonSerialized] private bool _awoken;
 
   public static T current {
     get {
-      if (_current == null) {
-        var instance = new GameObject(typeof(T).Name).AddComponent<T>();
-        // AddComponent normally runs Awake at once; if the engine has not, do it here. The flag
-        // keeps a later engine call from running DoAwake twice.
-        if (!instance._awoken) instance.Awake();
-      }
+      // AddComponent runs Awake, which sets _current.
+      if (_current == null) new GameObject(typeof(T).Name).AddComponent<T>();
       return _current;
     }
   }
@@ -122,8 +104,6 @@ public class GlobalSingletonBehaviour<T> : MonoBehaviour where T : GlobalSinglet
       return;
     }
     _current = (T)this;
-    if (_awoken) return;
-    _awoken = true;
     DontDestroyOnLoad(gameObject);
     DoAwake();
   }
