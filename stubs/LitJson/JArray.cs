@@ -24,17 +24,11 @@ namespace LitJson {
 
     public JValue this[int index] {
       get { return _items[index]; }
-      set { _items[index] = value ?? nullValue; }
     }
 
     /// <summary>The element as a string (see JValue.String()).</summary>
     public string String(int index) {
       return _items[index].String();
-    }
-
-    /// <summary>The element as an int (see JValue.Int()).</summary>
-    public int Int(int index) {
-      return _items[index].Int();
     }
 
     public void Add(JValue value) {

@@ -7,9 +7,6 @@ namespace LitJson {
     private readonly List<string> _keys = new List<string>();
     private readonly Dictionary<string, JValue> _values = new Dictionary<string, JValue>();
 
-    public JObject() {
-    }
-
     /// <summary>Get: the member, or null when missing. Set: adds or replaces (null stores JSON null).</summary>
     public JValue this[string key] {
       get {
@@ -39,10 +36,8 @@ namespace LitJson {
     }
 
     /// <summary>Removes the member; a missing key is no error.</summary>
-    public bool Remove(string key) {
-      if (!_values.Remove(key)) return false;
-      _keys.Remove(key);
-      return true;
+    public void Remove(string key) {
+      if (_values.Remove(key)) _keys.Remove(key);
     }
 
     /// <summary>The array under key, created empty and stored when absent (or not an array).</summary>

@@ -121,7 +121,7 @@ namespace LitJson {
     private JValue Member(string key) {
       var obj = this as JObject;
       JValue value;
-      if (obj == null || key == null || !obj.TryGetValue(key, out value)) return null;
+      if (obj == null || !obj.TryGetValue(key, out value)) return null;
       return value;
     }
 
@@ -131,13 +131,8 @@ namespace LitJson {
       return value != null && value.Bool();
     }
 
-    /// <summary>The member as an int; 0 when missing.</summary>
-    public int Int(string key) {
-      return Int(key, 0);
-    }
-
     /// <summary>The member as an int; defaultValue when missing or null.</summary>
-    public int Int(string key, int defaultValue) {
+    public int Int(string key, int defaultValue = 0) {
       var value = Member(key);
       return value == null || value._kind == Kind.Null ? defaultValue : value.Int();
     }
@@ -182,17 +177,11 @@ namespace LitJson {
 
     public override int GetHashCode() {
       switch (_kind) {
-        case Kind.Null: return 0;
-        case Kind.Bool: return _bool ? 1 : 2;
-        case Kind.Integer: return _long.GetHashCode();
-        case Kind.Real:
-          // Integral reals hash like the equal integer.
-          if (Math.Floor(_double) == _double && _double >= long.MinValue && _double <= long.MaxValue) {
-            return ((long)_double).GetHashCode();
-          }
-          return _double.GetHashCode();
-        case Kind.String: return StringComparer.Ordinal.GetHashCode(_string);
-        default: return base.GetHashCode();
+        case Kind.Bool: return _bool.GetHashCode();
+        case Kind.String: return _string.GetHashCode();
+        case Kind.Container: return base.GetHashCode();
+        // Numbers hash as doubles, so that an integer and the equal real agree; null as 0.
+        default: return AsDouble().GetHashCode();
       }
     }
 
@@ -208,20 +197,15 @@ namespace LitJson {
 
     /// <summary>
     /// Reads the reader's next whole value (an object or array at the top level, as LitJson's
-    /// reader demands) into a tree. Throws JsonException on bad, truncated or trailing input.
+    /// reader demands) into a tree. Throws JsonException on bad or truncated input.
     /// </summary>
     public static JValue ReadJson(JsonReader reader) {
-      if (reader == null) throw new ArgumentNullException("reader");
-      if (!reader.Read()) throw new JsonException("No JSON value in the input");
-      var value = ReadValue(reader);
-      // After a top-level value only white space may follow.
-      if (reader.EndOfJson && reader.Read()) throw new JsonException("Unexpected data after the JSON value");
-      return value;
+      Next(reader);
+      return ReadValue(reader);
     }
 
     /// <summary>Parses JSON text (for example a stored save).</summary>
     public static JValue Parse(string json) {
-      if (json == null) throw new ArgumentNullException("json");
       return ReadJson(new JsonReader(json));
     }
 
