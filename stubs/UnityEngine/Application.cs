@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Threading;
@@ -13,12 +12,7 @@ using System.Threading.Tasks;
 namespace UnityEngine {
   public enum RuntimePlatform {
     WindowsPlayer,
-    WindowsEditor,
-    OSXPlayer,
-    OSXEditor,
-    LinuxPlayer,
-    IPhonePlayer,
-    Android
+    IPhonePlayer
   }
 
   public enum SystemLanguage {
@@ -107,17 +101,11 @@ namespace UnityEngine {
 
     public static void SetInt(string key, int value) { values[key] = value; }
 
-    public static string GetString(string key) { return GetString(key, ""); }
-
     public static string GetString(string key, string defaultValue) {
       return values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     }
 
     public static void SetString(string key, string value) { values[key] = value ?? ""; }
-
-    public static bool HasKey(string key) { return values.ContainsKey(key); }
-
-    public static void DeleteKey(string key) { values.Remove(key); }
 
     public static void Save() {
       var file = path;
@@ -153,8 +141,6 @@ namespace UnityEngine {
     public string error { get { return _done ? _error : null; } }
 
     public byte[] bytes { get { return _bytes; } }
-
-    public string text { get { return Encoding.UTF8.GetString(_bytes); } }
 
     public void Dispose() { _cancel.Cancel(); }
 

@@ -44,8 +44,6 @@ namespace UnityEngine {
 
     public T AddComponent<T>() where T : Component { return (T)Attach(typeof(T)); }
 
-    public Component AddComponent(Type componentType) { return Attach(componentType); }
-
     internal Component Attach(Type type) {
       var c = (Component)Activator.CreateInstance(type, true);
       c._gameObject = this;
@@ -117,8 +115,6 @@ namespace UnityEngine {
     [NonSerialized] internal bool _on;
     [NonSerialized] internal bool _started;
 
-    public Component() { }
-
     public GameObject gameObject { get { return _gameObject; } }
 
     public Transform transform { get { return _gameObject?.transform; } }
@@ -132,8 +128,6 @@ namespace UnityEngine {
     public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
     public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-
-    public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 
     public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 
@@ -156,8 +150,6 @@ namespace UnityEngine {
   }
 
   public class MonoBehaviour : Behaviour {
-    public MonoBehaviour() { }
-
     public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine, null); }
 
     public Coroutine StartCoroutine(string methodName) { return StartByName(methodName, null, false); }
@@ -170,10 +162,6 @@ namespace UnityEngine {
 
     public void StopCoroutine(string methodName) {
       Coroutine.Stop(co => ReferenceEquals(co._owner, this) && co._method == methodName);
-    }
-
-    public void StopCoroutine(Coroutine routine) {
-      Coroutine.Stop(co => ReferenceEquals(co, routine));
     }
 
     // Finds the method on the runtime type (private too, base types after). A method that is not an

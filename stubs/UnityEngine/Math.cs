@@ -83,8 +83,6 @@ namespace UnityEngine {
 
     public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 
-    public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-
     public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).magnitude < 1e-5f; }
 
     public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
@@ -195,8 +193,6 @@ namespace UnityEngine {
     public static Color black { get { return new Color(0f, 0f, 0f); } }
 
     public static Color yellow { get { return new Color(1f, 1f, 0f); } }
-
-    public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
     public static Color Lerp(Color from, Color to, float t) {
       t = Mathf.Clamp01(t);

@@ -24,15 +24,10 @@ namespace UnityEngine {
   public abstract class PropertyAttribute : Attribute {
   }
 
+  // An inspector slider; nothing reads the bounds.
   [AttributeUsage(AttributeTargets.Field)]
   public sealed class RangeAttribute : PropertyAttribute {
-    public readonly float min;
-    public readonly float max;
-
-    public RangeAttribute(float min, float max) {
-      this.min = min;
-      this.max = max;
-    }
+    public RangeAttribute(float min, float max) { }
   }
 
   [AttributeUsage(AttributeTargets.Field | AttributeTargets.Method)]

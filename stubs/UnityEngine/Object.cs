@@ -32,12 +32,6 @@ namespace UnityEngine {
 
     static bool IsNull(Object o) { return o is null || o._destroyed; }
 
-    public static Object Instantiate(Object original) { return Clone(original, null, null); }
-
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-      return Clone(original, position, rotation);
-    }
-
     public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
 
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {

@@ -12,8 +12,6 @@ namespace UnityEngine {
   public sealed class Mesh : Object {
     Vector3[] _vertices = new Vector3[0];
 
-    public Mesh() { }
-
     // Reads and writes copies.
     public Vector3[] vertices {
       get { return (Vector3[])_vertices.Clone(); }
@@ -73,10 +71,9 @@ namespace UnityEngine {
     }
   }
 
-  // Alive for duration seconds of its updates after Play; plays on Awake unless playOnAwake is off.
+  // Alive for duration seconds of its updates after Play; plays on Awake.
   public class ParticleSystem : Component {
     public float duration = 5f;
-    public bool playOnAwake = true;
     bool _playing;
     float _time;
 
@@ -87,9 +84,7 @@ namespace UnityEngine {
 
     public bool IsAlive() { return _playing && _time < duration; }
 
-    void Awake() {
-      if (playOnAwake) Play();
-    }
+    void Awake() { Play(); }
 
     void Update() {
       if (_playing) _time += Time.deltaTime;
