@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Resources, reading JSON assets from the output folder's Resources/.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -9,9 +8,8 @@ using System.Text.Json;
 
 namespace UnityEngine {
   // An asset is {"name": "...", "components": {"Full.Type.Name": {"field": value}}, "children": [assets]}.
-  // Inside field values {"ref": "Child/Path"} points into the same asset ("" = its root) and
-  // {"asset": "path"} at another asset. A loaded asset is a template: outside the scene, inactive,
-  // with no lifecycle calls, and cached per path.
+  // Inside field values {"ref": "Child/Path"} points into the same asset ("" = its root). A loaded
+  // asset is a template: outside the scene, inactive, with no lifecycle calls, and cached per path.
   public static class Resources {
     const BindingFlags Members = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     static readonly Dictionary<string, GameObject> _cache = new Dictionary<string, GameObject>();
@@ -39,7 +37,6 @@ namespace UnityEngine {
     internal static void ResetState() { _cache.Clear(); }
 
     static GameObject LoadAsset(string path) {
-      path = path.Replace('\\', '/').Trim('/');
       if (_cache.TryGetValue(path, out var cached)) return cached;
       var file = Path.Combine(root, path + ".json");
       if (!File.Exists(file)) return null;
@@ -73,45 +70,29 @@ namespace UnityEngine {
       return go;
     }
 
-    // Sets fields by name (public or private, inherited), or else a settable property.
+    // Sets fields by name (public or private, inherited).
     static void SetMembers(object target, JsonElement values, GameObject asset) {
       foreach (var p in values.EnumerateObject()) {
-        bool found = false;
-        for (var t = target.GetType(); t != null && !found; t = t.BaseType) {
-          var f = t.GetField(p.Name, Members);
-          var prop = f == null ? t.GetProperty(p.Name, Members) : null;
-          if (f != null) f.SetValue(target, Read(p.Value, f.FieldType, asset));
-          else if (prop != null && prop.CanWrite) prop.SetValue(target, Read(p.Value, prop.PropertyType, asset));
-          found = f != null || prop != null && prop.CanWrite;
-        }
-        if (!found) Debug.LogWarning("Resources: no member " + p.Name + " on " + target.GetType().FullName);
+        FieldInfo f = null;
+        for (var t = target.GetType(); t != null && f == null; t = t.BaseType) f = t.GetField(p.Name, Members);
+        if (f == null) Debug.LogWarning("Resources: no field " + p.Name + " on " + target.GetType().FullName);
+        else f.SetValue(target, Read(p.Value, f.FieldType, asset));
       }
     }
 
     static object Read(JsonElement v, Type t, GameObject asset) {
-      t = Nullable.GetUnderlyingType(t) ?? t;
       if (v.ValueKind == JsonValueKind.Null) return t.IsValueType ? Activator.CreateInstance(t) : null;
-      if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+      if (t == typeof(string)) return v.GetString();
       if (t == typeof(bool)) return v.GetBoolean();
-      if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString()) : Enum.ToObject(t, v.GetInt64());
-      if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType(v.GetDouble(), t, CultureInfo.InvariantCulture);
-      if (v.ValueKind == JsonValueKind.Array) {
-        var element = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-        var items = new List<object>();
-        foreach (var item in v.EnumerateArray()) items.Add(Read(item, element, asset));
-        if (t.IsArray) {
-          var array = Array.CreateInstance(element, items.Count);
-          for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
-          return array;
-        }
-        var list = (IList)Activator.CreateInstance(t);
-        foreach (var item in items) list.Add(item);
-        return list;
+      if (t.IsEnum) return Enum.Parse(t, v.GetString());
+      if (t.IsPrimitive) return Convert.ChangeType(v.GetDouble(), t, CultureInfo.InvariantCulture);
+      if (t.IsArray) {
+        var items = new List<JsonElement>(v.EnumerateArray());
+        var array = Array.CreateInstance(t.GetElementType(), items.Count);
+        for (int i = 0; i < items.Count; i++) array.SetValue(Read(items[i], t.GetElementType(), asset), i);
+        return array;
       }
-      if (typeof(Object).IsAssignableFrom(t) || t.IsInterface) {
-        if (v.TryGetProperty("ref", out var path)) return As(FindPath(asset, path.GetString()), t);
-        if (v.TryGetProperty("asset", out var other)) return As(LoadAsset(other.GetString()), t);
-      }
+      if (typeof(Object).IsAssignableFrom(t)) return As(FindPath(asset, v.GetProperty("ref").GetString()), t);
       var obj = Object.NewInstance(t);
       SetMembers(obj, v, asset);
       return obj;
