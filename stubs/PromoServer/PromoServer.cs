@@ -1,6 +1,5 @@
 // Stand-in for the maker's promo web server: serves the files under a www folder by the request's path, on 127.0.0.1 only.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -11,12 +10,9 @@ using System.Threading.Tasks;
 /// <summary>
 /// A tiny HTTP/1.1 file server on a plain TcpListener. It answers origin-form request lines
 /// ("GET /promo/admob.json HTTP/1.1") and proxy-style absolute ones ("GET http://any.host/promo/admob.json
-/// HTTP/1.1") alike: only the path counts, whatever the host. GET and HEAD only; one request per
-/// connection.
+/// HTTP/1.1") alike: only the path counts, whatever the host. GET only; one request per connection.
 /// </summary>
 public class PromoServer : IDisposable {
-  private const int MaxHeaderLines = 100;
-
   private TcpListener _listener;
   private CancellationTokenSource _cancel;
   private Task _acceptLoop;
@@ -25,17 +21,13 @@ public class PromoServer : IDisposable {
   /// <summary>The bound port once started; 0 before.</summary>
   public int port { get; private set; }
 
-  /// <summary>The full path of the folder being served.</summary>
-  public string wwwRoot { get { return _root; } }
-
   /// <summary>The www folder copied next to the program.</summary>
   public static string defaultWwwRoot {
     get { return Path.Combine(AppContext.BaseDirectory, "www"); }
   }
 
-  /// <summary>Starts serving wwwRoot on 127.0.0.1:port (0 = a free port) and returns the bound port.</summary>
-  public int Start(string wwwRoot, int port = 0) {
-    if (_listener != null) throw new InvalidOperationException("The server is already running");
+  /// <summary>Starts serving wwwRoot on 127.0.0.1:port (0 = a free port); `port` then tells the bound one.</summary>
+  public void Start(string wwwRoot, int port = 0) {
     var root = Path.GetFullPath(wwwRoot);
     if (!Directory.Exists(root)) throw new DirectoryNotFoundException("No www folder at " + root);
     _root = root.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
@@ -45,17 +37,13 @@ public class PromoServer : IDisposable {
     this.port = ((IPEndPoint)_listener.LocalEndpoint).Port;
     _cancel = new CancellationTokenSource();
     _acceptLoop = AcceptLoop(_listener, _cancel.Token);
-    return this.port;
   }
 
   public void Stop() {
     if (_listener == null) return;
     _cancel.Cancel();
     _listener.Stop();
-    try {
-      _acceptLoop.Wait(TimeSpan.FromSeconds(2));
-    } catch (AggregateException) {
-    }
+    _acceptLoop.Wait(TimeSpan.FromSeconds(2));
     _cancel.Dispose();
     _listener = null;
     _cancel = null;
@@ -93,29 +81,25 @@ public class PromoServer : IDisposable {
         var requestLine = reader.ReadLine();
         if (string.IsNullOrEmpty(requestLine)) return;
         // Headers are read and ignored; a GET has no body.
-        for (var i = 0; i < MaxHeaderLines; i++) {
-          var line = reader.ReadLine();
-          if (string.IsNullOrEmpty(line)) break;
+        while (!string.IsNullOrEmpty(reader.ReadLine())) {
         }
 
         var parts = requestLine.Split(' ');
         if (parts.Length != 3 || !parts[2].StartsWith("HTTP/", StringComparison.Ordinal)) {
-          Respond(stream, 400, "Bad Request", null, false, requestLine);
+          Respond(stream, 400, "Bad Request", null, requestLine);
           return;
         }
-        var method = parts[0];
-        var head = method == "HEAD";
-        if (method != "GET" && !head) {
-          Respond(stream, 405, "Method Not Allowed", null, false, requestLine);
+        if (parts[0] != "GET") {
+          Respond(stream, 405, "Method Not Allowed", null, requestLine);
           return;
         }
         var path = RequestPath(parts[1]);
         var file = path == null ? null : FindFile(path);
         if (file == null) {
-          Respond(stream, path == null ? 400 : 404, path == null ? "Bad Request" : "Not Found", null, head, requestLine);
+          Respond(stream, path == null ? 400 : 404, path == null ? "Bad Request" : "Not Found", null, requestLine);
           return;
         }
-        Respond(stream, 200, "OK", file, head, requestLine);
+        Respond(stream, 200, "OK", file, requestLine);
       } catch (IOException) {
       } catch (SocketException) {
       }
@@ -153,9 +137,10 @@ public class PromoServer : IDisposable {
     return full;
   }
 
-  private static void Respond(Stream stream, int status, string reason, string file, bool head, string requestLine) {
+  private static void Respond(Stream stream, int status, string reason, string file, string requestLine) {
     byte[] body = file != null ? File.ReadAllBytes(file) : Encoding.UTF8.GetBytes(status + " " + reason + "\n");
-    var contentType = file != null ? ContentType(file) : "text/plain; charset=utf-8";
+    var contentType = file == null ? "text/plain; charset=utf-8"
+        : file.EndsWith(".json", StringComparison.OrdinalIgnoreCase) ? "application/json" : "application/octet-stream";
     var header = "HTTP/1.1 " + status + " " + reason + "\r\n" +
                  "Content-Type: " + contentType + "\r\n" +
                  "Content-Length: " + body.Length + "\r\n" +
@@ -163,21 +148,8 @@ public class PromoServer : IDisposable {
                  "Connection: close\r\n\r\n";
     var headerBytes = Encoding.ASCII.GetBytes(header);
     stream.Write(headerBytes, 0, headerBytes.Length);
-    if (!head) stream.Write(body, 0, body.Length);
+    stream.Write(body, 0, body.Length);
     stream.Flush();
     Console.WriteLine(requestLine + " -> " + status);
-  }
-
-  private static readonly Dictionary<string, string> _contentTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) {
-    { ".json", "application/json" },
-    { ".html", "text/html; charset=utf-8" },
-    { ".txt", "text/plain; charset=utf-8" },
-    { ".png", "image/png" },
-    { ".jpg", "image/jpeg" },
-  };
-
-  private static string ContentType(string file) {
-    string type;
-    return _contentTypes.TryGetValue(Path.GetExtension(file), out type) ? type : "application/octet-stream";
   }
 }
