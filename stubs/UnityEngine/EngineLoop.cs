@@ -104,7 +104,7 @@ namespace UnityEngine {
       }
       Application.loadedLevel = _pendingIndex;
       Application.loadedLevelName = _pendingName;
-      if (_builders.TryGetValue(_pendingName, out var build) && build != null) build();
+      if (_builders.TryGetValue(_pendingName, out var build)) build();
     }
 
     // Lifecycle messages, found by name on the runtime type and its bases, private ones too.

@@ -234,9 +234,6 @@ namespace UnityEngine {
       get { return _parent; }
       set {
         if (ReferenceEquals(value, _parent)) return;
-        for (var t = value; t is not null; t = t._parent) {
-          if (ReferenceEquals(t, this)) return;
-        }
         var worldPosition = position;
         var worldScale = lossyScale;
         Detach();

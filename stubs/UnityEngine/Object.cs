@@ -46,8 +46,7 @@ namespace UnityEngine {
     public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
 
     public static void DontDestroyOnLoad(Object target) {
-      var go = target as GameObject ?? (target as Component)?._gameObject;
-      if (go is null) return;
+      var go = target as GameObject ?? ((Component)target)._gameObject;
       var root = go.transform;
       while (root._parent is not null) root = root._parent;
       root._gameObject._dontDestroyOnLoad = true;

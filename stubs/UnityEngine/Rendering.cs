@@ -58,7 +58,7 @@ namespace UnityEngine {
     }
 
     public void Play(string stateName) {
-      _state = stateName.Contains(".") ? stateName : "Base." + stateName;
+      _state = "Base." + stateName;
       _stateTime = 0f;
     }
 
