@@ -12,9 +12,5 @@ namespace RalteNex {
     public int end {
       get { return start + length; }
     }
-
-    public override string ToString() {
-      return "[" + start + ", " + end + ")";
-    }
   }
 }

@@ -22,17 +22,5 @@ namespace RalteNex {
     public override int GetHashCode() {
       return HashCode.Combine(x, y);
     }
-
-    public static bool operator ==(IntVector2 a, IntVector2 b) {
-      return a.Equals(b);
-    }
-
-    public static bool operator !=(IntVector2 a, IntVector2 b) {
-      return !a.Equals(b);
-    }
-
-    public override string ToString() {
-      return "(" + x + ", " + y + ")";
-    }
   }
 }

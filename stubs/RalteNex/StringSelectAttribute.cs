@@ -7,9 +7,6 @@ namespace RalteNex {
   // so UnityEngine.PropertyAttribute is not needed here.
   [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
   public abstract class StringSelectAttribute : Attribute {
-    protected StringSelectAttribute() {
-    }
-
     /// <summary>Adds the choices the editor offers.</summary>
     public abstract void FillItems(List<string> items);
   }
