@@ -1,4 +1,4 @@
-// Stand-in for the maker's framework: opacity chain, sprites, text meshes and the sprite-name attribute.
+// Stand-in for the maker's framework: opacity controllers, sprites, text meshes and the sprite-name attribute.
 using System.Collections.Generic;
 using UnityEngine;
 
