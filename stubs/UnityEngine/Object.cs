@@ -32,12 +32,6 @@ namespace UnityEngine {
 
     static bool IsNull(Object o) { return o is null || o._destroyed; }
 
-    public static Object Instantiate(Object original) { return Clone(original, null, null); }
-
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-      return Clone(original, position, rotation);
-    }
-
     public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
 
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
@@ -52,8 +46,7 @@ namespace UnityEngine {
     public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
 
     public static void DontDestroyOnLoad(Object target) {
-      var go = target as GameObject ?? (target as Component)?._gameObject;
-      if (go is null) return;
+      var go = target as GameObject ?? ((Component)target)._gameObject;
       var root = go.transform;
       while (root._parent is not null) root = root._parent;
       root._gameObject._dontDestroyOnLoad = true;
