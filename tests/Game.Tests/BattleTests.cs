@@ -64,6 +64,26 @@ public class BattleTests {
     Assert.True(b.scene.isOver);
   }
 
+  // An effect that takes the hero's turns disables the courage button, which then only tells so.
+  [Fact]
+  public void B1_HeroLosingItsTurnsDisablesTheCourageButton() {
+    BattleSceneBuilder.NewGame().AddSpell("Pirate.Shot");
+    var b = new BattleSceneBuilder().AddHero(0, 1).Add("Pirate", 1, 0, 2, PlayerSide.Left).Add("Pirate", 10, 5, 1).Start();
+    var stun = new GameObject("Stun").AddComponent<ActionEffect>();
+    stun.skipTurn = true;
+    b.Stack("HeroPirate").effects.Add(new ActionEffect.CastEffect(stun));
+    b.user.courage = 10;
+    b.TurnOf("Pirate");
+    b.state.EndTurn();
+    b.Input();
+    // The round comes back to the pirate: the hero's turn was skipped.
+    Assert.Equal("Pirate", b.state.stack.creature.metadata.className);
+    b.state.PressRageButton();
+    b.Input();
+    Assert.Equal(Localization.GetMessage("Popups.CourageDisabled.Text"), ((AlertPopup)Popup.top).text);
+    Assert.False(b.user.currentSpellsPopup);
+  }
+
   [Fact]
   public void B1_CourageButtonOpensSpellsOneCastPerTurnAndTellsOfTheDeadHero() {
     var player = BattleSceneBuilder.NewGame();
