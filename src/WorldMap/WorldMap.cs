@@ -84,6 +84,8 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	{
 		Save.Current.Variables.Data[randomEventsWait] = false;
 		EnableMapControls(false);
+		if (heroMenuButton)
+			heroMenuButton.Tap = OnHeroMenuTap;
 		var configure = OnConfigure();
 		if (configure != null)
 			yield return configure;
@@ -189,6 +191,17 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 			heroMenuButton.ShouldReceiveInput = enable;
 		if (settingsMenuButton)
 			settingsMenuButton.ShouldReceiveInput = enable;
+	}
+
+	/// <summary>
+	/// While the map takes input, the hero button opens the hero popup.
+	/// </summary>
+	private void OnHeroMenuTap(PPButtonBase button)
+	{
+		if (!mapControlsEnabled)
+			return;
+		var popup = (HeroPopup)Instantiate(heroPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
+		popup.gameObject.SetActive(true);
 	}
 
 	/// <summary>

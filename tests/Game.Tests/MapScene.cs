@@ -9,11 +9,11 @@ using Book3Map = Braveland.Book3.WorldMap;
 // builder woken last) and plays them as a player would: taps on nodes, chat lines and popups.
 internal static class MapScene {
   // A new story game of this chapter in slot 0, with no reports yet and the tutorials off unless
-  // asked for.
-  public static Save NewGame(bool tutorials = false) {
+  // asked for; seed places the items.
+  public static Save NewGame(bool tutorials = false, int seed = 2) {
     ProductsManager.CurrentProductId = 2;
     Achievements.Load();
-    UnityEngine.Random.seed = 2;
+    UnityEngine.Random.seed = seed;
     var save = Save.NewGame(0);
     save.Progress.disableTutorial = !tutorials;
     AchievementManager.reports.Clear();
@@ -36,7 +36,7 @@ internal static class MapScene {
       ui.heroMenuButton = Child<PPSpriteButton>(ui, "HeroButton");
       ui.settingsMenuButton = Child<PPSpriteButton>(ui, "SettingsButton");
       ui.rewardPopupPrototype = Prototype<RewardPopup>();
-      ui.heroPopupPrototype = Prototype<HeroPopup>();
+      ui.heroPopupPrototype = HeroPrototype();
       ui.levelUpPopupPrototype = Prototype<LevelUpPopup>();
       var builder = new GameObject("Builder");
       builder.SetActive(false);
@@ -81,6 +81,16 @@ internal static class MapScene {
     var go = new GameObject(typeof(T).Name);
     go.SetActive(false);
     return go.AddComponent<T>();
+  }
+
+  // The hero-popup prefab with its header tabs: skills (the popup given) and army.
+  public static HeroPopup HeroPrototype(Popup skills = null) {
+    var hero = Prototype<HeroPopup>();
+    hero.skillsButton = Child<PPButton>(hero, "Skills");
+    hero.skillsButton.ComponentReference = skills;
+    hero.armyButton = Child<PPButton>(hero, "Army");
+    hero.armyButton.ComponentReference = Prototype<ArmyPopup>();
+    return hero;
   }
 
   // Node name at (x, 0) with a spot sprite, joined by a road to from when given.

@@ -3,6 +3,7 @@ using System.Linq;
 using Braveland.Book3;
 using Braveland.Book3.UI;
 using UnityEngine;
+using Xunit;
 using static MapScene;
 
 // Marks a prefab so that each clone of it can be found once it is shown.
@@ -85,7 +86,7 @@ internal static class ShopSkillScene {
     popup.armyButton = Child<PPButton>(popup, "Army");
     popup.armyButton.ComponentReference = Prototype<ArmyPopup>();
     popup.heroButton = Child<PPButton>(popup, "Hero");
-    popup.heroButton.ComponentReference = Prototype<HeroPopup>();
+    popup.heroButton.ComponentReference = HeroPrototype();
     popup.starsText = Child<PPTextMesh>(popup, "Stars");
     popup.tutorialArrows = new[] { Child<PPOpacityController>(popup, "Arrow") };
     popup.tutorialArrows[0].gameObject.SetActive(false);
@@ -93,12 +94,19 @@ internal static class ShopSkillScene {
     return popup;
   }
 
-  // Opens a skill tree as the hero popup's tab does, and runs its first frame.
-  public static SkillsPopup OpenSkills(SkillsPopup prototype) {
-    var popup = Object.Instantiate(prototype);
-    popup.gameObject.SetActive(true);
-    EngineLoop.Frame();
-    return popup;
+  // Opens a skill tree as a player does, on the map (a plain one unless entered before): its hero
+  // button, then the hero popup's skills tab; the hero popup closes once the tree shows.
+  public static SkillsPopup OpenSkills(string[] ids, params (string from, string to)[] ropes) {
+    if (!WorldMap.current) {
+      Register<WorldMapScript>("pogo", map => Node(map, "A", 0f));
+      Enter("pogo", "A");
+    }
+    WorldMap.current.heroPopupPrototype = HeroPrototype(SkillsPrototype(ids, ropes));
+    Until(() => WorldMap.current.mapControlsEnabled);
+    Assert.True(WorldMap.current.heroMenuButton.SimulateTap());
+    Tap<HeroPopup>("Skills");
+    Until(() => Popup.top is SkillsPopup && Popup.popupsCount == 1);
+    return (SkillsPopup)Popup.top;
   }
 
   public static SkillsPopupSlot Skill(SkillsPopup popup, string id) {

@@ -150,6 +150,38 @@ public class ShopSkillTests {
     Assert.Equal("5", Slot(OpenShop(items2), items2[0]).amountText.text);
   }
 
+  [Fact]
+  public void W7_AChestItemEquippedInTheHeroPopupRaisesTheShopsLeadershipCap() {
+    // Seed 12 puts the ring (leadership 10, two shipboys) in the first chest.
+    NewGame(seed: 12);
+    var slot = "chest1";
+    var item = Braveland.Book3.GameData.Progress.Current.GetGeneratedItem(slot);
+    var player = Book3Player.Current;
+    player.AddCreatures(CreatureMetadata.Find("Shipboy"), 1);
+    Register<WorldMapScript>("pogo", map => {
+      var b = Node(map, "B", 100f, Node(map, "A", 0f));
+      Event<ChestEvent>(b, "Chest").slot = slot;
+      Pool(Event<ShopEvent>(Node(map, "C", 200f, b), "Tavern"), "Shipboy", 3);
+    });
+    var map = Enter("pogo", "A");
+    map.shopPopupPrototype = ShopPrototype();
+    Tap(map.FindNode("B"));
+    Tap<RewardPopup>();
+    for (int equipped = 0; equipped < 2; equipped++) {
+      Tap(map.FindNode("C"));
+      Until(() => Popup.top is ShopPopup);
+      var shop = (ShopPopup)Popup.top;
+      Slot(shop, shop.items.Single()).button.SimulateTap();
+      Assert.Equal(1 + equipped, player.AvailableArmy.Sum(a => a.Count));
+      Tap<ShopPopup>();
+      Until(() => map.mapControlsEnabled);
+      Assert.True(map.heroMenuButton.SimulateTap());
+      Tap<HeroPopup>(item.name);
+      Tap<HeroPopup>();
+    }
+    Assert.Same(item, Save.PeekSaveAtSlot(0).Player.GetEquippedItem(item.slot));
+  }
+
   static readonly string[] Tree = { "DefenseHealer", "DefensePureIncome", "DefenseWalls", "EnduranceStudy", "CourageRetreat", "CourageMentor" };
 
   [Fact]
@@ -157,7 +189,7 @@ public class ShopSkillTests {
     NewGame();
     var player = Book3Player.Current;
     player.AvailableSkillPoints = 3;
-    var popup = OpenSkills(SkillsPrototype(Tree, ("DefenseHealer", "DefenseWalls"), ("DefensePureIncome", "DefenseWalls")));
+    var popup = OpenSkills(Tree, ("DefenseHealer", "DefenseWalls"), ("DefensePureIncome", "DefenseWalls"));
     var healer = Skill(popup, "DefenseHealer");
     var rope = Rope(popup, "DefensePureIncome-DefenseWalls");
     Assert.Equal(("3", 1f, 0f), (popup.starsText.text, healer.cost.opacity, Skill(popup, "DefenseWalls").cost.opacity));
@@ -182,7 +214,7 @@ public class ShopSkillTests {
     NewGame();
     var player = Book3Player.Current;
     player.Skills.Add("DefenseHealer");
-    var popup = OpenSkills(SkillsPrototype(Tree));
+    var popup = OpenSkills(Tree);
     foreach (var (id, message) in new[] {
       ("DefenseHealer", "AlreadyLearned"), ("EnduranceStudy", "PreviousRequired"), ("DefenseWalls", "NotEnoughPoints") }) {
       Skill(popup, id).button.SimulateTap();
@@ -208,8 +240,7 @@ public class ShopSkillTests {
     NewGame();
     Book3Player.Current.AvailableSkillPoints = 5;
     Save.Current.Variables.Data["enableCourageBranch"] = true;
-    var prototype = SkillsPrototype(Tree);
-    var popup = OpenSkills(prototype);
+    var popup = OpenSkills(Tree);
     var retreat = Skill(popup, "CourageRetreat");
     Assert.Equal(("zaglushka", 0f, null), (retreat.icon.currentSprite, retreat.cost.opacity, popup.okButton.Tap));
     Until(() => popup.okButton.Tap != null);
@@ -217,7 +248,7 @@ public class ShopSkillTests {
     Assert.True(Save.Current.Variables.Data.Bool(SkillsPopup.EnableCourageBranchAnimated));
     popup.okButton.SimulateTap();
 
-    popup = OpenSkills(prototype);
+    popup = OpenSkills(Tree);
     Assert.NotNull(popup.okButton.Tap);
     // The army tab opens the army popup; the tree closes once it shows.
     popup.armyButton.SimulateTap();
@@ -235,7 +266,7 @@ public class ShopSkillTests {
       map.tutorialMessagePrototype.gameObject.AddComponent<Spawned>();
     });
     Enter("pogo", "A");
-    var popup = OpenSkills(SkillsPrototype(Tree));
+    var popup = OpenSkills(Tree);
     var healer = Skill(popup, "DefenseHealer");
     var arrow = popup.transform.Find("Arrow");
     Assert.Equal((false, "Tutorial3.Skills.1"), (popup.okButton.ShouldReceiveInput, Spawned.Last<BattleTutorialMessage>().text));
