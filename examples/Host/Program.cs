@@ -1,5 +1,6 @@
 // The engine's part for the chapter's start: builds the loader and main-menu scenes in code, runs
-// frames until the main menu shows, taps its settings button and prints what the game did.
+// frames until the main menu shows, taps its settings button, then Play, and prints what the game
+// did. Play starts a new game on the first run and continues it on the next.
 using System;
 using System.Threading;
 using Braveland.GameData;
@@ -22,7 +23,10 @@ internal static class Program {
     EngineLoop.RegisterScene("mainmenu", () => {
       var background = Add<PPBackgroundArea>("Background", b => { b.size = new Vector2(1536, 1024); b.enabled = false; });
       var settings = new GameObject("Settings").AddComponent<PPButton>();
+      var play = new GameObject("Play").AddComponent<PPButton>();
       menu = Add<Braveland.Book3.MainMenuScreen>("MainMenu", m => {
+        m.playButton = play;
+        m.newGameScene = "b3_comics_start";
         m.background = background;
         m.backgroundItems = new GameObject("BackgroundItems").transform;
         m.settingsButton = settings;
@@ -51,6 +55,13 @@ internal static class Program {
     }
     Console.WriteLine("Cross-promotion: " + promo.banners.Count + " banners, " + promo.smallBanners.Count +
         " small, version " + promo.version + "; ads: interstitial period " + AdManager.current.interstitialPeriod);
+
+    var continued = Save.PeekSaveAtSlot(0) != null;
+    menu.playButton.SimulateTap();
+    EngineLoop.Frame();
+    var save = Save.Current;
+    Console.WriteLine("Play: " + (continued ? "continued" : "new") + " game in slot " + save.Slot + ", gold " + save.Player.Gold +
+        ", " + save.Progress.ToElementary().Object("itemSlots").Count() + " placed items; scene " + Application.loadedLevelName);
     return 0;
   }
 }

@@ -1,4 +1,5 @@
 using System.Collections;
+using Braveland.GameData;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,12 @@ public class MainMenuScreen : MonoBehaviour
 
 	public PPBackgroundArea background;
 	public PPButtonBase settingsButton;
+	public PPButtonBase playButton;
+
+	/// <summary>
+	/// The scene a new game starts with.
+	/// </summary>
+	public string newGameScene;
 
 	/// <summary>
 	/// The book's own set-up of the menu.
@@ -28,6 +35,7 @@ public class MainMenuScreen : MonoBehaviour
 		var ads = AdManager.current;
 		CrossPromoManager.current.Configure(CrossPromoManifest);
 		ConfigureSpecial();
+		playButton.Tap = OnPlayTap;
 		if (MainMenuBookAd.show)
 		{
 			MainMenuBookAd.show = false;
@@ -35,5 +43,20 @@ public class MainMenuScreen : MonoBehaviour
 				AdNetwork.ShowInterstitial();
 		}
 		yield return loader.Hide();
+	}
+
+	/// <summary>
+	/// Continues the game in slot 0 on its map, or starts and stores a new game there when the
+	/// slot is empty.
+	/// </summary>
+	private void OnPlayTap(PPButtonBase button)
+	{
+		if (Save.Load(0) != null)
+		{
+			Loader.LoadLevel(WorldMap.sceneName);
+			return;
+		}
+		Save.NewGame(0).Store();
+		Loader.LoadLevel(newGameScene);
 	}
 }

@@ -20,12 +20,15 @@ internal static class ScreenScenes {
   }
 
   // The chapter's main menu: a disabled 1536x1024 background with its items, the settings button
-  // and the settings popup prefab.
+  // and the settings popup prefab, and Play with the start comic as a new game's scene.
   public static Braveland.Book3.MainMenuScreen MainMenu() {
     var background = Add<PPBackgroundArea>("Background", b => { b.size = new Vector2(1536, 1024); b.enabled = false; });
     var items = new GameObject("BackgroundItems").transform;
     var settings = new GameObject("Settings").AddComponent<PPButton>();
+    var play = new GameObject("Play").AddComponent<PPButton>();
     return Add<Braveland.Book3.MainMenuScreen>("MainMenu", m => {
+      m.playButton = play;
+      m.newGameScene = "b3_comics_start";
       m.background = background;
       m.backgroundItems = items;
       m.settingsButton = settings;

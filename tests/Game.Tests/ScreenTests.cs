@@ -134,6 +134,29 @@ public class ScreenTests : IDisposable {
   }
 
   [Fact]
+  public void S2_PlayStartsANewGameInSlotZeroThenContinuesIt() {
+    Braveland.Book3.MainMenuScreen menu = null;
+    EngineLoop.RegisterScene("mainmenu", () => menu = MainMenu());
+    EngineLoop.RegisterScene(WorldMap.sceneName, () => new GameObject("Loader").AddComponent<WorldMapLoader>());
+    Application.LoadLevel("mainmenu");
+    EngineLoop.Run(2);
+    Assert.True(menu.playButton.SimulateTap());
+    EngineLoop.Frame();
+    Assert.Equal("b3_comics_start", Application.loadedLevelName);
+    var started = Save.Current;
+    Assert.Equal(started.Player.Gold, Save.PeekSaveAtSlot(0).Player.Gold);
+
+    started.WorldMap.data["heroMap"] = "belberen";
+    started.Store();
+    Application.LoadLevel("mainmenu");
+    EngineLoop.Run(2);
+    menu.playButton.SimulateTap();
+    EngineLoop.Run(2);
+    Assert.Equal("worldmap_belberen", Application.loadedLevelName);
+    Assert.NotSame(started, Save.Current);
+  }
+
+  [Fact]
   public void S2_LogoBakesItsScaleIntoTheClothMeshAndReleasesItsMaterial() {
     var mesh = new Mesh { vertices = new[] { new Vector3(1, 1, 1), new Vector3(-1, 2, 0) } };
     var texture = Frame("logo");
