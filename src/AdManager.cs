@@ -51,7 +51,7 @@ public class AdManager : GlobalSingletonBehaviour<AdManager> {
   }
 
   /// <summary>
-  /// Returns false when the period is negative, and true every time when it is 1. Otherwise each
+  /// Returns false when the period is negative, and true every time when it is 0 or 1. Otherwise each
   /// call advances a stored counter. Example: with period 2, the offset is 1, so counts 1, 3, 5
   /// show an ad.
   /// </summary>
@@ -59,7 +59,7 @@ public class AdManager : GlobalSingletonBehaviour<AdManager> {
     var period = interstitialPeriod;
     if (period < 0) return false;
     // Returning early here also keeps a period of 0 away from the modulo below.
-    if (period == 1) return true;
+    if (period <= 1) return true;
 
     var count = PlayerPrefs.GetInt("AdManager.ShowCount");
     var show = (count + period / 2) % period == 0;
@@ -75,7 +75,7 @@ public class AdManager : GlobalSingletonBehaviour<AdManager> {
     if (_succesfullyLoaded) {
       var period = interstitialPeriod;
       if (period < 0) return false;
-      if (period == 1) return true;
+      if (period <= 1) return true;
       var count = PlayerPrefs.GetInt("AdManager.ShowCount");
       var show = (count + period / 2) % period == 0;
       return show;

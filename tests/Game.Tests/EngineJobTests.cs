@@ -16,6 +16,7 @@ public class EngineJobTests : IDisposable {
 
   public void Dispose() {
     if (_server != null) _server.Stop();
+    if (_www != null) Directory.Delete(_www, true);
     Environment.SetEnvironmentVariable("http_proxy", null);
   }
 
@@ -57,6 +58,15 @@ public class EngineJobTests : IDisposable {
     Assert.True(ads.CheckPossibleInterstitial());
     Assert.True(ads.CountInterstitial());
     Assert.Equal(3, PlayerPrefs.GetInt("AdManager.ShowCount"));
+  }
+
+  [Fact]
+  public void E1_ServedPeriodZeroShowsEveryInterstitial() {
+    Serve("promo/admob.json", "{\"promo\": true, \"ads\": true, \"interstitials\": 0}");
+    var ads = AdManager.current;
+    Assert.True(Wait(() => PlayerPrefs.GetInt("AdManager.InterstitialPeriod", 2) == 0));
+    Assert.True(ads.CheckPossibleInterstitial());
+    Assert.True(ads.CountInterstitial());
   }
 
   [Theory]
@@ -195,10 +205,11 @@ public class EngineJobTests : IDisposable {
     pulse.stopValue = Color.white;
     pulse.period = 1;
     pulse.easing = EasingType.Linear;
-    EngineLoop.Run(15);
-    Assert.Equal(0.5f, sprite.color.r, 2);
+    // 0.3 s rises to 0.3; 1.3 s is on the way back, at 0.7.
+    EngineLoop.Run(9);
+    Assert.Equal(0.3f, sprite.color.r, 2);
     EngineLoop.Run(30);
-    Assert.Equal(0.5f, sprite.color.g, 2);
+    Assert.Equal(0.7f, sprite.color.g, 2);
   }
 
   [Fact]

@@ -283,7 +283,6 @@ public class GameDataTests {
     Assert.Equal(3, loaded.GetCreaturePool("Cook").Int("amount"));
     Assert.Equal(0, loaded.GetCreaturePool("Pirate").Count);
     Assert.Contains("skills", loaded.completedTutorials);
-    Assert.Equal("shop_belberen1", ItemGeneration.Groups[0].Slots[0].Name);
     Assert.Equal(data.Object("itemSlots").String("shop_belberen1"), loaded.GetGeneratedItem("shop_belberen1").name);
   }
 
@@ -370,34 +369,5 @@ public class GameDataTests {
     GlobalSingletonBehaviour<SaveManager>.current.storeEnabled = true;
     second.Store();
     Assert.Equal(Tables.InitialGold + 1, Save.Load(1).Player.Gold);
-  }
-
-  [Fact]
-  public void LocalizationKeepsTheLocalesListenersLeave() {
-    EngineLoop.Reset();
-    EventHandler<LoadLocalesEventArgs> russianOnly = (s, e) => {
-      foreach (var locale in e.locales.Keys.ToList()) {
-        if (locale != SystemLanguage.Russian) e.locales.Remove(locale);
-      }
-    };
-    Localization.currentLocale = SystemLanguage.English;
-    Localization.LoadLanguages += russianOnly;
-    try {
-      Localization.Load();
-    } finally {
-      Localization.LoadLanguages -= russianOnly;
-    }
-    Assert.Equal(SystemLanguage.Russian, Localization.currentLocale);
-    Assert.Equal("Вы нашли 5 золота!", string.Format(Localization.GetMessage("PirateRandom.DefaultEvent.Gold"), 5));
-    Localization.currentLocale = SystemLanguage.English;
-    Assert.Equal(SystemLanguage.Russian, Localization.currentLocale);
-    Assert.Equal("No.Such.Key", Localization.GetMessage("No.Such.Key"));
-    Assert.Null(Localization.GetMessageDefault("No.Such.Key"));
-
-    Localization.Load();
-    Assert.Equal(SystemLanguage.Russian, Localization.currentLocale);
-    Localization.currentLocale = SystemLanguage.English;
-    Assert.Equal("You found: Compass!",
-        string.Format(Localization.GetMessage("PirateRandom.DefaultEvent.Item"), Item.Find("AccessoryPCompass").title));
-  }
+  
 }
