@@ -369,5 +369,5 @@ public class GameDataTests {
     GlobalSingletonBehaviour<SaveManager>.current.storeEnabled = true;
     second.Store();
     Assert.Equal(Tables.InitialGold + 1, Save.Load(1).Player.Gold);
-  
+  }
 }
