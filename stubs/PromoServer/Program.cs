@@ -1,7 +1,6 @@
 // Stand-in for the maker's promo web server: the console entry point (args: [port, 0 = free] [www folder]).
 using System;
 using System.Globalization;
-using System.Threading;
 
 internal static class Program {
   public static int Main(string[] args) {
@@ -12,16 +11,10 @@ internal static class Program {
     }
     var root = args.Length > 1 ? args[1] : PromoServer.defaultWwwRoot;
 
-    using (var server = new PromoServer())
-    using (var stop = new ManualResetEventSlim()) {
+    using (var server = new PromoServer()) {
       server.Start(root, port);
-      Console.CancelKeyPress += (sender, e) => {
-        e.Cancel = true;
-        stop.Set();
-      };
-      AppDomain.CurrentDomain.ProcessExit += (sender, e) => stop.Set();
       Console.WriteLine("listening on " + server.port);
-      stop.Wait();
+      server.WaitForShutdown();
     }
     return 0;
   }
