@@ -8,6 +8,7 @@ using System.Text.Json;
 
 namespace UnityEngine {
   // An asset is {"name": "...", "components": {"Full.Type.Name": {"field": value}}, "children": [assets]}.
+  // A child with "active": false is inactive, and so are its copies in clones of the asset.
   // Inside field values {"ref": "Child/Path"} points into the same asset ("" = its root). A loaded
   // asset is a template: outside the scene, inactive, with no lifecycle calls, and cached per path.
   public static class Resources {
@@ -53,6 +54,7 @@ namespace UnityEngine {
     static GameObject Build(JsonElement e, Transform parent, string defaultName, List<KeyValuePair<object, JsonElement>> pending) {
       var go = new GameObject(e.TryGetProperty("name", out var n) ? n.GetString() : defaultName, false);
       if (parent is not null) go.transform.Attach(parent);
+      if (e.TryGetProperty("active", out var active)) go._activeSelf = active.GetBoolean();
       if (e.TryGetProperty("components", out var components)) {
         foreach (var p in components.EnumerateObject()) {
           var type = FindType(p.Name);

@@ -383,16 +383,10 @@ public class BattleTests {
   public void B6_CooksHealBoxShowsAtOnceHealsTheFirstComerAndFadesAway() {
     var player = BattleSceneBuilder.NewGame();
     Equip(player, "AccessoryPCookBook");
-    var holder = new GameObject("Template");
-    holder.SetActive(false);
-    var box = new GameObject("HealBox").AddComponent<HeroHealBoxProjectile>();
-    box.transform.parent = holder.transform;
-    box.opacityController = box.gameObject.AddComponent<PPOpacityController>();
-    box.animator = box.gameObject.AddComponent<Animator>();
     var b = new BattleSceneBuilder().Add("Cook", 1, 0, 1, PlayerSide.Left).Add("Pirate", 1, 0, 0, PlayerSide.Left)
         .Add("Pirate", 1, 5, 1).Start();
     var special = (ActionTargetedPlaceHealingItem)b.Stack("Cook").creature.specialActions[0];
-    special.itemPrototype = box;
+    Assert.False(special.itemPrototype.gameObject.activeInHierarchy);
     Assert.Equal(10, special.healing);
 
     b.TurnOf("Cook");
