@@ -34,6 +34,8 @@ internal static class Program {
       });
     });
 
+    // The stored ad period is marked unknown, so the ad line below waits for the served one.
+    PlayerPrefs.SetInt("AdManager.InterstitialPeriod", -2);
     Application.LoadLevel("loader");
     if (!EngineLoop.RunUntil(() => menu && !Loader.current, 100)) {
       Console.WriteLine("The main menu did not show.");
@@ -49,7 +51,8 @@ internal static class Program {
     Console.WriteLine("Settings tapped: open popups " + Popup.popupsCount + ", on top " + Popup.top);
 
     var promo = CrossPromoManager.current;
-    for (var i = 0; i < 300 && (promo.isLoading || promo.banners.Count == 0); i++) {
+    for (var i = 0; i < 300 && (promo.isLoading || promo.banners.Count == 0 ||
+        PlayerPrefs.GetInt("AdManager.InterstitialPeriod") == -2); i++) {
       EngineLoop.Frame();
       Thread.Sleep(10);
     }

@@ -81,18 +81,20 @@ public class ScreenTests : IDisposable {
   [Fact]
   public void S1_BookAdShowsOnTheNextMainMenuWhenThePeriodAllows() {
     EngineLoop.RegisterScene("mainmenu", () => MainMenu());
-    // Period 2: the first counted menu shows nothing, the second shows the ad, and a menu without
-    // the flag neither shows nor counts.
-    var requests = new int[3];
-    for (var i = 0; i < 3; i++) {
-      MainMenuBookAd.show = i < 2;
+    Application.LoadLevel("mainmenu");
+    Assert.True(Wait(() => PlayerPrefs.GetInt("AdManager.InterstitialPeriod") == 3));
+    // The served period 3: the first two counted menus show nothing, the third shows the ad, and a
+    // menu without the flag neither shows nor counts.
+    var requests = new int[4];
+    for (var i = 0; i < 4; i++) {
+      MainMenuBookAd.show = i < 3;
       Application.LoadLevel("mainmenu");
       EngineLoop.Run(2);
       Assert.False(MainMenuBookAd.show);
       requests[i] = AdNetwork.interstitialRequests;
     }
-    Assert.Equal(new[] { 0, 1, 1 }, requests);
-    Assert.Equal(2, PlayerPrefs.GetInt("AdManager.ShowCount"));
+    Assert.Equal(new[] { 0, 0, 1, 1 }, requests);
+    Assert.Equal(3, PlayerPrefs.GetInt("AdManager.ShowCount"));
   }
 
   [Fact]
@@ -110,7 +112,7 @@ public class ScreenTests : IDisposable {
     Assert.Equal(20f / 1536f, menu.backgroundItems.localScale.x, 5);
 
     Assert.True(Wait(() => CrossPromoManager.current.banners.Count == 2));
-    Assert.True(Wait(() => PlayerPrefs.GetInt("AdManager.InterstitialPeriod") == 2));
+    Assert.True(Wait(() => PlayerPrefs.GetInt("AdManager.InterstitialPeriod") == 3));
 
     Assert.True(menu.settingsButton.SimulateTap());
     EngineLoop.Frame();
