@@ -83,11 +83,9 @@ public enum PPTouchState {
 /// </summary>
 public class PPTouch {
   public PPTouchState State;
-  public Vector2 Position;
 
-  public PPTouch(PPTouchState state, Vector2 position) {
+  public PPTouch(PPTouchState state) {
     State = state;
-    Position = position;
   }
 }
 

@@ -10,49 +10,18 @@ public interface IPPOpaque {
 }
 
 /// <summary>
-/// An opacity multiplier for its object's hierarchy. Its parent link is the controller set
-/// through `opacityController`, or else the nearest controller on an ancestor object.
+/// An opacity multiplier for its object's hierarchy; keeps its own opacity and the parent
+/// controller it was given (the stand-in draws nothing, so neither is applied).
 /// </summary>
 public class PPOpacityController : MonoBehaviour, IPPOpaque {
-  private PPOpacityController _parent;
-
   public float opacity { get; set; } = 1f;
 
-  public PPOpacityController opacityController {
-    get { return _parent ? _parent : Nearest(transform.parent); }
-    set { _parent = value; }
-  }
-
-  /// <summary>
-  /// Own opacity (clamped to 0..1) times the parent chain's.
-  /// </summary>
-  public float effectiveOpacity {
-    get { return Chain(this, 1f); }
-  }
-
-  /// <summary>
-  /// The nearest controller on the given transform or one of its ancestors.
-  /// </summary>
-  public static PPOpacityController Nearest(Transform t) {
-    for (; t != null; t = t.parent) {
-      var controller = t.GetComponent<PPOpacityController>();
-      if (controller) return controller;
-    }
-    return null;
-  }
-
-  internal static float Chain(PPOpacityController controller, float opacity) {
-    var result = Mathf.Clamp01(opacity);
-    for (; controller; controller = controller.opacityController) {
-      result *= Mathf.Clamp01(controller.opacity);
-    }
-    return result;
-  }
+  public PPOpacityController opacityController { get; set; }
 }
 
 /// <summary>
-/// A sprite from a bundle. Keeps the name that Play set (null means the start sprite), its own
-/// opacity, colour, scale and a material stack; the controller chain scales its opacity.
+/// A sprite from a bundle. Keeps the name that Play set (null means the start sprite), its
+/// opacity, the controller it was given, colour, scale and a material stack.
 /// </summary>
 public class PPSprite : MonoBehaviour, IPPOpaque {
   public PPSpriteBundle spriteBundle;
@@ -63,25 +32,9 @@ public class PPSprite : MonoBehaviour, IPPOpaque {
   private string _currentSprite;
   private List<Material> _materials = new List<Material>();
 
-  private PPOpacityController _controller;
-
   public float opacity { get; set; } = 1f;
 
-  /// <summary>
-  /// The controller this sprite follows: the one set here, or else the nearest on its own object
-  /// or an ancestor.
-  /// </summary>
-  public PPOpacityController opacityController {
-    get { return _controller ? _controller : PPOpacityController.Nearest(transform); }
-    set { _controller = value; }
-  }
-
-  /// <summary>
-  /// Own opacity (clamped to 0..1) times the controller chain's.
-  /// </summary>
-  public float effectiveOpacity {
-    get { return PPOpacityController.Chain(opacityController, opacity); }
-  }
+  public PPOpacityController opacityController { get; set; }
 
   /// <summary>
   /// The sprite shown: the name last passed to Play, or startSprite before any Play or after

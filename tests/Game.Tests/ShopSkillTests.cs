@@ -230,7 +230,7 @@ public class ShopSkillTests {
     Skill(popup, "DefenseHealer").button.SimulateTap();
     EngineLoop.Frame();
     Assert.Single(Spawned.all, s => s);
-    popup.touchLayer.Touches.Add(new PPTouch(PPTouchState.Up, Vector2.zero));
+    popup.touchLayer.Touches.Add(new PPTouch(PPTouchState.Up));
     EngineLoop.Run(2);
     Assert.DoesNotContain(Spawned.all, s => s);
   }
