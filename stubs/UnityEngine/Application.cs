@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Threading;
@@ -142,8 +141,6 @@ namespace UnityEngine {
     public string error { get { return _done ? _error : null; } }
 
     public byte[] bytes { get { return _bytes; } }
-
-    public string text { get { return Encoding.UTF8.GetString(_bytes); } }
 
     public void Dispose() { _cancel.Cancel(); }
 

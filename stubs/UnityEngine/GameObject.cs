@@ -164,10 +164,6 @@ namespace UnityEngine {
       Coroutine.Stop(co => ReferenceEquals(co._owner, this) && co._method == methodName);
     }
 
-    public void StopCoroutine(Coroutine routine) {
-      Coroutine.Stop(co => ReferenceEquals(co, routine));
-    }
-
     // Finds the method on the runtime type (private too, base types after). A method that is not an
     // iterator has run by the time this returns, and its Coroutine is already finished.
     Coroutine StartByName(string methodName, object value, bool hasValue) {
