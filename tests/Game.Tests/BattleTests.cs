@@ -65,10 +65,13 @@ public class BattleTests {
   }
 
   // An effect that takes the hero's turns disables the courage button, which then only tells so.
+  // The hero here is a live copy, which keeps its copy's object name.
   [Fact]
   public void B1_HeroLosingItsTurnsDisablesTheCourageButton() {
     BattleSceneBuilder.NewGame().AddSpell("Pirate.Shot");
-    var b = new BattleSceneBuilder().AddHero(0, 1).Add("Pirate", 1, 0, 2, PlayerSide.Left).Add("Pirate", 10, 5, 1).Start();
+    var b = new BattleSceneBuilder();
+    b.Live("HeroPirate", 1, 0, 1, PlayerSide.Left);
+    b.Add("Pirate", 1, 0, 2, PlayerSide.Left).Add("Pirate", 10, 5, 1).Start();
     var stun = new GameObject("Stun").AddComponent<ActionEffect>();
     stun.skipTurn = true;
     b.Stack("HeroPirate").effects.Add(new ActionEffect.CastEffect(stun));

@@ -156,9 +156,10 @@ public class IslandStoryTests {
     Assert.True(Save.PeekSaveAtSlot(0).Variables.Data.Bool("contract_reject_medal"));
     Assert.False(map.FindEvent("West", "ChatH3ContractGet").isEnabled);
 
-    // A fifth rejection still completes the set, but the medal came already.
+    // A fifth offer, dismissed unanswered, is no acceptance: it still completes the set, but the
+    // medal came already.
     Tap(map.FindNode("East"));
-    Assert.Equal(3, Play("No").Count);
+    Assert.Equal(3, Play((string)null).Count);
     Assert.Equal("AccessoryPKingMedal", Save.Current.Player.Items.Single().Item.name);
     Assert.False(Save.Current.Variables.Data.Bool("BountyBreton"));
   }

@@ -187,8 +187,14 @@ public class ScreenTests : IDisposable {
     logo.gameObject.SetActive(false);
     Assert.Null(cloth.sharedMesh);
     Assert.Null(cloth.sharedMaterial);
-    Assert.False(baked);
     Assert.Equal(1, texture.AcquireMaterial().referenceCount);
+    // Enabled again, the logo shows the baked cloth; destroyed, it frees the baked mesh.
+    logo.gameObject.SetActive(true);
+    Assert.Same(baked, cloth.sharedMesh);
+    Assert.NotNull(cloth.sharedMaterial);
+    UnityEngine.Object.Destroy(logo.gameObject);
+    EngineLoop.Frame();
+    Assert.False(baked);
   }
 
   [Fact]

@@ -4,8 +4,8 @@ using Xunit;
 
 // Plays the story running on the map as a player would, until the map shown takes input again:
 // taps every chat line and the Ok of every reward or message, answers the prompts in turn with
-// the buttons given, and returns what it saw ("face: text", "reward: sprite label",
-// "message: text").
+// the buttons given (null closes one unanswered), and returns what it saw ("face: text",
+// "reward: sprite label", "message: text").
 internal static class StoryScene {
   public static List<string> Play(params string[] answers) {
     var seen = new List<string>();
@@ -27,7 +27,8 @@ internal static class StoryScene {
       if (reward) seen.Add(("reward: " + reward.sprite + " " + reward.label).TrimEnd());
       if (alert) seen.Add("message: " + alert.text);
       var button = popup is PromptPopup ? answers[next++] : "Ok";
-      Assert.True(popup.transform.Find(button).GetComponent<PPButtonBase>().SimulateTap());
+      if (button == null) popup.Close(null);
+      else Assert.True(popup.transform.Find(button).GetComponent<PPButtonBase>().SimulateTap());
       EngineLoop.Frame();
     }
   }

@@ -134,6 +134,7 @@ public class WorldMapTests {
     Assert.Equal("WeaponPOld", Save.Current.Player.Items.Single().Item.name);
     Assert.False(map.FindScript("B", "Sabre").gameObject.activeSelf);
     Assert.False(map.FindEvent("B", "Random").isEnabled);
+    Assert.False(map.FindEvent("B", "Random").config.Bool("isBattle"));
     Assert.True(map.FindNode("C").isEnabled);
     Assert.Equal("B", map.heroNode.name);
   }

@@ -201,7 +201,7 @@ namespace Braveland.Book3
 		/// </summary>
 		public override void AddCreatureEffects(CreatureStack stack)
 		{
-			if (stack.creature.metadata.name == "HeroPirate")
+			if (stack.creature.metadata.className == "HeroPirate")
 				hero = stack;
 			
 			GameData.Player player = GameData.Player.Current;

@@ -121,9 +121,8 @@ namespace Braveland.Book3
 			int count = 0;
 			foreach (PlayerArmy slot in Save.Current.Player.AvailableArmy) {
 				if (slot != null && slot.Creature != null && slot.Creature.className == creature.className) {
-					// Keeps the last matching slot's count, while CanBeBought sums all matching
-					// slots, so the two can differ when a creature fills several slots.
-					count = slot.Count;
+					// Sums all matching slots, as CanBeBought does.
+					count += slot.Count;
 				}
 			}
 

@@ -30,7 +30,7 @@ namespace Braveland.Book3
             clothContainer.parent = t.parent;
             // ремоделируем меш
             var scale = clothContainer.lossyScale;
-            // Works on a copy so the shared source asset is never changed; OnDisable destroys the
+            // Works on a copy so the shared source asset is never changed; OnDestroy destroys the
             // copy.
             _newMesh = (Mesh)Instantiate(clothMesh);
             var vertices = _newMesh.vertices;
@@ -59,19 +59,22 @@ namespace Braveland.Book3
 
         /// <summary>
         /// The material is acquired only once and stays shared across enable cycles until OnDisable
-        /// releases it.
+        /// releases it. The cloth gets back the baked mesh, or the source mesh at unit scale.
         /// </summary>
         void OnEnable()
         {
             if(_material == null)
                 _material = textureBundle.AcquireMaterial();
             if(clothRenderer)
+            {
                 clothRenderer.sharedMaterial = _material.material;
+                clothRenderer.sharedMesh = _newMesh ? _newMesh : clothMesh;
+            }
         }
 
         /// <summary>
-        /// Detaches the mesh and material before destroying or releasing them, so the renderer
-        /// never points at a freed mesh.
+        /// Detaches the mesh and material before releasing the material, so the renderer never
+        /// points at a freed one.
         /// </summary>
         void OnDisable()
         {
@@ -80,15 +83,19 @@ namespace Braveland.Book3
                 clothRenderer.sharedMaterial = null;
                 clothRenderer.sharedMesh = null;
             }
-            if(_newMesh)
-            {
-                DestroyImmediate(_newMesh);
-                _newMesh = null;
-            }
             if(_material != null)
             {
                 _material.Release();
                 _material = null;
+            }
+        }
+
+        void OnDestroy()
+        {
+            if(_newMesh)
+            {
+                DestroyImmediate(_newMesh);
+                _newMesh = null;
             }
         }
     } // MainMenuLogo

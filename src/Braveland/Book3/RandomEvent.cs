@@ -36,8 +36,8 @@ namespace Braveland.Book3
     {
       var map = node.map;
 
-      // Set when a battle was rolled, so firing again goes straight to the same battle instead of
-      // rolling anew.
+      // Set when a battle was rolled and not yet won, so firing again goes straight to the same
+      // battle instead of rolling anew.
       if (config.Bool("isBattle"))
       {
         if (!string.IsNullOrEmpty(onBattle))
@@ -197,6 +197,7 @@ namespace Braveland.Book3
       }
 
       AchievementHelper.ReportRandomEvent(name, node.name);
+      configW["isBattle"] = false;
 
       if (!stayEnabled)
         isEnabled = false;

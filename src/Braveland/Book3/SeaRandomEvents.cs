@@ -100,7 +100,7 @@ namespace Braveland.Book3 {
 			},
 			new Event{
 				weight = 40,
-				condition = (map) => Save.Current.Variables.Data.Bool("sea_traders_met") && BattleCondition(map)
+				condition = (map) => Save.Current.Variables.Data.Int("sea_traders_met") > 0 && BattleCondition(map)
 			},
 			new Event{
 				weight = 30,

@@ -64,8 +64,8 @@ namespace Braveland.Book3
         }
 
         /// <summary>
-        /// Offers the bounty contract. The flag is written and the save stored only on Yes; No
-        /// hands off to CancelAssassinContract instead.
+        /// Offers the bounty contract. The flag is written and the save stored only on Yes; any
+        /// other answer hands off to CancelAssassinContract instead.
         /// </summary>
         private IEnumerator ChatH4ContractGet(NodeEvent e)
         {
@@ -77,9 +77,9 @@ namespace Braveland.Book3
 
             PromptPopup popup = PromptPopup.Create(20, Localization.GetMessage("B3ChatBarbados.ContractGet.4"));
             yield return popup.WaitForResult();
-            // Only an explicit No counts as a refusal; any other popup result falls through and
-            // takes the contract.
-            if (popup.result == PromptPopupResult.No)
+            // Only an explicit Yes takes the contract; any other popup result counts as a
+            // refusal.
+            if (popup.result != PromptPopupResult.Yes)
             {
                 yield return this.CancelAssassinContract(e);
                 yield break;
@@ -281,7 +281,7 @@ namespace Braveland.Book3
 
             PromptPopup popup = PromptPopup.Create(20, Localization.GetMessage("B3ChatBarbados.EastSpiritBless.4"));
             yield return popup.WaitForResult();
-            if (popup.result == PromptPopupResult.No)
+            if (popup.result != PromptPopupResult.Yes)
             {
                 e.Cancel();
                 yield break;
@@ -364,7 +364,7 @@ namespace Braveland.Book3
 
             PromptPopup popup = PromptPopup.Create(20, Localization.GetMessage("B3ChatBarbados.SouthDruid.4"));
             yield return popup.WaitForResult();
-            if (popup.result == PromptPopupResult.No)
+            if (popup.result != PromptPopupResult.Yes)
             {
                 e.Cancel();
                 yield break;

@@ -67,9 +67,9 @@ namespace Braveland.Book3
 			// value used by every prompt in this file.
 			var popup = PromptPopup.Create(20, Localization.GetMessage("B3ChatBreton.ContractGet.4"));
 			yield return popup.WaitForResult();
-			// Only an explicit No cancels the contract. Any other result counts as acceptance and
-			// sets the bounty flag.
-			if (popup.result == PromptPopupResult.No)
+			// Only an explicit Yes accepts the contract and sets the bounty flag. Any other result
+			// cancels it.
+			if (popup.result != PromptPopupResult.Yes)
 			{
 				yield return CancelAssassinContract(e);
 			}

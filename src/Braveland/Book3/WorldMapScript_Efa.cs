@@ -39,11 +39,11 @@ namespace Braveland.Book3
             yield return chat.SpeakRight("face_assassin_npc", Localization.GetMessage("B3ChatEfa.ContractGet.2"));
             yield return chat.Close();
 
-            // Asking whether to accept the contract; answering No runs CancelAssassinContract and
-            // ends here, so the BountyEfa flag is only set on acceptance.
+            // Asking whether to accept the contract; any answer but Yes runs CancelAssassinContract
+            // and ends here, so the BountyEfa flag is only set on acceptance.
             PromptPopup p = PromptPopup.Create(20, Localization.GetMessage("B3ChatEfa.ContractGet.3"));
             yield return p.WaitForResult();
-            if (p.result == PromptPopupResult.No)
+            if (p.result != PromptPopupResult.Yes)
             {
                 yield return CancelAssassinContract(e);
                 yield break;

@@ -118,9 +118,9 @@ namespace Braveland.Book3 {
 		}
 
 		/// <summary>
-		/// Offers the bounty contract. A No answer cancels it through CancelAssassinContract. Any
-		/// other result marks the contract accepted and saves at once, so the flag outlives a quit
-		/// before the guard fight.
+		/// Offers the bounty contract. Any answer but Yes cancels it through CancelAssassinContract.
+		/// Yes marks the contract accepted and saves at once, so the flag outlives a quit before the
+		/// guard fight.
 		/// </summary>
 		IEnumerator ChatH5SouthContractGet(CustomEvent e) {
 			Chat chat = map.OpenChat();
@@ -133,7 +133,7 @@ namespace Braveland.Book3 {
 			// never checked before the player answers.
 			PromptPopup popup = PromptPopup.Create(20, Localization.GetMessage( "B3ChatNorfolk.SouthContractGet.4" ));
 			yield return popup.WaitForResult();
-			if (popup.result == PromptPopupResult.No) {
+			if (popup.result != PromptPopupResult.Yes) {
 				yield return CancelAssassinContract(e);
 			} else {
 				// The north guard event reads this flag. Without it the guard battle there is

@@ -208,7 +208,7 @@ namespace Braveland.Book3.GameData
 					retryTargets.RemoveAt(retryIndex);
 
 					GenSlot slot = Groups[g].Slots[slotIndex];
-					bool plusFirst = true;
+					bool plusFirst = false;
 					for (int i = 0;; i++) {
 						// Widens outward one tier at a time, alternating below and above: for
 						// range 2..3 it tries 1, 4, 0, 5, and so on.

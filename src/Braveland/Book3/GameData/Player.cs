@@ -183,8 +183,8 @@ namespace Braveland.Book3.GameData
 			int result = attrValues[attrIndex];
 			if (attr == PlayerAttribute.Leadership) {
 				// Level leadership is added on every call rather than cached; the level is clamped
-				// into 1..MaxLevel.
-				result += Tables.Levels[Mathf.Clamp(Level, 1, Tables.MaxLevel)].Leadership;
+				// into the level table.
+				result += Tables.Levels[Mathf.Clamp(Level, 1, Tables.Levels.Length - 1)].Leadership;
 			}
 			return result;
 		}

@@ -244,7 +244,7 @@ namespace Braveland.Book3.GameData
 			new SpellUpgradeInfo { Spell = "Plague", Skill = "SkillsLearner", Upgrade = "$SkillsLearnerPlague", },
 			new SpellUpgradeInfo { Spell = "Clone", Skill = "ManaConcentration", Upgrade = "$ManaConcentrationClone", },
 			new SpellUpgradeInfo { Spell = "Meteority", Skill = "ManaFlow", Upgrade = "$ManaFlowMeteority", },
-			new SpellUpgradeInfo { Spell = "Discord", Skill = "ManaScholar", Upgrade = "Discord", },
+			new SpellUpgradeInfo { Spell = "Discord", Skill = "ManaScholar", Upgrade = "$ManaScholarDiscord", },
 			new SpellUpgradeInfo { Spell = "Missile", Skill = "ManaRecovery", Upgrade = "$ManaRecoveryMissile", },
 			new SpellUpgradeInfo { Spell = "Fairy", Skill = "DefenseWalls", Upgrade = "$DefenseWallsFairy", },
 			new SpellUpgradeInfo { Spell = "Army", Skill = "ManaRestore", Upgrade = "$ManaRestoreArmy", },
