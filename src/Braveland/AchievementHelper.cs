@@ -31,16 +31,16 @@ namespace Braveland {
       if (!Game.IsStoryMode) return;
 
       // The counter stops at 3, so extra chests neither grow it nor rewrite the save.
-      if (Save.Current.Progress.chestsPicked < 3) {
+      if (Save.Current.Progress.chestsPicked < ChestsToPick) {
         ++Save.Current.Progress.chestsPicked;
         Save.Current.Store();
       }
 
       AchievementManager.ReportAchievement("chest");
       // Example: after the second chest, "chest_3" gets 2 / 3, about 0.67.
-      if (Save.Current.Progress.chestsPicked < 3) {
+      if (Save.Current.Progress.chestsPicked < ChestsToPick) {
         AchievementManager.ReportAchievement("chest_3",
-                                             Save.Current.Progress.chestsPicked / (float)3);
+                                             Save.Current.Progress.chestsPicked / (float)ChestsToPick);
       } else {
         AchievementManager.ReportAchievement("chest_3");
       }

@@ -166,17 +166,17 @@ namespace Braveland.Book3
 		{
 			float goldPlus = 0f;
 			if (GameData.Player.Current.State.ContainsKey("ShipJournal"))
-				goldPlus += 0.1f;
+				goldPlus += GameData.Tables.ShipJournalGoldBonus;
 			if (GameData.Player.Current.Skills.Contains("CourageLucky"))
-				goldPlus += 0.1f;
+				goldPlus += GameData.Tables.CourageLuckyGoldBonus;
 			
 			float xpPlus = 0f;
 			if (GameData.Player.Current.Skills.Contains("EnduranceStudy"))
-				xpPlus += 0.1f;
+				xpPlus += GameData.Tables.EnduranceStudyXPBonus;
 			
 			float goldMinus = 0f;
 			if (GameData.Player.Current.Skills.Contains("EnduranceFirstAid"))
-				goldMinus += 0.2f;
+				goldMinus += GameData.Tables.EnduranceFirstAidRecoveryBonus;
 			
 			if (goldPlus == 0f && xpPlus == 0f && goldMinus == 0f)
 				return null;

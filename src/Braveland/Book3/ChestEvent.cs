@@ -71,7 +71,7 @@ namespace Braveland.Book3
 				if (GameData.Player.Current.Skills.Contains("EnduranceStudy"))
 				{
 					// The 10% is applied after the rounding, e.g. 130 XP becomes 143.
-					int bonus = Mathf.Max(0, Mathf.FloorToInt(xp * 0.1f));
+					int bonus = Mathf.Max(0, Mathf.FloorToInt(xp * Tables.EnduranceStudyXPBonus));
 					xp += bonus;
 				}
 				

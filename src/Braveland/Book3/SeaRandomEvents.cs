@@ -199,7 +199,7 @@ namespace Braveland.Book3 {
 		/// Allows battle outcomes only while fewer than 5 sea battles have been won.
 		/// </summary>
 		static bool BattleCondition(SeaWorldMap map) {
-			return Save.Current.Variables.Data.Int("sea_battle_count") < 5;
+			return Save.Current.Variables.Data.Int("sea_battle_count") < GameData.Tables.SeaBattleLimit;
 		}
 
 		static IEnumerator OnStranger(SeaWorldMap map) {

@@ -45,8 +45,8 @@ namespace Braveland.Book3 {
 			}
 			// randomEventsWait blocks any further random event once one has fired. Nothing in this
 			// file ever clears it.
-			if (!Save.Current.Variables.Data.Bool("randomEventsWait") && UnityEngine.Random.value < RandomEventProbability) {
-				Save.Current.Variables.Data["randomEventsWait"] = true;
+			if (!Save.Current.Variables.Data.Bool(randomEventsWait) && UnityEngine.Random.value < RandomEventProbability) {
+				Save.Current.Variables.Data[randomEventsWait] = true;
 				return OnRandomEvent(node);
 			}
 			return null;

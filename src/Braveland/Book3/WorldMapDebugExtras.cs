@@ -11,7 +11,7 @@ namespace Braveland.Book3
         public void OnButtonSkillsTap()
         {
             // The next skills popup then plays the courage-branch unlock.
-            Braveland.GameData.Save.Current.Variables.Data["enableCourageBranch"] = true;
+            Braveland.GameData.Save.Current.Variables.Data[GameData.Tables.EnableCourageBranch] = true;
         }
         
         public void OnButtonIslandsTap()

@@ -268,7 +268,7 @@ namespace Braveland.Book3
 
             // The flag is set before AddSpell and saved after it, so one Store call writes the
             // flag and the new spell together.
-            Save.Current.Variables.Data["enableCourageBranch"] = true;
+            Save.Current.Variables.Data[GameData.Tables.EnableCourageBranch] = true;
             yield return AddSpell("Pirate.Shot", Localization.GetMessage("B3ChatBelberen.FirstAbility.7"));
             Save.Current.Store();
         }

@@ -213,8 +213,8 @@ namespace Braveland.Book3.GameData
 						// Widens outward one tier at a time, alternating below and above: for
 						// range 2..3 it tries 1, 4, 0, 5, and so on.
 						int tier = (i % 2) == 0 ? (slot.MinTier - (i / 2 + 1)) : (slot.MaxTier + (i / 2 + 1));
-						if (tier < 1 || tier > MaxTier) {
-							// Stops when two tiers in a row fall outside 1..MaxTier, meaning both
+						if (tier < MinTier || tier > MaxTier) {
+							// Stops when two tiers in a row fall outside MinTier..MaxTier, meaning both
 							// directions are exhausted.
 							if (plusFirst) {
 								break;

@@ -163,10 +163,10 @@ namespace Braveland.Book3.GameData
 			new SkillInfo { Id = "SkillsSurvival", Cost = 1, Tier = 1, },
 			new SkillInfo { Id = "SpellSchool", Cost = 1, Tier = 1, },
 
-			new SkillInfo { Group = 1, Id = "CourageRetreat", Variable = EnableCourageBranch, Cost = 5, Tier = 1, },
-			new SkillInfo { Group = 1, Id = "CourageCourage", Variable = EnableCourageBranch, Cost = 5, Tier = 1, },
-			new SkillInfo { Group = 1, Id = "CourageInfluence", Variable = EnableCourageBranch, Cost = 5, Tier = 1, },
-			new SkillInfo { Group = 1, Id = "CourageLucky", Variable = EnableCourageBranch, Cost = 5, Tier = 1, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageRetreat", Variable = EnableCourageBranch, Cost = 5, Tier = 1, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageCourage", Variable = EnableCourageBranch, Cost = 5, Tier = 1, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageInfluence", Variable = EnableCourageBranch, Cost = 5, Tier = 1, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageLucky", Variable = EnableCourageBranch, Cost = 5, Tier = 1, },
 
 			new SkillInfo { Id = "DefenseWalls", Cost = 1, Tier = 2, },
 			new SkillInfo { Id = "EnduranceFirstAid", Cost = 2, Tier = 2, },
@@ -177,10 +177,10 @@ namespace Braveland.Book3.GameData
 			new SkillInfo { Id = "SkillsStronghold", Cost = 1, Tier = 2, },
 			new SkillInfo { Id = "SkillsWealth", Cost = 1, Tier = 2, },
 
-			new SkillInfo { Group = 1, Id = "CourageMentor", Variable = EnableCourageBranch, Cost = 5, Tier = 2, },
-			new SkillInfo { Group = 1, Id = "CourageOverflow", Variable = EnableCourageBranch, Cost = 5, Tier = 2, },
-			new SkillInfo { Group = 1, Id = "CrageDance", Variable = EnableCourageBranch, Cost = 5, Tier = 2, },
-			new SkillInfo { Group = 1, Id = "CourageAdventurer", Variable = EnableCourageBranch, Cost = 5, Tier = 2, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageMentor", Variable = EnableCourageBranch, Cost = 5, Tier = 2, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageOverflow", Variable = EnableCourageBranch, Cost = 5, Tier = 2, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CrageDance", Variable = EnableCourageBranch, Cost = 5, Tier = 2, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageAdventurer", Variable = EnableCourageBranch, Cost = 5, Tier = 2, },
 
 			new SkillInfo { Id = "DefenseGlobalAid", Cost = 3, Tier = 3, },
 			new SkillInfo { Id = "EnargyGlobalIncome", Cost = 3, Tier = 3, },
@@ -190,10 +190,10 @@ namespace Braveland.Book3.GameData
 			new SkillInfo { Id = "SpellDoubleCast", Cost = 3, Tier = 3, },
 			new SkillInfo { Id = "SpellResearch", Cost = 3, Tier = 3, },
 
-			new SkillInfo { Group = 1, Id = "CourageBerserk", Variable = EnableCourageBranch, Cost = 5, Tier = 3, },
-			new SkillInfo { Group = 1, Id = "CourageRun", Variable = EnableCourageBranch, Cost = 5, Tier = 3, },
-			new SkillInfo { Group = 1, Id = "CourageStudy", Variable = EnableCourageBranch, Cost = 5, Tier = 3, },
-			new SkillInfo { Group = 1, Id = "CourageCommonCause", Variable = EnableCourageBranch, Cost = 5, Tier = 3, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageBerserk", Variable = EnableCourageBranch, Cost = 5, Tier = 3, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageRun", Variable = EnableCourageBranch, Cost = 5, Tier = 3, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageStudy", Variable = EnableCourageBranch, Cost = 5, Tier = 3, },
+			new SkillInfo { Group = CourageBranchGroup, Id = "CourageCommonCause", Variable = EnableCourageBranch, Cost = 5, Tier = 3, },
 		};
 
 		/// <summary>

@@ -76,7 +76,7 @@ namespace Braveland.Book3.UI
             // when the slots are filtered.
             Refresh(false);
 
-            if (variables.Data.Bool("enableCourageBranch") &&
+            if (variables.Data.Bool(GameData.Tables.EnableCourageBranch) &&
                 !variables.Data.Bool(EnableCourageBranchAnimated))
             {
                 // The flag is set as soon as the popup is configured, so the unlock animation
@@ -86,7 +86,7 @@ namespace Braveland.Book3.UI
                 _animateSlots = new List<SkillsPopupSlot>(6);
                 for (int i = 0; i < _slots.Count; i++)
                 {
-                    if (GameData.Tables.Skills[_slots[i].index].Group == 1)
+                    if (GameData.Tables.Skills[_slots[i].index].Group == GameData.Tables.CourageBranchGroup)
                     {
                         SkillsPopupSlot slot = _slots[i];
                         // Slots that are still locked by a variable are skipped, so only slots
