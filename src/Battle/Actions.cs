@@ -134,7 +134,7 @@ public class ActionTargetedPlaceHealingItem : TargetedCreatureAction
 		tile.healing = healing;
 		if (itemPrototype)
 		{
-			tile.healingItem = (ProjectileBase)Instantiate(itemPrototype, tile.transform.position, Quaternion.identity);
+			tile.healingItem = Instantiate(itemPrototype, tile.transform.position, Quaternion.identity);
 			tile.healingItem.transform.parent = tile.transform;
 			tile.healingItem.Show();
 		}

@@ -22,7 +22,7 @@ public class AnimationBase : MonoBehaviour, IAnimation
 			return null;
 		if (prototype.gameObject.activeInHierarchy)
 			return prototype;
-		var copy = (AnimationBase)Instantiate(prototype);
+		var copy = Instantiate(prototype);
 		copy.gameObject.SetActive(true);
 		return copy;
 	}

@@ -453,7 +453,7 @@ public class BattleScene : MonoBehaviour
 	/// <summary>An active copy of the bubble prototype at position, showing text.</summary>
 	public BattleTutorialMessage ShowTutorialMessage(BattleTutorialMessage prototype, Vector3 position, string text)
 	{
-		var message = (BattleTutorialMessage)Instantiate(prototype, position, Quaternion.identity);
+		var message = Instantiate(prototype, position, Quaternion.identity);
 		message.text = text;
 		message.gameObject.SetActive(true);
 		return message;

@@ -127,7 +127,7 @@ namespace Braveland {
         var count = Achievements.Current.extra.Int("pirateVictories") + 1;
         // The updated count is not saved here; it persists only when a later call saves
         // Achievements.Current.
-        Achievements.Current.extra["pirateVictories"] = (JValue)count;
+        Achievements.Current.extra["pirateVictories"] = count;
 
         if (count >= PirateVictoriesToArms) {
           AchievementManager.ReportAchievement("to_arms");
@@ -244,7 +244,7 @@ namespace Braveland {
     public static void ReportSeaEvent() {
       if (ProductsManager.CurrentProductId == 2) {
         var count = Achievements.Current.extra.Int("pirateSeaRandomEvents") + 1;
-        Achievements.Current.extra["pirateSeaRandomEvents"] = (JValue)count;
+        Achievements.Current.extra["pirateSeaRandomEvents"] = count;
 
         if (count >= SeaRandomEvents) {
           AchievementManager.ReportAchievement("sea_wolf");
@@ -344,9 +344,9 @@ namespace Braveland {
             data.Player.Spells != null) {
           for (var k = 0; k < data.Player.Spells.Length; ++k) {
             var spell = data.Player.Spells[k];
-            // The bool cast checks the spell reference with Unity's object test before it is used.
+            // The spell reference is checked with Unity's object test before it is used.
             if (spell != null &&
-                (bool)spell.Spell) {
+                spell.Spell) {
               // LearnSpell skips tricks already recorded, so replaying saves counts no trick
               // twice.
               LearnSpell(spell.Spell);

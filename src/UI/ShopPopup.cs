@@ -32,7 +32,7 @@ public class ShopPopup : Popup
 			if (!item.isAvailable)
 				continue;
 			var pos = transform.position + new Vector3(_slots.Count * slotSpacing, 0f, -1f);
-			var slot = (ShopPopupItemSlot)Instantiate(slotPrototype, pos, Quaternion.identity);
+			var slot = Instantiate(slotPrototype, pos, Quaternion.identity);
 			slot.transform.parent = transform;
 			slot.item = item;
 			slot.opacityController.opacityController = opacityController;

@@ -10,7 +10,7 @@ public class ShopEvent : NodeEvent
 	public override IEnumerator Fire()
 	{
 		yield return base.Fire();
-		var shop = (ShopPopup)Instantiate(node.map.shopPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
+		var shop = Instantiate(node.map.shopPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
 		shop.items = GetComponentsInChildren<ShopItem>();
 		foreach (var item in shop.items)
 			item.config = WorldMapElement.Child(configW, item.name);

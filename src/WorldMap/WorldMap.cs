@@ -200,7 +200,7 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	{
 		if (!mapControlsEnabled)
 			return;
-		var popup = (HeroPopup)Instantiate(heroPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
+		var popup = Instantiate(heroPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
 		popup.gameObject.SetActive(true);
 	}
 
@@ -278,7 +278,7 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 	/// </summary>
 	public IEnumerator ShowReward(string text, PPSpriteBundle bundle, string sprite, string label = null)
 	{
-		var popup = (RewardPopup)Instantiate(rewardPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
+		var popup = Instantiate(rewardPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
 		popup.text = text;
 		popup.bundle = bundle;
 		popup.sprite = sprite;

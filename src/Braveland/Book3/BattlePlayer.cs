@@ -148,7 +148,7 @@ namespace Braveland.Book3
 		/// </summary>
 		private void AddCourage(int value, CreatureStack target, AnimationSequence animationSequence)
 		{
-			if (!hero || hero.isDead || (bool)hero.GetEffectiveAttributes().custom.Bool("skipTurn"))
+			if (!hero || hero.isDead || hero.GetEffectiveAttributes().custom.Bool("skipTurn"))
 				return;
 			
 			value = Mathf.Min(maxCourage - courage, value);

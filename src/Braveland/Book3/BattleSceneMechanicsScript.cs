@@ -124,7 +124,7 @@ namespace Braveland.Book3
 					var position = parent.position;
 					// Moves the sprite toward the camera on z so it draws in front of the tile.
 					position.z -= 0.75f;
-					_treasure = (PPSprite)Instantiate(treasurePrototype, position, Quaternion.identity);
+					_treasure = Instantiate(treasurePrototype, position, Quaternion.identity);
 					_treasure.transform.parent = parent;
 					// Starts hidden. It is shown only during the hero's own turn, see OnStartTurn
 					// and OnEndTurn.

@@ -114,7 +114,7 @@ namespace Braveland.Book3
 			// Shows one level-up popup at a time, as long as more levels are due.
 			while (GameData.Player.Current.ShouldLevelUp() > 0)
 			{
-				var popup = (Popup)Object.Instantiate(map.levelUpPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
+				var popup = Object.Instantiate(map.levelUpPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
 				popup.gameObject.SetActive(true);
 				while (popup)
 					yield return null;

@@ -18,7 +18,7 @@ namespace Braveland.Book3
 		/// </summary>
 		public override Creature ConfigureStack(CreatureStack stack)
 		{
-			var creature = (Creature)Object.Instantiate(heroPrototype);
+			var creature = Object.Instantiate(heroPrototype);
 			// The object is named after its class name, so other code can find it by that name.
 			creature.gameObject.name = creature.metadata.className;
 			

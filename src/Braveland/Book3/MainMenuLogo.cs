@@ -32,7 +32,7 @@ namespace Braveland.Book3
             var scale = clothContainer.lossyScale;
             // Works on a copy so the shared source asset is never changed; OnDestroy destroys the
             // copy.
-            _newMesh = (Mesh)Instantiate(clothMesh);
+            _newMesh = Instantiate(clothMesh);
             var vertices = _newMesh.vertices;
             for(int i = 0; i < vertices.Length; i++)
             {

@@ -25,7 +25,7 @@ namespace Braveland.Book3
 			_heroDead = pirate && (!pirate.hero || pirate.hero.isDead);
 			// Reports disabled only when the hero exists. A dead hero is reported as dead, not
 			// disabled.
-			_heroDisabled = pirate && pirate.hero && (bool)pirate.hero.GetEffectiveAttributes().custom.Bool("skipTurn");
+			_heroDisabled = pirate && pirate.hero && pirate.hero.GetEffectiveAttributes().custom.Bool("skipTurn");
 			base.UpdatePlayer(player);
 		}
 		

@@ -94,8 +94,7 @@ namespace Braveland.Book3
 
             var pos = heroMenuButton.transform.position;
             pos.z -= 5f;
-            var msg = (BattleTutorialMessageArrow)
-                Instantiate(tutorialMessageArrowPrototype, pos, Quaternion.identity);
+            var msg = Instantiate(tutorialMessageArrowPrototype, pos, Quaternion.identity);
             msg.text = BattleTutorialLogic.GetMessage("Tutorial3.Items.1");
 
             // Only the hero button gets input while the map controls are off.
@@ -107,7 +106,7 @@ namespace Braveland.Book3
             heroMenuButton.ShouldReceiveInput = false;
             msg.Close();
 
-            var popup = (HeroPopup) Instantiate(
+            var popup = Instantiate(
                 heroPopupPrototype, new Vector3(0f, 0f, 20f), Quaternion.identity);
             popup.gameObject.SetActive(true);
             // Waits until every popup has closed, including any opened from the hero popup.

@@ -138,7 +138,7 @@ namespace Braveland.Book3.GameData
 				if (Spells[i] != null && Spells[i].Spell != null) {
 					// Spells are cloned per battle and parented to the battle object so they are
 					// destroyed with it.
-					player.availableSpells[i] = (Spell)UnityEngine.Object.Instantiate(Spells[i].Spell);
+					player.availableSpells[i] = UnityEngine.Object.Instantiate(Spells[i].Spell);
 					player.availableSpells[i].transform.parent = transform;
 				}
 			}

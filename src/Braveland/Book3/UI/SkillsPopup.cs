@@ -56,7 +56,7 @@ namespace Braveland.Book3.UI
                         // Moving one unit toward the camera keeps the slot drawn in front of its
                         // anchor child.
                         pos.z--;
-                        var item = (SkillsPopupSlot)UnityEngine.Object.Instantiate(
+                        var item = UnityEngine.Object.Instantiate(
                             slotPrototype, pos, UnityEngine.Quaternion.identity);
                         item.transform.parent = child;
                         item.id = id;
@@ -123,7 +123,7 @@ namespace Braveland.Book3.UI
         {
             var target = slot.transform;
             var pos = target.position;
-            var animator = (UnityEngine.Animator)UnityEngine.Object.Instantiate(
+            var animator = UnityEngine.Object.Instantiate(
                 unlockAnimationPrototype, pos, UnityEngine.Quaternion.identity);
             animator.transform.parent = target.parent;
             animator.GetComponent<PPOpacityController>().opacityController = opacityController;
@@ -288,7 +288,7 @@ namespace Braveland.Book3.UI
             var pos = transform.position;
             pos.y += 100f;
             pos.z -= 4.5f;
-            var msg = (BattleTutorialMessage)UnityEngine.Object.Instantiate(
+            var msg = UnityEngine.Object.Instantiate(
                 WorldMap.current.tutorialMessagePrototype, pos, UnityEngine.Quaternion.identity);
             msg.text = Localization.GetMessage("Tutorial3.Skills.1");
             while (!msg.isVisible)
@@ -299,7 +299,7 @@ namespace Braveland.Book3.UI
             yield return new UnityEngine.WaitForSeconds(3);
 
             msg.Close();
-            _tutorialMsg = (BattleTutorialMessage)UnityEngine.Object.Instantiate(
+            _tutorialMsg = UnityEngine.Object.Instantiate(
                 WorldMap.current.tutorialMessagePrototype, pos, UnityEngine.Quaternion.identity);
             _tutorialMsg.text = Localization.GetMessage("Tutorial3.Skills.2");
             for (int i = 0; i < tutorialArrows.Length; i++)
@@ -370,7 +370,7 @@ namespace Braveland.Book3.UI
             bool available = player.AvailableSkillPoints >= skills[slot.index].Cost;
             var pos = slot.transform.position;
             pos.z -= 3f;
-            var tooltip = (SkillTooltip)UnityEngine.Object.Instantiate(
+            var tooltip = UnityEngine.Object.Instantiate(
                 tooltipPrototype, pos, UnityEngine.Quaternion.identity);
             tooltip.title = Localization.GetMessage("PirateSkills." + slot.id + ".Title");
             tooltip.text = Localization.GetMessage("PirateSkills." + slot.id + ".Description");
