@@ -117,33 +117,31 @@ public class CrossPromoManager : GlobalSingletonBehaviour<CrossPromoManager>{
       shouldShow = hasNewBanners && forced;
     }
 
-    this.banners.Clear();
-    // This local shadows the property; the lists are refilled through this.banners and
-    // smallBanners.
-    JArray banners = json.Array("banners");
-    if (banners != null) {
-      if (this.banners.Capacity < banners.Count) {
-        this.banners.Capacity = banners.Count;
+    banners.Clear();
+    JArray entries = json.Array("banners");
+    if (entries != null) {
+      if (banners.Capacity < entries.Count) {
+        banners.Capacity = entries.Count;
       }
 
-      for (var i = 0; i < banners.Count; ++i) {
-        var banner = banners[i].Object();
+      for (var i = 0; i < entries.Count; ++i) {
+        var banner = entries[i].Object();
         // Entries that are not objects are skipped.
         if (banner == null) continue;
 
-        this.banners.Add(new CrossPromoBanner(banner));
+        banners.Add(new CrossPromoBanner(banner));
       }
     }
 
     smallBanners.Clear();
-    banners = json.Array("bannersSmall");
-    if (banners != null) {
-      if (smallBanners.Capacity < banners.Count) {
-        smallBanners.Capacity = banners.Count;
+    entries = json.Array("bannersSmall");
+    if (entries != null) {
+      if (smallBanners.Capacity < entries.Count) {
+        smallBanners.Capacity = entries.Count;
       }
 
-      for (var i = 0; i < banners.Count; ++i) {
-        var banner = banners[i].Object();
+      for (var i = 0; i < entries.Count; ++i) {
+        var banner = entries[i].Object();
         if (banner == null) continue;
 
         smallBanners.Add(new CrossPromoBanner(banner));

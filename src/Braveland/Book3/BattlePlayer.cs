@@ -71,9 +71,9 @@ namespace Braveland.Book3
 		{
 			// The button's own handler is tried first: it yields a notice when the hero is dead or
 			// disabled, and in that case the spell popup never opens.
-			IEnumerator base_result = _specialButton.ProcessSpecialButton(state);
-			if (base_result != null)
-				return base_result;
+			IEnumerator buttonRoutine = _specialButton.ProcessSpecialButton(state);
+			if (buttonRoutine != null)
+				return buttonRoutine;
 			
 			return ProcessSpecialButtonInternal(state);
 		}
@@ -207,8 +207,8 @@ namespace Braveland.Book3
 			GameData.Player player = GameData.Player.Current;
 			if (player.State.ContainsKey("DeadHead") && stack.creature.metadata.className == "Possessed")
 			{
-				var action = (ActionTargetingBuffLevel)((TargetedCreatureAction)stack.creature.specialActions[0]).targeting;
-				action.maxLevel = 3;
+				var targeting = (ActionTargetingBuffLevel)((TargetedCreatureAction)stack.creature.specialActions[0]).targeting;
+				targeting.maxLevel = 3;
 			}
 			if (player.State.ContainsKey("CookBook") && stack.creature.metadata.className == "Cook")
 			{

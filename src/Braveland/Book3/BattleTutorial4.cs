@@ -108,26 +108,26 @@ namespace Braveland.Book3
       message.Close();
 
       // если target умер, то подставляем его напарника
-      var t = target.stack;
-      if(t.isDead)
+      var targetStack = target.stack;
+      if(targetStack.isDead)
       {
-        foreach(var c in t.player.totalArmy)
+        foreach(var c in targetStack.player.totalArmy)
         {
           if(!c.isDead)
           {
-            t = c;
+            targetStack = c;
             break;
           }
         }
       }
-      if(!t.isDead)
+      if(!targetStack.isDead)
       {
         // ждём, пока пользователь таргетит куда надо
-        message = scene.ShowTutorialMessageArrow(t.tile, GetMessage("Tutorial3.Mission4.8"), true);
-        message.right = t.transform.position.x > 0;
+        message = scene.ShowTutorialMessageArrow(targetStack.tile, GetMessage("Tutorial3.Mission4.8"), true);
+        message.right = targetStack.transform.position.x > 0;
         // Waits for the start of the current stack's selection before accepting the cast target.
         yield return BattleTutorial.WaitUntil(scene.currentStack, BattleTutorialPhase.SelectStart);
-        yield return BattleTutorial.WaitForUser(BattleTutorialCommand.Action, t.tile, true);
+        yield return BattleTutorial.WaitForUser(BattleTutorialCommand.Action, targetStack.tile, true);
         message.Close();
       }
     }

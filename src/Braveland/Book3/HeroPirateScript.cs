@@ -1,6 +1,6 @@
 using PPTech;
 using UnityEngine;
-using BP = Braveland.GameData.PlayerAttribute;
+using Braveland.GameData;
 
 namespace Braveland.Book3
 {
@@ -19,21 +19,21 @@ namespace Braveland.Book3
 			base.Configure(stack);
 			
 			var player = GameData.Player.Current;
-			creature.metadata.leadership = player.GetAttributeValue(BP.Leadership);
+			creature.metadata.leadership = player.GetAttributeValue(PlayerAttribute.Leadership);
 			creature.metadata.coolness = player.Coolness;
 			
 			player.BuildHeroBaseAttributes(creature.attributes, ref mainAttack.damage);
 			player.ApplyHeroAttributeBonuses(creature.attributes, ref mainAttack.damage);
 			
-			var g = (player.Skills.Contains("PowerSeasoned")) ? 1.5f : 1f;
-			var h = (player.Skills.Contains("PowerSeasoned")) ? 1.35f : 1f;
+			var cleaveFactor = (player.Skills.Contains("PowerSeasoned")) ? 1.5f : 1f;
+			var brewFactor = (player.Skills.Contains("PowerSeasoned")) ? 1.35f : 1f;
 			// The cleave multiplier is 1.4, or 1.6 with the skill. For example, min 10 gives 14 or
 			// 16.
-			cleaveSpecial.damage.minValue = Mathf.RoundToInt((1.0f + 0.4f * g) * mainAttack.damage.minValue);
-			cleaveSpecial.damage.maxValue = Mathf.RoundToInt((1.0f + 0.4f * g) * mainAttack.damage.maxValue);
+			cleaveSpecial.damage.minValue = Mathf.RoundToInt((1.0f + 0.4f * cleaveFactor) * mainAttack.damage.minValue);
+			cleaveSpecial.damage.maxValue = Mathf.RoundToInt((1.0f + 0.4f * cleaveFactor) * mainAttack.damage.maxValue);
 			cleaveSpecial.damage.criticalPercent = mainAttack.damage.criticalPercent;
 			// Brew heals 20% of max HP, or 27% with the skill. For example, 100 HP gives 20 or 27.
-			brewSpecial.value = Mathf.RoundToInt(creature.attributes.maxHitPoints * 0.2f * h);
+			brewSpecial.value = Mathf.RoundToInt(creature.attributes.maxHitPoints * 0.2f * brewFactor);
 			
 			// Cleave takes priority when both skills are owned.
 			if (player.Skills.Contains("PowerCleave"))

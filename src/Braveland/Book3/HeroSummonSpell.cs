@@ -63,21 +63,21 @@ namespace Braveland.Book3 {
 		}
 		
 		protected override void GetTargets (List<FieldTile> list) {
-			int maxFree = 0;
+			int freeCount = 0;
 			Field field = BattleScene.current.field;
 			
 			for (int i = 0; i < field.tilesWidth; i++) {
 				for (int j = 0; j < field.tilesHeight; j++) {
 					if (field.tiles[i,j] && field.tiles[i,j].IsFreeForCreature(creature))
-						maxFree++;
+						freeCount++;
 				}
 			}
 			
-			if (maxFree == 0)
+			if (freeCount == 0)
 				return;
 
 			// Picks a uniform index among free tiles, then walks them again to find that tile.
-			int rnd = Random.Range(0, maxFree);
+			int rnd = Random.Range(0, freeCount);
 			
 			for (int i = 0; i < field.tilesWidth; i++) {
 				for (int j = 0; j < field.tilesHeight; j++) {

@@ -15,8 +15,8 @@ namespace Braveland.Book3
 
 			// Orthographic sizes are half-heights; the extra 2 adds one unit of bleed on every
 			// edge.
-			float fit = 2f * newSize + 2f;
-			float vfit = 2f * aspect * newSize + 2f;
+			float height = 2f * newSize + 2f;
+			float width = 2f * aspect * newSize + 2f;
 
 			// Crops the image to the screen aspect, centred: a wider screen trims top and bottom;
 			// a 2.0 screen on a 1.5 image keeps 0.75 of its height.
@@ -28,7 +28,7 @@ namespace Braveland.Book3
 				background.uvArea = new Rect(0.5f * (1f - uvWidth), 0f, uvWidth, 1f);
 			}
 
-			background.backgroundSize = new Vector2(vfit, fit);
+			background.backgroundSize = new Vector2(width, height);
 		}
 	}
 }

@@ -52,36 +52,36 @@ namespace Braveland.Book3
       // cross-fade.
       pos.z -= 0.5f;
 
-      var newObj = new GameObject("Overlay");
+      var overlay = new GameObject("Overlay");
 
-      newObj.transform.position = pos;
-      newObj.transform.parent = transform;
-      newObj.layer = gameObject.layer;
+      overlay.transform.position = pos;
+      overlay.transform.parent = transform;
+      overlay.layer = gameObject.layer;
 
-      var newSprite = newObj.AddComponent<PPSprite>();
+      var overlaySprite = overlay.AddComponent<PPSprite>();
 
-      newSprite.spriteBundle = sprite.spriteBundle;
-      newSprite.startSprite = sprite.startSprite;
+      overlaySprite.spriteBundle = sprite.spriteBundle;
+      overlaySprite.startSprite = sprite.startSprite;
 
       sprite.opacity = 0f;
       sprite.Play(unlockedSprite);
 
-      const float AnimationTimeout = 0.5f;
+      const float AnimationDuration = 0.5f;
 
       var time = 0f;
-      while (time < AnimationTimeout)
+      while (time < AnimationDuration)
       {
         yield return null;
 
         time += Time.deltaTime;
         // t can pass 1 on the last frame, so the final opacity is set after the loop.
-        var t = time / AnimationTimeout;
+        var t = time / AnimationDuration;
 
-        newSprite.opacity = 1f - t;
+        overlaySprite.opacity = 1f - t;
         sprite.opacity = t;
       }
 
-      Destroy(newObj);
+      Destroy(overlay);
 
       sprite.opacity = 1f;
     }

@@ -43,8 +43,8 @@ namespace Braveland.Book3 {
 				// Port nodes always run the island logic and never roll a random event.
 				if (node == _islands[i].port) return OnIslandStep(_islands[i]);
 			}
-			// randomEventsWait blocks any further random event once one has fired. Nothing in this
-			// file ever clears it.
+			// randomEventsWait blocks any further random event once one has fired, until the next
+			// map start clears it.
 			if (!Save.Current.Variables.Data.Bool(randomEventsWait) && UnityEngine.Random.value < RandomEventProbability) {
 				Save.Current.Variables.Data[randomEventsWait] = true;
 				return OnRandomEvent(node);
@@ -55,8 +55,8 @@ namespace Braveland.Book3 {
 		IEnumerator OnRandomEvent(Node node) {
 			var pos = node.transform.position;
 			pos.z = view.GetZForY(pos.y);
-			var animator = Instantiate(eventIndicator, pos, Quaternion.identity);
-			while (animator && !animator.release) yield return null;
+			var indicator = Instantiate(eventIndicator, pos, Quaternion.identity);
+			while (indicator && !indicator.release) yield return null;
 			var e = SeaRandomEvents.FireEvent(this, "sea_random_previous_event");
 			if (e != null) while (e.MoveNext()) yield return e.Current;
 		}

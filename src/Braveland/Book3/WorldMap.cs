@@ -34,10 +34,10 @@ namespace Braveland.Book3
         protected override IEnumerator OnConfigure()
         {
             // IndexOf returns -1 for an unknown or missing map, and then no visit is reported.
-            int heroMap = Array.IndexOf(Locations, Braveland.GameData.Save.Current.WorldMap.data.String("heroMap"));
-            if (heroMap >= 0)
+            int heroMapIndex = Array.IndexOf(Locations, Braveland.GameData.Save.Current.WorldMap.data.String("heroMap"));
+            if (heroMapIndex >= 0)
             {
-                AchievementHelper.VisitIsland(Locations[heroMap]);
+                AchievementHelper.VisitIsland(Locations[heroMapIndex]);
             }
             return base.OnConfigure();
         }

@@ -131,10 +131,10 @@ namespace Braveland.Book3
         {
             AchievementHelper.ReportContractFulfilled(e.name, e.node.name);
 
-            GameData.Player p = GameData.Player.Current;
+            GameData.Player player = GameData.Player.Current;
             // Exactly one point is granted; the "+1" label on the reward must be changed along
             // with it.
-            p.AvailableSkillPoints += 1;
+            player.AvailableSkillPoints += 1;
             Braveland.GameData.Save.Current.Store();
 
             yield return this.map.ShowReward(Localization.GetMessage("B3ChatBarbados.NorthContractShamanBattleOutro.1"), this.imagesBundle, "ability_buy", "+1");
@@ -269,10 +269,10 @@ namespace Braveland.Book3
             yield return chat.SpeakRight("face_good_spirit", Localization.GetMessage("B3ChatBarbados.EastSpiritBless.2"));
             yield return chat.Close();
 
-            GameData.Player p = GameData.Player.Current;
+            GameData.Player player = GameData.Player.Current;
             // The blessing is a single flag, so a second purchase would change nothing; the event
             // is cancelled so the message can be shown again on a later visit.
-            if (p.HasBlessing)
+            if (player.HasBlessing)
             {
                 yield return this.map.ShowMessage(Localization.GetMessage("B3ChatBarbados.EastSpiritBless.3"));
                 e.Cancel();
@@ -289,7 +289,7 @@ namespace Braveland.Book3
 
             // SpendGold is the only place gold is checked and taken. On false the blessing is not
             // granted and the event stays cancelled, so the player can come back with enough gold.
-            if (!p.SpendGold(250))
+            if (!player.SpendGold(250))
             {
                 yield return this.map.ShowMessage(Localization.GetMessage("B3ChatBarbados.EastSpiritBless.5"));
                 e.Cancel();
@@ -298,7 +298,7 @@ namespace Braveland.Book3
 
             // The flag is set and stored before the reward popup and the step back, so the
             // purchase persists even if the popup is interrupted.
-            p.HasBlessing = true;
+            player.HasBlessing = true;
             Braveland.GameData.Save.Current.Store();
 
             // The reward text uses a message key from the B2ChatS2 table rather than this island's
@@ -360,7 +360,7 @@ namespace Braveland.Book3
             yield return chat.SpeakRight("face_elementalist", Localization.GetMessage("B3ChatBarbados.SouthDruid.3"));
             yield return chat.Close();
 
-            GameData.Player p = GameData.Player.Current;
+            GameData.Player player = GameData.Player.Current;
 
             PromptPopup popup = PromptPopup.Create(20, Localization.GetMessage("B3ChatBarbados.SouthDruid.4"));
             yield return popup.WaitForResult();
@@ -372,7 +372,7 @@ namespace Braveland.Book3
 
             // On too little gold nothing is changed and the event is cancelled, so the offer stays
             // available.
-            if (!p.SpendGold(600))
+            if (!player.SpendGold(600))
             {
                 yield return this.map.ShowMessage(Localization.GetMessage("B3ChatBarbados.SouthDruid.5"));
                 e.Cancel();

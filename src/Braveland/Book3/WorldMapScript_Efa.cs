@@ -24,7 +24,7 @@ namespace Braveland.Book3
             yield return chat.Close();
         }
 
-        IEnumerator ChatH6WestSmith(NodeEvent ntt)
+        IEnumerator ChatH6WestSmith(NodeEvent e)
         {
             var chat = map.OpenChat();
             yield return chat.SpeakRight("face_smith", Localization.GetMessage("B3ChatEfa.WestSmith.1"));
@@ -41,9 +41,9 @@ namespace Braveland.Book3
 
             // Asking whether to accept the contract; any answer but Yes runs CancelAssassinContract
             // and ends here, so the BountyEfa flag is only set on acceptance.
-            PromptPopup p = PromptPopup.Create(20, Localization.GetMessage("B3ChatEfa.ContractGet.3"));
-            yield return p.WaitForResult();
-            if (p.result != PromptPopupResult.Yes)
+            PromptPopup popup = PromptPopup.Create(20, Localization.GetMessage("B3ChatEfa.ContractGet.3"));
+            yield return popup.WaitForResult();
+            if (popup.result != PromptPopupResult.Yes)
             {
                 yield return CancelAssassinContract(e);
                 yield break;
@@ -88,8 +88,7 @@ namespace Braveland.Book3
             // points and saves before the reward popup, so the points persist even if the popup is
             // not seen through.
             AchievementHelper.ReportContractFulfilled(e.name, e.node.name);
-            var hero = Player.Current;
-            hero.AvailableSkillPoints += 2;
+            Player.Current.AvailableSkillPoints += 2;
             Save.Current.Store();
             yield return map.ShowReward(Localization.GetMessage("B3ChatEfa.WestThiefContractOutro.1"), imagesBundle, "ability_buy", "+2");
         }

@@ -208,7 +208,7 @@ namespace Braveland.Book3.GameData
 					retryTargets.RemoveAt(retryIndex);
 
 					GenSlot slot = Groups[g].Slots[slotIndex];
-					bool plusFirst = false;
+					bool previousOutOfRange = false;
 					for (int i = 0;; i++) {
 						// Widens outward one tier at a time, alternating below and above: for
 						// range 2..3 it tries 1, 4, 0, 5, and so on.
@@ -216,14 +216,14 @@ namespace Braveland.Book3.GameData
 						if (tier < MinTier || tier > MaxTier) {
 							// Stops when two tiers in a row fall outside MinTier..MaxTier, meaning both
 							// directions are exhausted.
-							if (plusFirst) {
+							if (previousOutOfRange) {
 								break;
 							}
-							plusFirst = true;
+							previousOutOfRange = true;
 							continue;
 						}
 
-						plusFirst = false;
+						previousOutOfRange = false;
 
 						IntSegment targets = FindItems(list, tier, tier);
 						if (targets.length > 0) {

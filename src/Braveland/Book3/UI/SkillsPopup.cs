@@ -403,8 +403,8 @@ namespace Braveland.Book3.UI
         {
             // The tooltip closes first, so it is dismissed even when the learn request is rejected
             // below.
-            var t = button.ObjectReference.GetComponent<Tooltip>();
-            if (_tooltip == t)
+            var tooltip = button.ObjectReference.GetComponent<Tooltip>();
+            if (_tooltip == tooltip)
             {
                 _tooltip.Close();
                 _tooltip = null;
@@ -453,12 +453,12 @@ namespace Braveland.Book3.UI
 
             // This popup stays locked until it closes itself once the new popup becomes visible.
             _locked = true;
-            var o = (Popup) UnityEngine.Object.Instantiate(
+            var popup = (Popup) UnityEngine.Object.Instantiate(
                 button.ComponentReference, transform.position, UnityEngine.Quaternion.identity);
             // Pushes this popup back on z so the new popup is drawn in front of it.
             transform.Translate(0f, 0f, 5f);
-            o.gameObject.SetActive(true);
-            StartCoroutine(WaitForPopup(o));
+            popup.gameObject.SetActive(true);
+            StartCoroutine(WaitForPopup(popup));
         }
 
         private void OnCloseTap(PPButtonBase button)
@@ -515,7 +515,7 @@ namespace Braveland.Book3.UI
             for (int i = 0; i < _ropes.Length; i++)
             {
                 var rope = _ropes[i];
-                bool enabled = rope.isEnabled;
+                bool wasEnabled = rope.isEnabled;
 
                 var from = rope.from.GetComponentInChildren<SkillsPopupSlot>();
                 var to = rope.to.GetComponentInChildren<SkillsPopupSlot>();
@@ -524,7 +524,7 @@ namespace Braveland.Book3.UI
 
                 // The burn effect plays only when a rope switches from enabled to disabled during
                 // an animated refresh.
-                if (animated && !rope.isEnabled && rope.isEnabled != enabled)
+                if (animated && !rope.isEnabled && rope.isEnabled != wasEnabled)
                 {
                     StartCoroutine(BurnRope(rope.sprite));
                 }

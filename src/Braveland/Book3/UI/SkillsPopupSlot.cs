@@ -182,8 +182,8 @@ namespace Braveland.Book3.UI
             var skills = GameData.Tables.Skills;
             // Tier 1 is always available. A higher tier needs any owned skill one tier lower in
             // the same group.
-            int tier = skills[index].Tier - 1;
-            if (tier < 1)
+            int previousTier = skills[index].Tier - 1;
+            if (previousTier < 1)
                 return true;
 
             var player = GameData.Player.Current;
@@ -192,7 +192,7 @@ namespace Braveland.Book3.UI
             {
                 var skill = skills[i];
                 if (skill.Group == group &&
-                    skill.Tier == tier &&
+                    skill.Tier == previousTier &&
                     player.Skills.Contains(skill.Id))
                 {
                     return true;
