@@ -77,8 +77,7 @@ public class AdManager : GlobalSingletonBehaviour<AdManager> {
       if (period < 0) return false;
       if (period <= 1) return true;
       var count = PlayerPrefs.GetInt("AdManager.ShowCount");
-      var show = (count + period / 2) % period == 0;
-      return show;
+      return (count + period / 2) % period == 0;
     }
     return true;
   }

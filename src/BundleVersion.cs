@@ -5,9 +5,7 @@ using UnityEngine;
 /// </summary>
 public class BundleVersion : MonoBehaviour
 {
-    #region --->IO FIELDS
     public PPTextMesh textMesh;
-    #endregion --->IO FIELDS
 
     private void Start()
     {

@@ -78,7 +78,6 @@ namespace Braveland.Book3
 				yield return null;
 			
 			aniSeq.Release();
-			yield break;
 		}
 
 		/// <summary>

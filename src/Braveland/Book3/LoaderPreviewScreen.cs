@@ -6,9 +6,6 @@ using System.Collections.Generic;
 
 namespace Braveland.Book3 {
     public class LoaderPreviewScreen : MonoBehaviour {
-        public LoaderPreviewScreen() {
-        }
-
         void Awake() {
             ProductsManager.Initialize();
             Localization.LoadLanguages += delegate (object sender, LoadLocalesEventArgs e) {

@@ -40,8 +40,6 @@ namespace Braveland.Book3
         {
           yield return e.Current;
         }
-
-      yield break;
     }
   }
 }

@@ -5,7 +5,6 @@ using UnityEngine;
 using LitJson;
 using Braveland.GameData;
 using Braveland.Book3.GameData;
-using Braveland.Book3;
 
 namespace Braveland.Book3
 {

@@ -160,8 +160,7 @@ namespace Braveland.Book3.GameData
 				equippedItemsDirty = false;
 
 				for (int i = 0; i < Attributes.Length; i++) {
-					int value = AttributeBonuses[Attributes[i]];
-					attrValues[i] = value;
+					attrValues[i] = AttributeBonuses[Attributes[i]];
 				}
 
 				for (int i = 0; i < ItemSlots.Length; i++) {
