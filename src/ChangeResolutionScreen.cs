@@ -76,8 +76,6 @@ public class ChangeResolutionScreen : MonoBehaviour {
                 if (_width == PlayerPrefs.GetInt(WidthKey) &&
                         _height == PlayerPrefs.GetInt(HeightKey) &&
                         _fullScreen == (PlayerPrefs.GetInt(FullScreenKey) != 0)) {
-                    // Requested values match the stored previous setting, so this is a revert; the
-                    // stored values are kept and the change counts as confirmed.
                     PlayerPrefs.SetInt(ConfirmedKey, 1);
                 } else {
                     // Remember where we were.

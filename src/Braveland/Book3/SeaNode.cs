@@ -12,8 +12,8 @@ namespace Braveland.Book3
       get { return base.isEnabled; }
       set
       {
-        // On the first enable only, the helper nodes are enabled too; disabling leaves them
-        // unchanged.
+        // Whenever the node goes from disabled to enabled, the helper nodes are enabled too;
+        // disabling leaves them unchanged.
         if (!base.isEnabled && value && helperNodes != null && helperNodes.Length > 0)
           for (int i = 0; i < helperNodes.Length; i++)
           {

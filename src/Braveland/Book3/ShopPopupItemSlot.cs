@@ -6,11 +6,11 @@ namespace Braveland.Book3 {
 		public PPSprite cover;
 		public PPSprite amountUnit;
 		
+		private CreaturePoolShopItem _pooled;
 		/// <summary>
 		/// Set only when a count-up should play on appear; while set, Refresh shows this value
 		/// instead of the real amount.
 		/// </summary>
-		private CreaturePoolShopItem _pooled;
 		private int? _currentAmount;
 
 		public override void Initialize () {

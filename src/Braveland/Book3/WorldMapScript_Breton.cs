@@ -63,8 +63,7 @@ namespace Braveland.Book3
 			yield return chat.SpeakRight("face_assassin_npc", Localization.GetMessage("B3ChatBreton.ContractGet.2"));
 			yield return chat.SpeakRight("face_assassin_npc", Localization.GetMessage("B3ChatBreton.ContractGet.3"));
 			yield return chat.Close();
-			// The player is asked whether to accept the contract. The 20 passed here is the same
-			// value used by every prompt in this file.
+			// The player is asked whether to accept the contract, in a prompt at z 20.
 			var popup = PromptPopup.Create(20, Localization.GetMessage("B3ChatBreton.ContractGet.4"));
 			yield return popup.WaitForResult();
 			// Only an explicit Yes accepts the contract and sets the bounty flag. Any other result

@@ -213,8 +213,7 @@ namespace Braveland.Book3
             yield return chat.SpeakLeft("face_hero_captain",    Localization.GetMessage("B3ChatEfa.NorthJoinToughguy.2"));
             yield return chat.SpeakRight("face_toughguy",       Localization.GetMessage("B3ChatEfa.NorthJoinToughguy.3"));
             yield return chat.Close();
-            // Adds ToughGuy through JoinCommon with 5 as the numeric argument and shows the join
-            // message.
+            // Adds 5 ToughGuy to the army and shows the join message.
             yield return JoinCommon("ToughGuy", 5, Localization.GetMessage("B3ChatEfa.NorthJoinToughguy.4"));
         }
 

@@ -64,8 +64,7 @@ public class WorldMapScript_Tanos : WorldMapScript {
         yield return chat.SpeakLeft("face_shipboy", Localization.GetMessage("B3ChatTanos.SouthGhostShip.1"));
         yield return chat.SpeakLeft("face_hero_captain", Localization.GetMessage("B3ChatTanos.SouthGhostShip.2"));
         yield return chat.Close();
-        // The player picks yes or no after the chat has closed. 20 is passed to the popup
-        // unchanged.
+        // The player picks yes or no after the chat has closed, in a prompt at z 20.
         PromptPopup popup = PromptPopup.Create(20, Localization.GetMessage("B3ChatTanos.SouthGhostShip.3"));
         yield return popup.WaitForResult();
         // Yes enables the node's "Battle" event so the fight follows. Any other result cancels the

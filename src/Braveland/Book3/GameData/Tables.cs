@@ -4,12 +4,12 @@ using RalteNex;
 
 namespace Braveland.Book3.GameData
 {
+	/// <summary>
+	/// Tuning constants and lookup tables for Book 3; index 0 of the level tables is an empty
+	/// entry so a level number indexes them directly.
+	/// </summary>
 	public static class Tables
 	{
-		/// <summary>
-		/// Tuning constants and lookup tables for Book 3; index 0 of the level tables is an empty
-		/// entry so a level number indexes them directly.
-		/// </summary>
 		public const int SeaBattleLimit = 5;
 
 		/// <summary>
